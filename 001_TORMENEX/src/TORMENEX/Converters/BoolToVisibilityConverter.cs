@@ -1,0 +1,4 @@
+namespace TORMENEX.Converters
+{
+    public enum BoolToVisibilityConverterMode { NormalCollapsed, NormalHidden, ReverseCollapsed, ReverseHidden, }
+}

@@ -1,0 +1,13 @@
+using Foundation;
+using System.CodeDom.Compiler;
+
+namespace RenveLor.Mac.Views.Sticker
+{
+	[Register ("StickerView")]
+	partial class StickerView
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

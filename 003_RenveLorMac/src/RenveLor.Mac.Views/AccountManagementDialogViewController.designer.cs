@@ -1,0 +1,12 @@
+using Foundation;
+
+namespace RenveLor.Mac.Views
+{
+	[Register ("AccountManagementDialogViewController")]
+	partial class AccountManagementDialogViewController
+	{
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

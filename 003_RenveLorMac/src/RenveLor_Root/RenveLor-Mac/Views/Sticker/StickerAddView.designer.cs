@@ -1,0 +1,9 @@
+namespace RenveLor.Mac.Views.Sticker
+{
+    partial class StickerAddView
+    {
+        void ReleaseDesignerOutlets()
+        {
+        }
+    }
+}

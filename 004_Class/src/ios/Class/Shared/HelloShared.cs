@@ -1,0 +1,10 @@
+namespace CYROVIA.Shared
+{
+    public class HelloShared
+    {
+        public string Get()
+        {
+            return "HelloShared";
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+
+using MvvmCross.Core.ViewModels;
+
+using RenveLor.Core.DisplayObjects;
+
+namespace RenveLor.Core.ViewModels
+{
+    /// <summary>
+    /// Dialog共通ViewModel抽象クラスです。
+    /// </summary>
+    public abstract class BaseDialogViewModel : MvxViewModel
+    {
+        #region Members
+
+        /// <summary>
+        /// フッター共通ボタンリストを取得する抽象プロパティです。
+        /// </summary>
+        public abstract List<BaseDialogButton> CommonButtonList { get; }
+
+        // フッターボタン選択コマンド
+        private PropertyBindableCommand<BaseDialogButton> buttonSelectedCommand;
+
+        #endregion
+
+        #region Command
+         
+        /// <summary>
+        /// フッターボタン選択コマンドを取得します。
+        /// </summary>
+        public PropertyBindableCommand<BaseDialogButton> ButtonSelectedCommand
+        {
+            get
+            {
+                return this.buttonSelectedCommand ?? (this.buttonSelectedCommand = new PropertyBindableCommand<BaseDialogButton>((button) =>
+                    {
+                        button.BaseDialogButtonPressedAction();
+                    }));
+            }
+        }
+
+        protected BaseDialogViewModel()
+        {
+        }
+
+        #endregion
+    }
+}

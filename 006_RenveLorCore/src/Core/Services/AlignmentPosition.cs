@@ -1,0 +1,14 @@
+namespace RenveLor.Core.Services
+{
+	public enum AlignmentPosition
+	{
+		Left = 0,
+		Right = 1,
+		Top = 2,
+		Bottom = 3,
+		CenterX = 4,
+		CenterY = 5,
+		Horizontal = 6,
+		Vertical = 7,
+	}
+}

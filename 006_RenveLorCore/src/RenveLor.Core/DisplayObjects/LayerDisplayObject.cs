@@ -1,0 +1,38 @@
+namespace RenveLor.Core.DisplayObjects
+{
+    public enum LayerTypes
+    {             
+        ArtBoard,
+        Group,
+        Attach,
+        Object,        
+    }
+
+    public enum MatLayerTypes
+    {
+        Group,
+        Object,
+    }
+
+    public enum MatSize
+    {
+        Inch12,
+        Inch24,
+    }
+
+    public enum ObjectCategoryId
+    {
+        Shape = 1,
+        Border,
+        Logo,
+        Text,
+        RhineStone,
+        Stamp,
+        LineEmbossing,
+        RegionEmbossing,
+        Foiling,
+        RollFeeder,
+        Perforating,
+        VinylBlade,
+    }
+}

@@ -1,0 +1,27 @@
+namespace RenveLor.Core.Models
+{
+    /// <summary>
+    /// FileModeTypeEnumList Cutter Jedge Export mode
+    /// </summary>
+    public enum FileType
+    {
+        Unknown,    //  UNKNOWN
+        Bmp,        //  BMP
+        Jpeg,       //  JPEG
+        Tiff,       //  TIFF
+        Png,        //  PNG
+        Gif,        //  GIF
+        Xps,        //  XPS
+        Pdf,        //  PDF
+        Pdfa,       //  PDFA
+        Msword,     //  MS-WORD
+        Excel,      //  MS-EXCEL
+        Powerpoint, //  MS-POWERPOINT
+        Text,       //  TEXT
+        Exe,        //  EXE
+        Rtf,        //  RTF
+        Fcm,        //  FCM
+        Fcmx,       //  FCMX
+        Svg,        //  SVG
+    }
+}

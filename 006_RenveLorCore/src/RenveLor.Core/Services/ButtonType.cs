@@ -1,0 +1,8 @@
+namespace RenveLor.Core.Services
+{
+    public enum ButtonType
+    {
+        OK,
+        Cancel,
+    }
+}

@@ -1,0 +1,11 @@
+namespace RenveLor.Core.Services
+{
+    public enum ControlModeTypes
+    {
+        Property,
+        Edit,
+        Rhinestone,
+        Layer,
+        EditArea,
+    }
+}

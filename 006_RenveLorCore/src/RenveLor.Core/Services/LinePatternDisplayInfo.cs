@@ -1,0 +1,8 @@
+namespace RenveLor.Core.Services
+{
+    public class LinePatternDisplayInfo
+    {
+        public LinePattern LinePattern { get; set; }
+        public object DashPattern { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ScanCanvas
+{
+	public interface IShapeWrapper : INativeShapeOwner
+	{
+		object Tag { get; set; }
+	}
+}

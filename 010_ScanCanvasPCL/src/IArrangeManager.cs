@@ -1,0 +1,11 @@
+using ScanCanvas.Structures;
+
+namespace ScanCanvas
+{
+    public interface IArrangeManager
+    {
+        void Execute(IManager manager, Rect matBounds);
+        event ArrangeProgressEventHandler Progress;
+        event ArrangeExecuteDoneEventHandler ExecuteDone;
+   }
+}

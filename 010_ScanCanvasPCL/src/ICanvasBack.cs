@@ -1,0 +1,113 @@
+using ScanCanvas.Structures;
+using ScanCanvas.Figure;
+using System;
+using ScanCanvas.Geometry.UnitConverter;
+
+namespace ScanCanvas
+{
+    public enum CanvasBackLineType
+    {
+        Solid,
+        Dash
+    }
+
+    public interface ICanvasBack : IPanelWrapper
+    {
+        Rect WorkArea { get; }
+        Rect WorkAreaFromCanvasOrigin { get; }
+        Rect CanvasArea { get; }
+        PathSegmentCollection WorkAreaGeometry { get; }
+        Canvas.CanvasSizeInfo CurrentSizeInfo { get; }
+        DoubleSize Margin { get; }
+
+        bool GridVisible { get; set; }
+        bool CutAreaVisible { set; get; }
+        bool MatVisible { get; set; }
+        bool AlignMarkVisible { set; get; }
+        bool AlignMarkActuallyVisible { get; }
+        long GridColor { get; set; }
+        bool BorderVisible { set; get; }
+        long BorderColor { set; get; }
+        long BackColor { get; set; }
+        CanvasBackLineType BorderType { get; set; }
+        CanvasBackLineType GridType { get; set; }
+        double StrokeThickness { get; }
+        double? CustomStrokeThickness { set; }
+        double GridSize { get; set; }
+        Unit GridSizeUnit { get; set; }
+        void SetGridSize(double size, Unit unit);
+
+        CanvasMatType Type { get; set; }
+
+        bool RulerVisible { get; set; }
+        Unit RulerUnit { get; set; }
+        RulerIndicaterPosition RulerIndicaterPositionForVertical { get; set; }
+        int RulerScale { get; set; }
+
+        DoublePoint TopLeft { get; }
+        DoublePoint OriginOfPixel { get; }
+        DoublePoint DistanceFromOrigin { get; }
+
+        void Init();
+        void CreateBackFactors(CanvasMatType type, DoubleSize size);
+
+        void ChangedForRuler();
+        void SetRulerUnit(Unit unit);
+
+        void AddMat(CanvasMatType type, string filename, string resourceName);
+
+        void AddMat(CanvasMatType type, string filename, string resourceName, double marginX, double marginY, Unit unit);
+        void SetCanvasAlignMark(IShapeOperatorCanvas canvas);
+
+        DoubleSize GetMatSize(CanvasMatType type);
+        DoubleSize GetMatBackSize(CanvasMatType type);
+
+        bool MatEnabled { get; }
+
+        DoubleSize GetRulerSize(bool needSC, bool force);
+
+        int DrawImage(IBackgroundImage backgroundImage, double left, double top, double width, double height);
+
+        void ClearImage(int id);
+        void ClearImage();
+
+        void CreateInkCanvas(double left, double top, double width, double height);
+        void ChangeInkCanvasMode(ImageTrace.ImageTraceUtils.InkCanvasMode DrawMode, int drawWidth, int drawHeight, string drawColor);
+        void ClearInkCanvas();
+
+        event SCMouseEventHandler InkCanvasMouseLeftButtonUp;
+
+        byte[] GetDrawData(int Width, int Height, float Xdpi, float Ydpi);
+    }
+
+    public enum ChangePropOperation
+    {
+        Move,
+        Stretch,
+        Rotate,
+        Select,
+        Deselect,
+        Other
+    }
+
+    public enum CanvasMatType
+    {
+        None,
+        Inch12P, Inch12L,
+        Inch24P, Inch24L,
+        A4P, A4L,
+        LetterP, LetterL,
+        PostCardP, PostCardL,
+        Free,
+        ImageTraceMat,
+        RollFeederP, RollFeederL,
+        A3P, A3L,
+        LedgerP, LedgerL,
+    }
+
+    public interface IBackgroundImage
+    {
+        byte[] Source { get; }
+        DoubleSize Size { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ScanCanvas
+{
+    public interface IDeviceDependentParameters
+    {
+        double ScreenScale { get; }
+        double DPI { get; }
+    }
+}

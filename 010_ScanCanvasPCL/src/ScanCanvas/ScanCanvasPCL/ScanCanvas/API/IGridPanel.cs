@@ -1,0 +1,10 @@
+namespace ScanCanvas
+{
+    using ScanCanvas.InputDevices;
+
+
+    public interface IGridPanel : IShapeOperatorCanvas, IPanelWrapper
+    {
+        void SetCursor(CursorTypes cursorType);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ScanCanvas
+{
+    public interface IInputDevices
+    {
+        IMouseDevice Mouse { get; }
+        IKeyboardDevice Keyboard { get; }
+    }
+}

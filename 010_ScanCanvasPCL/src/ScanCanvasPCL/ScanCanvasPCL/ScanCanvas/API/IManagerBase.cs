@@ -1,0 +1,8 @@
+namespace ScanCanvas
+{
+    public interface IManagerBase
+    {
+        IManager Owner { get; }
+        CollectionOrder ItemOrder { get; }
+    }
+}

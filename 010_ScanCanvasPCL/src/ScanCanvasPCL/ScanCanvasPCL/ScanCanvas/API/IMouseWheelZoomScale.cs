@@ -1,0 +1,7 @@
+namespace ScanCanvas
+{
+    public interface IMouseWheelZoomScale
+    {
+        double GetScale(int delta, double scale);
+    }
+}

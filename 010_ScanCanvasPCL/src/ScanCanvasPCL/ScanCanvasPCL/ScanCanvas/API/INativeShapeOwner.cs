@@ -1,0 +1,7 @@
+namespace ScanCanvas
+{
+    public interface INativeShapeOwner
+    {
+        object NativeShape { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace ScanCanvas
+{
+    using ScanCanvas.Structures;
+
+    public interface IPathSegment : ICollectable
+	{
+		DoublePoint EndPoint { get; set; }
+	}
+}

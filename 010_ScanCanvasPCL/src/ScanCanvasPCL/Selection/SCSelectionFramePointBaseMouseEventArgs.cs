@@ -1,0 +1,11 @@
+namespace ScanCanvas.Structures
+{
+    public class SCSelectionFramePointBaseMouseEventArgs : SCMouseEventArgs
+    {
+        public IScanCanvasObject SCObject
+        {
+            get;
+            protected set;
+        }
+    }
+}

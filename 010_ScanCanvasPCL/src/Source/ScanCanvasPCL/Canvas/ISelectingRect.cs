@@ -1,0 +1,10 @@
+using ScanCanvas.Structures;
+
+namespace ScanCanvas.Canvas
+{
+	public interface ISelectingRect : INativeShapeOwner
+	{
+		void SetSize(double width, double height);
+		Rect Bounds { get; }
+	}
+}

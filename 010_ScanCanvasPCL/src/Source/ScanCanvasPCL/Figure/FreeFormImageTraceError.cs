@@ -1,0 +1,7 @@
+namespace ScanCanvas.Figure
+{
+	public enum FreeFormImageTraceError
+	{
+		None,
+	}
+}

@@ -1,0 +1,11 @@
+namespace ScanCanvas.Figure
+{
+	public enum FreeFormRhinestoneError
+	{
+		None,
+		ErrS05,
+		ErrS07,
+		ErrS23,
+		ErrS99,
+	}
+}

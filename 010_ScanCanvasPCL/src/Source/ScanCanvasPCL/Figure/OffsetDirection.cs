@@ -1,0 +1,8 @@
+namespace ScanCanvas.Figure
+{
+	public enum OffsetDirection
+	{
+		Outward,
+		Inward,
+	}
+}

@@ -1,0 +1,9 @@
+namespace ScanCanvas.Figure
+{
+	public enum OffsetSelectedOriginalLine
+	{
+		None,
+		Del,
+		Draw,
+	}
+}

@@ -1,0 +1,8 @@
+namespace ScanCanvas.Figure.Svg.Pathing
+{
+    public enum SvgArcSize
+    {
+        Small,
+        Large
+    }
+}

@@ -1,0 +1,9 @@
+namespace ScanCanvas.Figure.UnionDivide
+{
+	public enum SegEdgeType
+	{
+		CROSSING,
+		TOUCHING,
+		INESSENTIAL
+	}
+}

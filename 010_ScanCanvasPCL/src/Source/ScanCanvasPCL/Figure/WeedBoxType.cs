@@ -1,0 +1,9 @@
+namespace ScanCanvas.Figure
+{
+	public enum WeedBoxType
+	{
+		EXTERNAL_OFFSET,
+		FIXED_SIZE,
+		RECURSIVE,
+	}
+}

@@ -1,0 +1,12 @@
+namespace ScanCanvas.Group
+{
+	public enum GroupType
+	{
+		Group,
+		Asset,
+		RhinestoneGroup_OrderMade,
+		RhinestoneGroup_ReadyMade,
+		PathFitting,
+		ImageCrop,
+	}
+}

@@ -1,0 +1,7 @@
+namespace ScanCanvas.Group
+{
+	public interface IFigureZIndexSetter
+	{
+		void SetAllObjects(IManager manager);
+	}
+}

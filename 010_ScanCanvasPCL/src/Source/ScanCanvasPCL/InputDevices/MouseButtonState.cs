@@ -1,0 +1,8 @@
+namespace ScanCanvas.InputDevices
+{
+    public enum MouseButtonState
+    {
+        Released,
+        Pressed,
+    }
+}

@@ -1,0 +1,8 @@
+namespace ScanCanvas.InputDevices
+{
+	public enum ZoomOrigin
+	{
+		TopLeft,
+		ScreenCenter,
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ScanCanvas
+{
+	public interface IUIContext
+	{
+		void Invoke(Action action);
+		void BeginInvoke(Action action);
+	}
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ScanCanvas.Messages
+{
+	public interface ISCObjectsInSameGroupMessage
+	{
+		IEnumerable<SCObjectMessage_Base> Messages { get; }
+	}
+}

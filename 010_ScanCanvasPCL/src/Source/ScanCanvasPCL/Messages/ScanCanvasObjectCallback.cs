@@ -1,0 +1,4 @@
+namespace ScanCanvas
+{
+	public delegate void ScanCanvasObjectCallback(int depth, object container, IFreeForm form);
+}

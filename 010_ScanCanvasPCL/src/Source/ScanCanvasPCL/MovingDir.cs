@@ -1,0 +1,10 @@
+namespace ScanCanvas
+{
+	public enum MovingDir
+	{
+		left,
+		up,
+		right,
+		down,
+	}
+}

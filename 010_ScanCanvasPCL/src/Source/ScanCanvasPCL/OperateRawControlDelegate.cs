@@ -1,0 +1,4 @@
+namespace ScanCanvas
+{
+	public delegate void OperateRawControlDelegate(object control);
+}

@@ -1,0 +1,9 @@
+namespace ScanCanvas
+{
+	public enum RearrangeType
+	{
+		ByRotatingAnyAngle,
+		ByRotating0or180,
+		WithoutRotating,
+	}
+}

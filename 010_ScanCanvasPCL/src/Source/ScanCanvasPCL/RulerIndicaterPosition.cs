@@ -1,0 +1,8 @@
+namespace ScanCanvas
+{
+	public enum RulerIndicaterPosition
+	{
+		upper,
+		bottom,
+	}
+}

@@ -1,0 +1,10 @@
+namespace ScanCanvas.Selection
+{
+	public interface IUIFreeFormBezierControlLine
+	{
+		bool IsVisible { set; }
+		void Update();
+		void SetSelected(bool isSelected);
+		bool HasPoint(IUIFreeFormElementPoint point);
+	}
+}

@@ -1,0 +1,7 @@
+namespace ScanCanvas.Selection
+{
+	public interface IUIFreeFormElementControlPoint : IUIFreeFormElementPoint
+	{
+		IUIFreeFormElementStartEndPoint StartEndPoint { get; set; }
+	}
+}

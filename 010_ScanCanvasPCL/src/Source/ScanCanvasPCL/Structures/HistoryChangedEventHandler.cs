@@ -1,0 +1,4 @@
+namespace ScanCanvas.Structures
+{
+	public delegate void HistoryChangedEventHandler(object sender, HistoryChangedEventArgs e);
+}

@@ -1,0 +1,12 @@
+namespace ScanCanvas
+{
+	public enum UpdateElement
+	{
+		point,
+		angle,
+		look,
+		visible,
+		selected,
+		locked,
+	}
+}

@@ -1,0 +1,4 @@
+namespace ScanCanvas
+{
+	public delegate double ZoomCallback(int status, double scale);
+}

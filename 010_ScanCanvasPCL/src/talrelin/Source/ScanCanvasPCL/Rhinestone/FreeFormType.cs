@@ -1,0 +1,8 @@
+namespace ScanCanvas.Rhinestone
+{
+	public enum FreeFormType
+	{
+		FreeForm = 0,
+		RhinestoneFreeForm = 1
+	}
+}

@@ -1,0 +1,10 @@
+namespace ScanCanvas.Selection
+{
+	public enum SelectingFrameOn
+	{
+		None,
+		Point,
+		Move,
+		RotatePoint
+	}
+}

@@ -1,0 +1,10 @@
+namespace ScanCanvas.Selection
+{
+	public enum SelectionState
+	{
+		NoSelection,
+		SingleSelection,
+		MultiSelection,
+		ElementSelection,
+	}
+}

@@ -1,0 +1,4 @@
+namespace ScanCanvas.Structures
+{
+	public delegate void MouseWheelEventHandler(object sender, SCMouseWheelEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace ScanCanvas.Structures
+{
+	public delegate void SCCanvasEventHandler(object sender, SCCanvasEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace ScanCanvas.Structures
+{
+	public delegate void SCElementLineMouseEventHandler(object sender, SCElementLineMouseEventArgs e);
+}

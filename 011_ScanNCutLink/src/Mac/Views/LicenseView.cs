@@ -1,0 +1,35 @@
+using System;
+using RenveLor.Mac.Views.Base;
+using RenveLor.Mac.Utils;
+using Foundation;
+using AppKit;
+using RenveLor.Resources.Strings;
+using RenveLor.Core.ViewModels;
+using RenveLor.Core.Models;
+using CoreGraphics;
+
+namespace RenveLor.Mac.Views
+{
+	[Register("LicenseView")]
+	public class LicenseView : ViewBase
+	{
+		#region Constructors
+
+		public LicenseView(IntPtr handle) : base(handle)
+		{
+			this.Initialize ();
+		}
+
+		[Export("initWithCoder:")]
+		public LicenseView(NSCoder coder) : base(coder)
+		{
+			this.Initialize ();
+		}
+
+		void Initialize()
+		{
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,9 @@
+using RenveLor.Core.Services;
+
+namespace RenveLor.Wpf.Services
+{
+    public class ObjectListService : ObjectListServiceBase, IObjectListService
+    {
+
+    }
+}
