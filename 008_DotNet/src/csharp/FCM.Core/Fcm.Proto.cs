@@ -236,6 +236,7 @@ namespace Fcmxcore
             Print = 8,
             [global::ProtoBuf.ProtoEnum(Name = @"EMBROIDERY")]
             Embroidery = 9,
+            Guide = Guideline, Line = Draw, Pofo = Perforating,
         }
 
         [global::ProtoBuf.ProtoMember(1, Name = @"cut_draw")]
@@ -431,6 +432,7 @@ namespace Fcmxcore
             DashedLine39 = 7,
             [global::ProtoBuf.ProtoEnum(Name = @"DASHED_LINE9_3")]
             DashedLine93 = 8,
+            DashedLine1_1 = DashedLine11, DashedLine1_3 = DashedLine13, DashedLine3_1 = DashedLine31, DashedLine3_3 = DashedLine33, DashedLine3_6 = DashedLine36, DashedLine3_9 = DashedLine39, DashedLine9_3 = DashedLine93,
         }
 
         [global::ProtoBuf.ProtoMember(1, Name = @"group_id")]
