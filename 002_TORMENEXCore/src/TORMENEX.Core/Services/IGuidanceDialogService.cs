@@ -1,0 +1,7 @@
+namespace TORMENEX.Core.Services
+{
+    public interface IGuidanceDialogService
+    {
+        void ShowWindow();
+    }
+}
