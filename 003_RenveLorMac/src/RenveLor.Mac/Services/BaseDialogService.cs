@@ -5,7 +5,7 @@ using RenveLor.Core.ViewModels;
 using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views;
 using RenveLor.Mac.Views.Windows;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using RenveLor.Core.Utils;
 using RenveLor.Core.Models;
 

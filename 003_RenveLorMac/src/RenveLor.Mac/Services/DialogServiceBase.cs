@@ -1,6 +1,6 @@
 using System;
-using MvvmCross.Base;
-using MvvmCross.ViewModels;
+using MvvmCross.Platform.Core;
+using MvvmCross.Core.ViewModels;
 using AppKit;
 using RenveLor.Mac.Utils;
 using CoreGraphics;

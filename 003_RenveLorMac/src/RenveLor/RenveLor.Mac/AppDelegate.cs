@@ -6,7 +6,7 @@ using System.Globalization;
 
 using Foundation;
 using AppKit;
-using MvvmCross.IoC;
+using MvvmCross.Platform.IoC;
 using MvvmCross.Platforms.Mac.Core;
 
 using CoreGraphics;

@@ -3,9 +3,9 @@ using System;
 using CoreGraphics;
 using Foundation;
 using AppKit;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.Platforms.Mac.Views;
-using MvvmCross;
+using MvvmCross.Platform;
 using System.Collections.Generic;
 
 namespace RenveLor.Mac.Utils

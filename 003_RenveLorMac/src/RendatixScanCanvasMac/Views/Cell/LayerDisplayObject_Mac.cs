@@ -7,7 +7,7 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using RenveLor.Core.DisplayObjects;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using RenveLor.Mac.Utils;
 using ModelObjectPath = TORMENEX.Core.Model.DrawingPath;
 

@@ -6,7 +6,7 @@ using RenveLor.Core.Models;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MvvmCross;
+using MvvmCross.Platform;
 using MvvmCross.Base;
 
 namespace RenveLor.Mac.Services

@@ -2,7 +2,7 @@ using AppKit;
 using CoreGraphics;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
-using MvvmCross;
+using MvvmCross.Platform;
 using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.Fcmx;

@@ -9,7 +9,7 @@ using RenveLor.Mac.Views.Windows;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Presenters;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 
 namespace RenveLor.Mac.Services
 {

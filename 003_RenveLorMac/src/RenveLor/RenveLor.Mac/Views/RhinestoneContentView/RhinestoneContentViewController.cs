@@ -8,7 +8,7 @@ using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views.Base;
 using Foundation;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using ScanCanvas.Rhinestone;
 
 namespace RenveLor.Mac.Views

@@ -3,7 +3,7 @@ using Foundation;
 using AppKit;
 using System.Linq;
 using RenveLor.Mac.Utils;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using RenveLor.Mac.Views.CustomControl;
 using System.Collections.Generic;
 using MvvmCross.Platforms.Mac.Views;

@@ -5,7 +5,7 @@ using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views;
 using RenveLor.Mac.Views.Windows;
 using CoreGraphics;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using Foundation;
 
 namespace RenveLor.Mac.Services

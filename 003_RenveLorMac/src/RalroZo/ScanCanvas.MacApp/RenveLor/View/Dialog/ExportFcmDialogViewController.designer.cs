@@ -13,7 +13,7 @@ using Foundation;
 using WebKit;
 using AppKit;
 using MvvmCross.Binding.BindingContext;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.Commands;
 
 namespace RenveLor.Mac.Views

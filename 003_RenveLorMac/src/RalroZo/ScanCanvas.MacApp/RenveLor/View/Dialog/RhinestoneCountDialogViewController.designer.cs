@@ -5,7 +5,7 @@ using System.Web;
 using Foundation;
 using AppKit;
 using WebKit;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 
 using RenveLor.Mac.Views.Base;
 using RenveLor.Core.ViewModels;

@@ -9,7 +9,7 @@ using RenveLor.WebHelper;
 using Foundation;
 using WebKit;
 using AppKit;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.Commands;
 
 using ScanCanvas.Settings;

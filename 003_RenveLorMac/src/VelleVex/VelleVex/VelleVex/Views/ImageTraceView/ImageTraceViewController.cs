@@ -16,7 +16,7 @@ using Strings = RenveLor.Resources.Strings.Resources;
 using Foundation;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Commands;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.Geometry.UnitConverter;

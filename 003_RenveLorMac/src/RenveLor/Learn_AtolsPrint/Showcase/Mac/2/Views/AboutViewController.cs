@@ -4,7 +4,7 @@ using Foundation;
 using RenveLor.Mac.Views.Base;
 using RenveLor.Mac.Views.Extensions;
 using RenveLor.Resources.Strings;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.Binding.BindingContext;
 using RenveLor.Mac.Utils;
 using RenveLor.Core.ViewModels;

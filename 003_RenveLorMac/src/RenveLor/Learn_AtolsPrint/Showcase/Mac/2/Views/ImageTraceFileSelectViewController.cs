@@ -8,7 +8,7 @@ using RenveLor.Mac.Utils;
 using RenveLor.Resources.Strings;
 using RenveLor.Mac.Views.CustomControl;
 using RenveLor.Core.ViewModels;
-using MvvmCross.ViewModels;
+using MvvmCross.Core.ViewModels;
 using MvvmCross.Binding.BindingContext;
 
 namespace RenveLor.Mac.Views

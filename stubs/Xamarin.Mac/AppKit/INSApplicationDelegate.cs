@@ -1,0 +1,7 @@
+// Plain stand-in for Xamarin.Mac's AppKit.INSApplicationDelegate protocol interface (macOS only).
+namespace AppKit
+{
+    public interface INSApplicationDelegate
+    {
+    }
+}
