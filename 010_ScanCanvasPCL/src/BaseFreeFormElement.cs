@@ -2,8 +2,6 @@ using MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Collections;
 using ScanCanvas.Geometry;
 using ScanCanvas.InputDevices;
-using ScanCanvas.Serialization;
-using ScanCanvas.Sets;
 using ScanCanvas.Structures;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using ScanCanvas.Structures;
 using ScanCanvas.Figure;
 using System;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace ScanCanvas
 {

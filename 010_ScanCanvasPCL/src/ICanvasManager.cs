@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using ScanCanvas.Structures;
 using ScanCanvas.Figure;
 using System.Runtime.CompilerServices;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace ScanCanvas
 {

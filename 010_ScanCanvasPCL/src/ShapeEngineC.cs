@@ -1,5 +1,4 @@
 using FCM.Core;
-using ImageTraceWrapper;
 using ScanCanvas.Rhinestone;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using ScanCanvas.Canvas;
 using ScanCanvas.Figure;
-using ScanCanvas.Main;
 using ScanCanvas.Structures;
 using System;
 using System.Linq;

@@ -1,7 +1,6 @@
 using ScanCanvas.Canvas;
 using ScanCanvas.FigureCreator;
 using ScanCanvas.InputDevices;
-using ScanCanvas.Main;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;
 

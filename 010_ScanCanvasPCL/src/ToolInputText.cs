@@ -1,4 +1,3 @@
-using ScanCanvas.Main;
 using ScanCanvas.Messages;
 
 namespace ScanCanvas.Tool

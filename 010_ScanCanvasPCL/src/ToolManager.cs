@@ -1,5 +1,4 @@
 using ScanCanvas.Canvas;
-using ScanCanvas.Main;
 using ScanCanvas.Messages;
 using ScanCanvas.Selection;
 using ScanCanvas.Structures;

@@ -1,4 +1,3 @@
-using ScanCanvas.Main;
 using ScanCanvas.Selection;
 using ScanCanvas.Structures;
 

@@ -1,3 +1,4 @@
+using MathNet.Spatial.Euclidean;
 using ScanCanvas.Figure;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;

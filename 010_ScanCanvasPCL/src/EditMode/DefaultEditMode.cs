@@ -1,7 +1,6 @@
 using System.Linq;
 using ScanCanvas.Figure;
 using ScanCanvas.Group;
-using ScanCanvas.Utility;
 
 namespace ScanCanvas.EditMode
 {

@@ -1,4 +1,3 @@
-using ScanCanvas.Line;
 
 namespace ScanCanvas.Figure
 {

@@ -4,8 +4,6 @@ using System.Linq;
 
 using ScanCanvas.Tool;
 using ScanCanvas.Figure;
-using ScanCanvas.Connection;
-using ScanCanvas.Core;
 using ScanCanvas.Geometry;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;

@@ -1,20 +1,19 @@
+using ScanCanvas.Geometry;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Global;
 using FCM.Core;
 using ScanCanvas;
 using ScanCanvas.Group;
 using ScanCanvas.Figure;
-using ScanCanvas.Figure.FreeFormAlignment;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.FreeFormAlignment;
+using static ScanCanvas.Figure.LineProperty;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Messages;
 using ScanCanvas.Selection;
 using ScanCanvas.Structures;
-using ScanCanvas.Geometry.UnitConverter;
-using ScanCanvas.Geometry.XCoordinateSystem;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace ScanCanvas.UIOperationImplementer
 {

@@ -1,5 +1,4 @@
 using ScanCanvas.Canvas;
-using ScanCanvas.Commands;
 using ScanCanvas.Messages;
 using ScanCanvas.Misc;
 using ScanCanvas.Structures;

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Linq.EnumExtension;
+using static System.Linq.EnumExtension;
 using ScanCanvas.Canvas;
 using ScanCanvas.Geometry;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Group;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;

@@ -1,6 +1,4 @@
 using System.Linq;
-using ScanCanvas.Figure.Odyssey;
-using ScanCanvas.Figure.Polygon;
 using ScanCanvas.Figure.UnionDivide;
 using ScanCanvas.Structures;
 

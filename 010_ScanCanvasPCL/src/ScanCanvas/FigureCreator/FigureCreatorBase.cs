@@ -4,11 +4,9 @@ using ScanCanvas.Global.InputDevices;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;
 using ScanCanvas.Figure;
-using ScanCanvas.Shape.FreeForm;
 using ScanCanvas.Collections;
 using ScanCanvas.Selection;
 using ScanCanvas.Misc;
-using ScanCanvas.Messages.Utilities;
 using ScanCanvas.History;
 using ScanCanvas.Group;
 

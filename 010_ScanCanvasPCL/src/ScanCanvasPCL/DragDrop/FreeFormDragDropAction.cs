@@ -5,7 +5,6 @@ using ScanCanvas.Selection;
 using ScanCanvas.Misc;
 using ScanCanvas.Figure;
 using ScanCanvas.Messages;
-using FCM.Core.Msg;
 using ScanCanvas.Geometry;
 using ScanCanvas.DragDrop;
 using ScanCanvas.ImageTrace;

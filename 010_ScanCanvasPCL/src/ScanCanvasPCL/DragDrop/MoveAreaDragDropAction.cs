@@ -1,6 +1,5 @@
 using ScanCanvas.Structures;
 using ScanCanvas.Geometry;
-using FCM.Core.Msg;
 using ScanCanvas.Messages;
 using ScanCanvas.Selection;
 using UC = ScanCanvas.Geometry.UnitConverter;

@@ -1,3 +1,4 @@
+using MathNet.Spatial.Euclidean;
 using ScanCanvas.Collections;
 using ScanCanvas.Figure;
 using ScanCanvas.Structures;
@@ -5,7 +6,6 @@ using ScanCanvas.Selection;
 using ScanCanvas.Messages;
 using ScanCanvas.Geometry;
 using ScanCanvas.Misc;
-using FCM.Core.Msg;
 using ScanCanvas.InputDevices;
 
 namespace ScanCanvas.DragDrop

@@ -6,7 +6,6 @@ using ScanCanvas.Selection;
 using ScanCanvas.Misc;
 using ScanCanvas.Figure;
 using ScanCanvas.Messages;
-using FCM.Core.Msg;
 using ScanCanvas.InputDevices;
 using ScanCanvas.ImageTrace;
 

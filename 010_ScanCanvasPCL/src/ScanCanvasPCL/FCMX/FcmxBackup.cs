@@ -1,3 +1,4 @@
+using ScanCanvas.Figure;
 using System;
 using System.Collections.Generic;
 

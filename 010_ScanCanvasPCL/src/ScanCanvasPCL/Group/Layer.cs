@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ScanCanvas.Members;
 using ScanCanvas.Messages;
 using MathNet.Numerics.LinearAlgebra;
 using ScanCanvas.Misc;
 using ScanCanvas.Geometry;
-using ScanCanvas.Connection;
 using ScanCanvas.Tool;
 using ScanCanvas.Collections;
 using ScanCanvas.Structures;

@@ -8,8 +8,6 @@ using ScanCanvas.Group;
 using ScanCanvas.Fcmx;
 using ScanCanvas.Messages;
 using ScanCanvas.Selection;
-using ScanCanvasPCL.Controller;
-using ScanCanvas.Rhinestone.Arrange;
 using ScanCanvas.Misc;
 
 namespace ScanCanvas.Rhinestone

@@ -1,4 +1,3 @@
-using ScanCanvas.Scroll;
 using ScanCanvas.Tool;
 using ScanCanvas.Figure;
 using ScanCanvas.Geometry;

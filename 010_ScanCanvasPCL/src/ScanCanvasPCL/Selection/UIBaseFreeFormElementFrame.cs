@@ -1,3 +1,4 @@
+using ScanCanvas.UI.Figure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using MathNet.Spatial.Euclidean;
 using ScanCanvas.Figure.Svg.BasicShapes;
 using System;
 using System.Collections.Generic;

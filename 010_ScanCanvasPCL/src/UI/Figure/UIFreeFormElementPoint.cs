@@ -1,3 +1,4 @@
+using ScanCanvas.Selection;
 using System.Collections.Generic;
 using ScanCanvas.Figure;
 using ScanCanvas.Figure.Messages;
@@ -6,8 +7,6 @@ using ScanCanvas.Structures;
 using ScanCanvas.UI.SelectionFrame;
 using ScanCanvas.Geometry;
 using ScanCanvas.Messages;
-using ScanCanvas.Figure.NativeElements;
-using ScanCanvas.NativeInterfaces;
 using ScanCanvas.Misc;
 
 namespace ScanCanvas.UI.Figure

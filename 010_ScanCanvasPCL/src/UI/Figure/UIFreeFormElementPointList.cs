@@ -1,3 +1,4 @@
+using ScanCanvas.Selection;
 using ScanCanvas.Figure;
 using System.Collections.Generic;
 

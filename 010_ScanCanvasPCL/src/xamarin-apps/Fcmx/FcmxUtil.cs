@@ -47,7 +47,7 @@ namespace ScanCanvas.Fcmx
 		/// <summary>
 		/// doubleからintへ
 		/// </summary>
-		public static int ToInt(double value)
+		public static int ToInt(this double value)
 		{
 			return (int)Math.Floor(value);
 		}

@@ -9,7 +9,6 @@ using ScanCanvas.Figure;
 using ScanCanvas.Messages;
 using ScanCanvas.Rhinestone;
 using ScanCanvas.Collections;
-using ScanCanvas.Actions;
 
 
 namespace ScanCanvas.Group

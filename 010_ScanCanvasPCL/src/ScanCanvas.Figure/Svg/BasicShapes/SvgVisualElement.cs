@@ -1,5 +1,4 @@
 using ScanCanvas.Figure.Svg.DataTypes;
-using ScanCanvas.Figure.Svg.Geometry;
 using ScanCanvas.Figure.Svg.PathData;
 using ScanCanvas.Figure.Svg.Transforms;
 using MathNet.Numerics.LinearAlgebra;

@@ -1,3 +1,4 @@
+using FCM.Core;
 using ScanCanvas.Fcmx;
 using ScanCanvas.Geometry;
 

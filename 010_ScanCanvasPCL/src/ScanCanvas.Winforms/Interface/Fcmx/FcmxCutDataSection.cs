@@ -2,7 +2,7 @@ using Fcmxcore;
 
 using ScanCanvas.Canvas;
 using ScanCanvas.Fcm;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace ScanCanvas.Fcmx
 {

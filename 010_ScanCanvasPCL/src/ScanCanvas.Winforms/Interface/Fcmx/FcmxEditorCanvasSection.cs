@@ -1,6 +1,6 @@
 using Fcmxcore;
 
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace ScanCanvas.Fcmx
 {

@@ -1,4 +1,3 @@
-using ScanCanvas.Figure.Polygon;
 using ScanCanvas.Structures;
 using static ScanCanvas.Figure.UnionDivide.geoPointArray;
 

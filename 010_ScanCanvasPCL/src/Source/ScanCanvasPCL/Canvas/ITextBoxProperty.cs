@@ -1,5 +1,5 @@
 using ScanCanvas.Text;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace ScanCanvas.Canvas
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace ScanCanvas.Selection
 {

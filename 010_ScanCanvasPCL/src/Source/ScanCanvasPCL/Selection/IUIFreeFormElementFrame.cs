@@ -1,3 +1,4 @@
+using ScanCanvas.UI.Figure;
 using System.Collections.Generic;
 using ScanCanvas.Figure;
 using ScanCanvas.Geometry;

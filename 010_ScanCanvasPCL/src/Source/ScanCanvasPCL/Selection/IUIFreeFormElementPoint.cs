@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using ScanCanvas.Figure;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Structures;
 
 namespace ScanCanvas.Selection

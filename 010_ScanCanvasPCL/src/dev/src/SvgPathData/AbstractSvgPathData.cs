@@ -3,7 +3,6 @@ using ScanCanvas.Structures;
 using ScanCanvas.Misc;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.LinearAlgebra.Double;
-using ScanCanvas.CommonSetting;
 using ScanCanvas.Figure.Svg.DataTypes;
 using ScanCanvas.Figure.Svg.Color;
 using ScanCanvas.Figure.Svg.DocumentStructure;

@@ -1,7 +1,6 @@
 using ScanCanvas.Figure.Svg.BasicShapes;
 using ScanCanvas.Figure.Svg.DataTypes;
 using ScanCanvas.Misc;
-using ScanCanvas.CommonSetting;
 using ScanCanvas.Figure.Svg.DocumentStructure;
 using ScanCanvas.Structures;
 

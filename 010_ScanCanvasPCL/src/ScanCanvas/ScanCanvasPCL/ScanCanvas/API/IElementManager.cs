@@ -1,5 +1,6 @@
 namespace ScanCanvas
 {
+    using ScanCanvas.UI.Figure;
     using ScanCanvas.Figure;
     using ScanCanvas.Geometry;
     using ScanCanvas.Selection;

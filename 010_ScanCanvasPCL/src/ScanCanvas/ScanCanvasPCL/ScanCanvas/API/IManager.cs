@@ -14,7 +14,6 @@ namespace ScanCanvas
     using Structures;
     using System.Collections.Generic;
 
-    public delegate void GetAllObjectsCallback(IScanCanvasObject obj);
 
 
     public interface IManager

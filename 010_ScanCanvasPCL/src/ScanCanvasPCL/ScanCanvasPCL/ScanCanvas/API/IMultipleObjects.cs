@@ -1,5 +1,6 @@
 namespace ScanCanvas
 {
+    using ScanCanvas.Figure;
     using ScanCanvas.Geometry;
     using ScanCanvas.Structures;
 

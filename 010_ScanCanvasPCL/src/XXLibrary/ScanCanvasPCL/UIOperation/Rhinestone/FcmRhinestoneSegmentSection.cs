@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Fcmcore.LoadFcmData.PieceTableHeaderSection.PieceHeaderSection.PathHeaderSection;
+using static Fcmcore.LoadFcmData.PieceTableHeaderSection.PieceHeaderSection.PathHeaderSection;
 using ScanCanvas.Geometry;
 using ScanCanvas.Structures;
 

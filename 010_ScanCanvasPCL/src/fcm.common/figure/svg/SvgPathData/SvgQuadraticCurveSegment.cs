@@ -1,4 +1,3 @@
-using ScanCanvas.CommonSetting;
 using ScanCanvas.Misc;
 using ScanCanvas.Structures;
 using System.Xml.Linq;

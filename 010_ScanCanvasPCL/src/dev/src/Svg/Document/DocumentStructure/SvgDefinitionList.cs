@@ -5,7 +5,6 @@ using ScanCanvas.Structures;
 using ScanCanvas.Misc;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.LinearAlgebra.Double;
-using ScanCanvas.CommonSetting;
 using ScanCanvas.Figure.Svg.BasicShapes;
 
 namespace ScanCanvas.Figure.Svg.DocumentStructure
