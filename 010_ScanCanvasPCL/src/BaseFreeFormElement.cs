@@ -143,6 +143,19 @@ namespace ScanCanvas.Figure
             figures.TransformBy(matrix);
         }
 
+        public virtual void SetMatrixTransform(double m11, double m12, double m21, double m22, double offsetX, double offsetY, bool dpiAware = true)
+        {
+        }
+
+        public virtual void UpdateToActualFigure(double angle, DoublePoint centerPoint, IScanCanvasObject scanCanvasObject)
+        {
+        }
+
+        public virtual Rect GetActualBounds()
+        {
+            return ActualFigures.GetBounds();
+        }
+
         public virtual Tuple<double, double, double, double, double, double> GetMatrixValue()
         {
             return Tuple.Create(1d, 0d, 0d, 1d, 0d, 0d);

@@ -87,7 +87,9 @@ namespace ScanCanvas
         Rotate,
         Select,
         Deselect,
-        Other
+        Other,
+        Change,
+        Create
     }
 
     public enum CanvasMatType
@@ -103,6 +105,7 @@ namespace ScanCanvas
         RollFeederP, RollFeederL,
         A3P, A3L,
         LedgerP, LedgerL,
+        FreeSizeRectangle, FreeSizeComplexTrapezoid,
     }
 
     public interface IBackgroundImage

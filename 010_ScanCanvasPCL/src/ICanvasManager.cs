@@ -54,7 +54,7 @@ namespace ScanCanvas
         void Remove(IFigure figure);
         void Remove(IFigure figure, ICanvasContainer canvas);
         void AddFreeForm(IFreeForm freeForm, IGroup group);
-        void AddFreeForm(IFreeForm freeForm, IGroup group, bool autoSelect, bool autoShow, bool updateState);
+        void AddFreeForm(IFreeForm freeForm, IGroup group, bool autoSelect = true, bool autoShow = true, bool updateState = true);
         void AddFreeForm(IFreeForm freeForm, double x, double y, Unit unit, IGroup group, bool autoSelect);
         void AddFreeFormToWorkArea(IFreeForm[] freeForms, IGroup group, double minX, double minY);
         void SetCanvasType(CanvasMatType type);

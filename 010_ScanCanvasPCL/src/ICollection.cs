@@ -30,6 +30,7 @@ namespace ScanCanvas
     {
         CollectionOrder Order { get; }
 
+        IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
         IList<T> Items { get; }
         bool IsValid(int index);
         int Add(T item);

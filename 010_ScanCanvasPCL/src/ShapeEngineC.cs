@@ -756,12 +756,12 @@ namespace ScanCanvas.Figure.UnionDivide
                 double OffsetSpacingUnit = m_dOffsetSpacing * unit_per_mm;      // <-NOTICE! mm → Unit
                 int OffsetCount = m_nOffsetCount;
                 int bln2;
-                if (m_OffsetDirection == FCM.Core.OffsetDirection.Outward)
+                if (m_OffsetDirection == OffsetDirection.Outward)
                     bln2 = 1;
                 else
                     bln2 = 0;
                 int CornerType;
-                if (m_OffsetCornerType == FCM.Core.OffsetCornerType.Round)
+                if (m_OffsetCornerType == OffsetCornerType.Round)
                     CornerType = 0;
                 else
                     CornerType = 1;

@@ -182,7 +182,7 @@ namespace ScanCanvas.Tool
 
                 if (!Owner.Owner.ElementManager.IsActive())
                 {
-                    if (Manager.SelectionManager.FrameOn != HitPointId.None || form == null)
+                    if (Manager.SelectionManager.FrameOn != SelectingFrameOn.None || form == null)
                     {
                         Global.InputDevices.Mouse.Cursor = InputDevices.CursorTypes.None;
                     }

@@ -27,6 +27,7 @@ namespace ScanCanvas.Figure
             DashedLine3_6,
             DashedLine3_9,
             DashedLine9_3,
+            line = Line,
         }
 
         public static double[] DashedLineLength(LineType lineType)

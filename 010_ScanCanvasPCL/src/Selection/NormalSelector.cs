@@ -72,7 +72,7 @@ namespace ScanCanvas.Selection
 
         private IEnumerable<IScanCanvasObject> GetTargetObjects()
         {
-            var container = manager.EditModeManager.EditMode.Group;
+            IBaseSCObjectContainer container = manager.EditModeManager.EditMode.Group;
             container = container ?? manager.LayerManager.Selected;
             return container.Items.Items.Where(o => !o.Locked && (o.Selected || o.Visible));
         }

@@ -358,7 +358,7 @@ namespace ScanCanvas.Text
                     var fillColor = this.GetFillColor();
                     var strokeColor = this.GetStrokeColor();
                     var strokeWidth = this.GetStrokeWidth();
-                    var freeform = FreeFormBuilder.Create(this.Manager, isAppendHistory: true, figure: figures);
+                    var freeform = FreeFormBuilder.Create(this.Manager, true, figures);
                     freeform.FillColor = fillColor;
                     freeform.StrokeColor = strokeColor;
                     freeform.SetStrokeThickness(strokeWidth, Unit.sc);
@@ -369,7 +369,7 @@ namespace ScanCanvas.Text
 
                     freeform.TextPath = tp;
                     freeform.Name = "";
-                    this.Manager.SCObjectImpl.AddFreeFormToCanvas(freeform);
+                    this.Manager.SCObjectImpl.AddFreeFormToCanvas(freeform, (IGroup)null, true);
                 }
             }
         }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ScanCanvas.Global.InputDevices;
+using static ScanCanvas.Global.InputDevices;
 using ScanCanvas.Messages;
 using ScanCanvas.Structures;
 using ScanCanvas.Figure;

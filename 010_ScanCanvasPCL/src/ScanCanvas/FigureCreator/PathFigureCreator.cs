@@ -2,7 +2,7 @@ using ScanCanvas.Figure;
 using ScanCanvas.Messages;
 using ScanCanvas.Selection;
 using ScanCanvas.Structures;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 
 namespace ScanCanvas.FigureCreator
 {

@@ -591,7 +591,7 @@ namespace ScanCanvas
 
                 if (currentEditingGroup != null)
                 {
-                    EditModeManager.StartGroupEditor(currentEditingGroup, outside: true);
+                    EditModeManager.StartGroupEditor(currentEditingGroup, true);
                 }
                 else
                 {

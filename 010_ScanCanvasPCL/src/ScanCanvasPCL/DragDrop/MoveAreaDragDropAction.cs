@@ -9,7 +9,7 @@ using ScanCanvas.InputDevices;
 #region Namespace Using
 using SRect = ScanCanvas.Structures.Rect;
 
-using Global = ScanCanvas.GlobalObjects;
+using Global = ScanCanvas.Global;
 using ScanCanvas.Misc;
 using ScanCanvas.Group;
 using ScanCanvas.DragDrop;

@@ -2,7 +2,7 @@ using ScanCanvas.Structures;
 using System;
 
 namespace ScanCanvas.Fcmx {
-	public static class GeoCore {
+	public static partial class GeoCore {
 		public const double COMPUTE_ERROR = 0.00001;
 		public const double BEZIER_STRAIGHT_LINE_THRESHOLD = 0.5;
 

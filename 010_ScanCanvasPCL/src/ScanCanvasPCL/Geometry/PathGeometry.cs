@@ -11,7 +11,28 @@ namespace ScanCanvas.Geometry
     public class PathGeometry
     {
         public List<PathFigure> Figures { get; }
-        public Transform Transform { get; set; }
+        private Transform mTransform;
+
+        /// <summary>
+        /// 設定した変換はその場でセグメントに当たる（続けて設定すると重なる）
+        /// </summary>
+        public Transform Transform
+        {
+            get { return mTransform; }
+            set
+            {
+                mTransform = value;
+                if (value == null)
+                {
+                    return;
+                }
+                var m = value.Value;
+                foreach (var seg in Figures.SelectMany(f => f.Segments))
+                {
+                    seg.Assign(seg.TransformBy(m));
+                }
+            }
+        }
 
         public PathGeometry(IEnumerable<PathFigure> figures)
         {
@@ -23,15 +44,14 @@ namespace ScanCanvas.Geometry
         {
         }
 
-        public PathGeometry Clone() => new PathGeometry(Figures.Select(f => new PathFigure(f.Segments.Select(s => s.Clone()), f.IsClosed))) { Transform = Transform };
+        public PathGeometry Clone() => new PathGeometry(Figures.Select(f => new PathFigure(f.Segments.Select(s => s.Clone()), f.IsClosed))) { mTransform = mTransform };
 
         /// <summary>
         /// Transform を当てたパス
         /// </summary>
         public static explicit operator PathSegmentCollections(PathGeometry geometry)
         {
-            var figures = new PathSegmentCollections(geometry.Figures.Select(f => new PathSegmentCollection(f.Segments.Select(s => s.Clone()), f.IsClosed)));
-            return geometry.Transform == null ? figures : figures.TransformBy(geometry.Transform.Value);
+            return new PathSegmentCollections(geometry.Figures.Select(f => new PathSegmentCollection(f.Segments.Select(s => s.Clone()), f.IsClosed)));
         }
 
         /// <summary>

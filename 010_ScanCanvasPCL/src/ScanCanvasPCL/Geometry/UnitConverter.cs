@@ -1,3 +1,4 @@
+using MathNet.Spatial.Euclidean;
 using System.Collections.Generic;
 using ScanCanvas.Structures;
 
@@ -74,6 +75,8 @@ namespace ScanCanvas.Geometry
         public static double PixelToSC(double value, double dpi = DEFAULT_DPI) => value * SC_PER_MM * MM_PER_INCH / dpi;
 
         public static DoubleSize PixelToSC(DoubleSize size) => new DoubleSize(PixelToSC(size.W), PixelToSC(size.H));
+
+        public static Point2D PixelToSC(Point2D point) => new Point2D(PixelToSC(point.X), PixelToSC(point.Y));
 
         public static double SCToPixel(double value, double dpi = DEFAULT_DPI) => value * dpi / (SC_PER_MM * MM_PER_INCH);
 

@@ -1125,7 +1125,7 @@ namespace ScanCanvas.Group
             Rect r = Rect.Empty();
             ExecuteItems(this, delegate (BaseFreeForm freeForm)
             {
-                var strokeThickness = includeStroke ? Math.Ceiling(freeForm.StrokeThickness / 2) : 0;
+                var strokeThickness = includeStroke ? Math.Ceiling(freeForm.StrokeThickness / 2d) : 0;
                 r = Rect.Union(r, Rect.Inflate(freeForm.GetActualPathGeometry().GetBounds(), strokeThickness));
             },
             delegate (IMultipleObjects group)

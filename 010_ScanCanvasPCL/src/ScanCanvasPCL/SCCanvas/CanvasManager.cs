@@ -366,7 +366,7 @@ namespace ScanCanvas.Canvas
             {
                 var p = this.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft;
                 if (this.AlignMarkActuallyVisible)
-                    p.AddXY(this.AlignMarkInfo.CutAreaLeft, 0);
+                    p.AddXY(AlignMarkInfo.CutAreaLeft, 0);
 
                 return p;
             }
@@ -375,12 +375,12 @@ namespace ScanCanvas.Canvas
         public Rect AlignMarkOffsetRect =>
             new Rect()
             {
-                Left = this.AlignMarkInfo.CutAreaLeft,
-                Top = this.AlignMarkInfo.CutAreaTop,
-                Right = this.AlignMarkInfo.CutAreaRight +
+                Left = AlignMarkInfo.CutAreaLeft,
+                Top = AlignMarkInfo.CutAreaTop,
+                Right = AlignMarkInfo.CutAreaRight +
                     MMToSC(this.CanvasBack.CurrentSizeInfo.MarginLeft -
                     this.CanvasBack.CurrentSizeInfo.MarginRight),
-                Bottom = this.AlignMarkInfo.CutAreaBottom +
+                Bottom = AlignMarkInfo.CutAreaBottom +
                     MMToSC(this.CanvasBack.CurrentSizeInfo.MarginTop -
                     this.CanvasBack.CurrentSizeInfo.MarginBottom),
             };
@@ -603,7 +603,7 @@ namespace ScanCanvas.Canvas
         private void CalcScaleFor(DoubleSize size, double marginX, double marginY, UnitConverter.Unit unit)
         {
             var rulerSize = this.ScrollView.IsRulerInScrollArea ?
-                this.mCanvasBack.GetRulerSize() :
+                this.mCanvasBack.GetRulerSize(false, false) :
                 new DoubleSize(0, 0);
 
             // ルーラーのサイズを計算してスケールを算出
@@ -927,7 +927,7 @@ namespace ScanCanvas.Canvas
             {
                 foreach (var freeForm in freeForms)
                 {
-                    freeForm.MoveBy(dx, dy);
+                    freeForm.MoveBy(dx, dy, UnitConverter.Unit.sc);
                     AddFreeForm(freeForm, group, false, false, true);
                 }
             }

@@ -19,9 +19,21 @@ namespace ScanCanvas.Structures
             Y = y;
         }
 
-        public DoublePoint AddXY(double x, double y) => new DoublePoint(X + x, Y + y);
+        /// <summary>
+        /// 座標を移動し、移動後の座標を返す
+        /// </summary>
+        public DoublePoint AddXY(double x, double y)
+        {
+            X += x;
+            Y += y;
+            return this;
+        }
 
-        public DoublePoint SubXY(double x, double y) => new DoublePoint(X - x, Y - y);
+        public DoublePoint AddXY(DoublePoint p) => AddXY(p.X, p.Y);
+
+        public DoublePoint SubXY(double x, double y) => AddXY(-x, -y);
+
+        public DoublePoint SubXY(DoublePoint p) => AddXY(-p.X, -p.Y);
 
         /// <summary>
         /// center を中心に angle(度) 回転した座標

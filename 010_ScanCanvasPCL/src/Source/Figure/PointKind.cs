@@ -217,6 +217,10 @@ namespace ScanCanvas.Figure
 
             /// <summary>ベジエ曲線の終点</summary>
             BezierEnd,
+
+            ControlPoint_1 = BezierControl1,
+            ControlPoint_2 = BezierControl2,
+            CurveEnd = BezierEnd,
         }
     }
 

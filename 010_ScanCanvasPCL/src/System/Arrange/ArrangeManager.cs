@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ScanCanvas.Figure;
 using ScanCanvas.Group;
 using ScanCanvas.Misc;
 using ScanCanvas.Structures;

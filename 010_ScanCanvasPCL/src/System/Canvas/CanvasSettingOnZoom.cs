@@ -1,5 +1,5 @@
 using ScanCanvas.Geometry;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 using ScanCanvas.Structures;
 using System;
 namespace ScanCanvas.Canvas

@@ -1,7 +1,6 @@
 using ScanCanvas.Selection;
 using System.Collections.Generic;
 using ScanCanvas.Figure;
-using ScanCanvas.Figure.Messages;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Structures;
 using ScanCanvas.UI.SelectionFrame;

@@ -5,7 +5,7 @@ namespace ScanCanvas.Figure.UnionDivide
     /// </summary>
     public enum geoReturn
     {
-        Sucess = 0,
+        Sucess = 1,
     }
 
     /// <summary>

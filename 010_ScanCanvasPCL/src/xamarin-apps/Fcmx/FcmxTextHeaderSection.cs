@@ -1,6 +1,6 @@
 using System;
 using Fcmxcore;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 using ScanCanvas.Text;
 
 namespace ScanCanvas.Fcmx

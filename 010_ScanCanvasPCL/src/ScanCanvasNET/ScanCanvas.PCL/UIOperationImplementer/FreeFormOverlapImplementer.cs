@@ -111,7 +111,7 @@ namespace ScanCanvas.UIOperationImplementer
             RemovePathObjects(manager, sortedPathObjects.ToList());
         }
 
-        private static void SelectPathObjects(ICollection<IScanCanvasObject> objects, List<IFreeForm> pathObjects)
+        private static void SelectPathObjects(System.Collections.Generic.ICollection<IScanCanvasObject> objects, List<IFreeForm> pathObjects)
         {
             foreach (var selected in objects)
             {

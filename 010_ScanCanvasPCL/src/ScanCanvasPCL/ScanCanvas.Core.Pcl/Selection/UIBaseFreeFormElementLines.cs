@@ -1,6 +1,7 @@
 using System;
 using ScanCanvas.Structures;
 using ScanCanvas.Geometry;
+using ScanCanvas.UI.Figure;
 
 namespace ScanCanvas.Selection
 {

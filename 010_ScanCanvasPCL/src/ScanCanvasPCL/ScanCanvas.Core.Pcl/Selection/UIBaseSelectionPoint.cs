@@ -1,5 +1,6 @@
 using INPUTDEVICES = ScanCanvas.InputDevices;
 using ScanCanvas.Structures;
+using ScanCanvas.UI.SelectionFrame;
 
 namespace ScanCanvas.Selection
 {

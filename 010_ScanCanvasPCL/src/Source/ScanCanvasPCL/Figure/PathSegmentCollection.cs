@@ -79,6 +79,11 @@ namespace ScanCanvas.Figure
         public Rect GetBounds() => Items.Count == 0 ? new Rect() : Items.Select(s => s.Bounds).Aggregate(Rect.Union);
 
         /// <summary>
+        /// どれかのセグメントが other のセグメントと交わる
+        /// </summary>
+        public bool IntersectsWith(PathSegmentCollection other) => Items.Any(s => other.Items.Any(s.IntersectsWith));
+
+        /// <summary>
         /// 始点から offset の長さの点とその向き
         /// </summary>
         public Tuple<DoublePoint, Angle> GetPointAndAngle(double offset)

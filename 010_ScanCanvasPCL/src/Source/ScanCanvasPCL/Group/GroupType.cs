@@ -8,5 +8,7 @@ namespace ScanCanvas.Group
 		RhinestoneGroup_ReadyMade,
 		PathFitting,
 		ImageCrop,
+		Prim,
+		Special,
 	}
 }

@@ -56,7 +56,7 @@ namespace ScanCanvas
         /// </summary>
         /// <param name="point">追加・削除されたポイント</param>
         /// <param name="select">追加の場合 true</param>
-        void ChangeSelection(IUIFreeFormElementPoint point, bool select, DoublePoint centerPoint, double angle);
+        void ChangeSelection(IUIFreeFormElementPoint point, bool select, DoublePoint centerPoint = default, double angle = 0);
 
         void SizeChagned(SCSizeChangedArgs e);
         bool IsLimitedSize { get; set; }

@@ -66,7 +66,7 @@ namespace ScanCanvas
         void SetStrokeColor(long color);
         void SetLineCutDraw(LineProperty.CutDrawType cutDraw);
         void SetLineType(LineProperty.LineType line);
-        void SetStrokeThickness(double thickness, UnitConverter.Unit unit);
+        void SetStrokeThickness(double thickness, UnitConverter.Unit unit = UnitConverter.Unit.sc);
 
         void SetPierceSpacing(double spacing, UnitConverter.Unit unit);
 

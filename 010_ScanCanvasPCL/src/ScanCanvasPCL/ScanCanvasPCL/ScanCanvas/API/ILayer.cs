@@ -29,7 +29,7 @@ namespace ScanCanvas
 
         IScanCanvasObject FindScanCanvasObjectByName(string name);
 
-        IFreeForm FindTextObject(DoublePoint p, IScanCanvasObject obj);
+        IFreeForm FindTextObject(DoublePoint p, IScanCanvasObject obj = null);
 
         Rect GetBoundsOfAllShapes();
 

@@ -55,7 +55,7 @@ namespace ScanCanvas.Text
                 {
                     return paths;
                 }
-                return strList.Select(elem=> ScanCanvas.Figure.Svg.SvgPathSegmentParser.Parse(elem.d)).ToList();
+                return strList.Select(elem=> ScanCanvas.Figure.Svg.SvgPathSegmentParser.Parse(elem.d, null)).ToList();
             }
         }
 

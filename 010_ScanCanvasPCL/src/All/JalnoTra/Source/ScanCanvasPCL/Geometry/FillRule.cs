@@ -13,5 +13,6 @@ namespace ScanCanvas.Geometry
 		/// 計算が多いため、処理は遅い。
 		/// </summary>
 		Nonzero,
+		NonZero = Nonzero,
 	}
 }

@@ -1,0 +1,9 @@
+namespace ScanCanvas
+{
+    /// <summary>
+    /// レイヤーとしてIScanCanvasObjectを持つコンテナ
+    /// </summary>
+    public interface ILayerContainer : IBaseSCObjectContainer, ICollectable
+    {
+    }
+}

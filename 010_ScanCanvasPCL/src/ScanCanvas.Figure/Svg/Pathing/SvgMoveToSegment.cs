@@ -1,0 +1,13 @@
+using ScanCanvas.Structures;
+
+namespace ScanCanvas.Figure.Svg.Pathing
+{
+    public sealed class SvgMoveToSegment : SvgPathSegment
+    {
+        public SvgMoveToSegment(DoublePoint moveTo)
+        {
+            this.Start = moveTo;
+            this.End = moveTo;
+        }
+    }
+}

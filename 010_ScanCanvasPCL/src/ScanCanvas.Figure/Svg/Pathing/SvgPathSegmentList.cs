@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace ScanCanvas.Figure.Svg.Pathing
+{
+    public sealed class SvgPathSegmentList : List<SvgPathSegment>
+    {
+    }
+}

@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ScanCanvas.Canvas;
+using ScanCanvas.Fcm;
+using ScanCanvas.Fcmx;
+using ScanCanvas.Figure;
+using ScanCanvas.Geometry;
+using ScanCanvas.Structures;
+using ScanCanvas.Text;
+using ScanCanvas.UIOperationImplementer;
+using Xunit;
+
+namespace ScanCanvas.Tests
+{
+    public class FcmxTests
+    {
+        private static Rect Bounds(IScanCanvasObject obj) => obj.ObjFrame.RotatedBounds.Rect;
+
+        // EngineHost.Create with the platform canvas of a 12" mat (size and cut area) set before the first history snapshot
+        private static Manager CreateOnMat()
+        {
+            Global.Init(Fake.Of<INativeOperator>(), Fake.Of<IDeviceDependentParameters>(), Fake.Of<IInputDevices>(),
+                new FontCompatibilityConverter(), new FontCompatibilityConverter(), Fake.Of<ISvgImportConfig>());
+            var manager = new Manager(CollectionOrder.TopIsLast, Fake.Of<ICanvasCreator>(), new HeadlessDI(),
+                new UnitConverter.UnitVec2(0, 0, UnitConverter.Unit.sc));
+            var props = (Dictionary<string, object>)typeof(Fake).GetField("props", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(manager.CanvasManager.CanvasBack);
+            props["CurrentSizeInfo"] = CanvasSizeInfo.Inch12P;
+            props["WorkAreaFromCanvasOrigin"] = new Rect(0, 0, CanvasSizeInfo.Inch12P.SizeSC.W, CanvasSizeInfo.Inch12P.SizeSC.H);
+            manager.CreateNew("Layer1");
+            return manager;
+        }
+
+        [Fact]
+        public void SaveCanvasWithTwoShapesToFcmxTextAndLoadItBack()
+        {
+            var manager = CreateOnMat();
+            var a = EngineHost.AddRect(manager, 1000, 1000, 2000, 1000);
+            var b = EngineHost.AddRect(manager, 5000, 2000, 1500, 3000);
+            b.LineProp.CutDraw = LineProperty.CutDrawType.Draw;
+            manager.SelectionManager.SelectAndClear(b);
+
+            var implementer = new FcmxImplementer();
+            Assert.True(implementer.SaveToText(manager, "label", "two shapes", "me", "(c)", out var text));
+
+            var loaded = CreateOnMat();
+            Assert.True(implementer.LoadFromText(loaded, text, out var label, out var design, out var author, out var copyright));
+
+            Assert.Equal(new[] { "label", "two shapes", "me", "(c)" }, new[] { label, design, author, copyright });
+            var shapes = loaded.GetAllObjects<IFreeForm>().ToList();
+            Assert.Equal(2, shapes.Count);
+            var a2 = loaded.Find(a.Id);
+            var b2 = (IFreeForm)loaded.Find(b.Id);
+            Assert.Equal(Bounds(a), Bounds(a2));
+            Assert.Equal(Bounds(b), Bounds(b2));
+            Assert.Equal(LineProperty.CutDrawType.Draw, b2.LineProp.CutDraw);
+            Assert.Equal(new[] { b.Id }, loaded.SelectionManager.Items.Select(o => o.Id));
+        }
+
+        [Fact]
+        public void ExportShapeToFcmAndReadItBack()
+        {
+            var manager = CreateOnMat();
+            var shape = EngineHost.AddRect(manager, 1000, 1000, 2000, 1000);
+
+            byte[] bytes;
+            FcmExportReturnValue result;
+            using (var stream = new MemoryStream())
+            {
+                using (var writer = new BinaryWriter(stream))
+                {
+                    result = new FcmxFile(manager).ToFcm(writer, 3, new byte[] { 1, 2 });
+                }
+                bytes = stream.ToArray();
+            }
+
+            Assert.True(result.Success);
+            Assert.Equal(1, result.PieceCount);
+            var fcm = FcmFile.Create(bytes);
+            Assert.False(fcm.IsReadError);
+            Assert.Equal(new byte[] { 1, 2 }, fcm.FileHeader.ThumbnailImage);
+            var path = Assert.Single(Assert.Single(fcm.CutData.PieceTable.Piece).Paths);
+            Assert.True(path.PathHeader.PathToCut);
+            Assert.False(path.PathHeader.OpenOrClosePath);
+
+            var loaded = CreateOnMat();
+            new FcmxFile(loaded).FromFcm(fcm);
+            var shape2 = Assert.Single(loaded.GetAllObjects<IFreeForm>());
+            Assert.Equal(Bounds(shape).Width, Bounds(shape2).Width, 6);
+            Assert.Equal(Bounds(shape).Height, Bounds(shape2).Height, 6);
+        }
+
+        [Fact]
+        public void CheckFcmLeavesOutHiddenAndLockedShapesWithWarnings()
+        {
+            var manager = CreateOnMat();
+            EngineHost.AddRect(manager, 1000, 1000, 2000, 1000);
+            EngineHost.AddRect(manager, 4000, 1000, 2000, 1000).Visible = false;
+            EngineHost.AddRect(manager, 7000, 1000, 2000, 1000).Locked = true;
+
+            var result = new FcmxFile(manager).CheckFcm();
+
+            Assert.True(result.Success);
+            Assert.Equal(1, result.PieceCount);
+            Assert.Equal(new[] { FcmExportReturnValue.WarningCode.WarS01, FcmExportReturnValue.WarningCode.WarS02 }, result.Warnings.OrderBy(w => w));
+        }
+
+        [Fact]
+        public void AssetGroupIsExportedAsOnePiece()
+        {
+            var manager = CreateOnMat();
+            var a = EngineHost.AddRect(manager, 1000, 1000, 2000, 1000);
+            var b = EngineHost.AddRect(manager, 4000, 1000, 2000, 1000);
+            b.LineProp.CutDraw = LineProperty.CutDrawType.Draw;
+            manager.SelectionManager.Select(a, b);
+            manager.GroupImpl.Grouping("asset", true);
+
+            byte[] bytes;
+            using (var stream = new MemoryStream())
+            {
+                using (var writer = new BinaryWriter(stream))
+                {
+                    Assert.Equal(1, new FcmxFile(manager).ToFcm(writer, 3, null).PieceCount);
+                }
+                bytes = stream.ToArray();
+            }
+
+            Assert.Equal(2, Assert.Single(FcmFile.Create(bytes).CutData.PieceTable.Piece).Paths.Count);
+        }
+    }
+}
