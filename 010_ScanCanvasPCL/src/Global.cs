@@ -22,6 +22,7 @@ namespace ScanCanvas
         public static FontCompatibilityConverter SvgFontCompatibilityConverter { get; private set; }
         public static ISvgImportConfig SvgImportConfig { get; private set; }
         public static IArrangeManager ArrangeManager { get; private set; }
+        public static UIOperationImplementer.ArrangeImplementer ArrangeImpl { get; private set; }
 
         // SVGを開くときはDefault(Arial)で開く
         public static string WindowsDefaultTextBoxFont { get; set; } = "Arial";
@@ -38,6 +39,7 @@ namespace ScanCanvas
             SvgFontCompatibilityConverter = svgFontConverter;
             SvgImportConfig = svgImportConfig;
             ArrangeManager = new ArrangeManager();
+            ArrangeImpl = new UIOperationImplementer.ArrangeImplementer();
         }
     }
 }

@@ -89,7 +89,8 @@ namespace ScanCanvas
         Deselect,
         Other,
         Change,
-        Create
+        Create,
+        Resize = Stretch, Aspect = Stretch, SetValue = Change, MoveObjectEnd = Move, ResizeObjectEnd = Stretch, ResizeEditmodeEnd = Stretch, RotateObjectEnd = Rotate, RotateEditmodeEnd = Rotate,
     }
 
     public enum CanvasMatType
@@ -106,6 +107,8 @@ namespace ScanCanvas
         A3P, A3L,
         LedgerP, LedgerL,
         FreeSizeRectangle, FreeSizeComplexTrapezoid,
+        PlainPaper_210_297mm, PlainPaper_216_279mm, BlindTouch_216_279mm, Cut_216_279mm, PlainPaper_4inch, L_731x1016,
+        Inch12Portrait = Inch12P, Inch12Landscape = Inch12L, Inch24Portrait = Inch24P, Inch24Landscape = Inch24L, A4Portrait = A4P, A4Landscape = A4L, LetterPortrait = LetterP, LetterLandscape = LetterL, PostcardPortrait = PostCardP, PostcardLandscape = PostCardL, RollfeederPortrait = RollFeederP, RollfeederLandscape = RollFeederL, A3Portrait = A3P, A3Landscape = A3L, LedgerPortrait = LedgerP, LedgerLandscape = LedgerL,
     }
 
     public interface IBackgroundImage

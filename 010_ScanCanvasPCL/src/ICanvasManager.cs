@@ -136,7 +136,7 @@ namespace ScanCanvas
         event AddingFreeFormHandler AddingFreeForm;
 
         void CreateInkCanvas(double left, double top, double width, double height);
-        void ChangeInkCanvasMode(ImageTrace.ImageTraceUtils.InkCanvasMode DrawMode, int drawWidth, int drawHeight, string drawColor);
+        void ChangeInkCanvasMode(ImageTrace.ImageTraceUtils.InkCanvasMode DrawMode, int drawWidth = 0, int drawHeight = 0, string drawColor = null);
         void ClearInkCanvas();
 
         void Hide();

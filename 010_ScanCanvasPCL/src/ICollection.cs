@@ -24,7 +24,8 @@ namespace ScanCanvas
     public enum CollectionOrder
     {
         TopIsLast,
-        TopIsFirst
+        TopIsFirst,
+        Stack = TopIsLast,
     }
     public interface ICollection<T> where T : ICollectable
     {

@@ -7,6 +7,7 @@ namespace ScanCanvas
         unknown,
         path,
         image,
+        Image = image,
     }
     public delegate void GetAllObjectsCallback(IScanCanvasObject obj);
     public delegate bool CheckObjectCallback(IScanCanvasObject obj);

@@ -3,6 +3,7 @@ using ScanCanvas.Structures;
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.Models
 {
@@ -19,7 +20,7 @@ namespace RenveLor.Core.Models
         public void AddBehavior(SCKey key,
                                 bool ctrl,
                                 bool shift,
-                                MvxCommand command)
+                                PropertyBindableCommand command)
         {
             this.AddBehavior(key, ctrl, shift, command.Execute);
         }

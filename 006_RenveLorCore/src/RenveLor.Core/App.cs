@@ -2,7 +2,7 @@ using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Core.ViewModels;
-using Microsoft.Practices.Unity;
+using Unity;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform.IoC;
 

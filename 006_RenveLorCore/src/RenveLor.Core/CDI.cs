@@ -1,9 +1,10 @@
 using System;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace RenveLor.Core
 {
-    public class CDI
+    public partial class CDI
     {
         private static CDI instance;
         public UnityContainer Container

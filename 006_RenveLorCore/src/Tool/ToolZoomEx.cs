@@ -1,5 +1,4 @@
 using ScanCanvas;
-using ScanCanvas.Common;
 using ScanCanvas.Tool;
 using RenveLor.Core.Services;
 

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using TORMENEX.Core.Model;
-using CYROVIA.LogOutput;
+using static CYROVIA.LogOutput;
 using System;
 using RenveLor.Core.Services;
 using RenveLor.Core.Models;
@@ -36,7 +36,7 @@ namespace RenveLor.Core.Utils
         }
 
 
-        public static async Task WriteAsync(Event logEvent, string title, string message, uint type, object[] objects = null,
+        public static async Task WriteAsync(Event logEvent, string title, string message, uint type = TypeDebug, object[] objects = null,
                                             string category = "", string action = "", string label = "",
                                             int mainValue = 0, int subValue = 0,
                                             [CallerFilePath] string callerFilePath = "", [CallerMemberName] string callerMethod = "", [CallerLineNumber]int callerLineNumber = 0)

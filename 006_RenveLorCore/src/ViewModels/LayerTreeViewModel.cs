@@ -8,7 +8,7 @@ using RenveLor.Core.Services;
 using RenveLor.Resources.Strings;
 using ScanCanvas;
 using ScanCanvas.Figure;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 using ScanCanvas.Group;
 using ScanCanvas.Messages;
 using ScanCanvas.Rhinestone;
@@ -19,6 +19,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.Platform;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

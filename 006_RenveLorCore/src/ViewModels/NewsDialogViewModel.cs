@@ -2,6 +2,7 @@ using RenveLor.Core.Models;
 using MvvmCross.Core.ViewModels;
 using RenveLor.Core.Utils;
 using RenveLor.Core.Services;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

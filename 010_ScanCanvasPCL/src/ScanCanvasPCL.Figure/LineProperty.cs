@@ -15,6 +15,7 @@ namespace ScanCanvas.Figure
             Foil,
             Perforating,
             Guide,
+            Normal = Cut, Female = Draw, Pierce = Perforating, Gr = Perforating,
         }
 
         public enum LineType
@@ -28,6 +29,7 @@ namespace ScanCanvas.Figure
             DashedLine3_9,
             DashedLine9_3,
             line = Line,
+            SolidLine = Line,
         }
 
         public static double[] DashedLineLength(LineType lineType)

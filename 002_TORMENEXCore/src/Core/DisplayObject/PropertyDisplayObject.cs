@@ -22,6 +22,8 @@ namespace TORMENEX.Core.DisplayObject
 
         public string ImagePath { get; private set; }
 
+        public string DisplayDescription { get; set; }
+
         public static PropertyDisplayObject<T> SearchObjectFromCollection(ObservableCollection<PropertyDisplayObject<T>> collection, T modelValue)
         {
             return collection.FirstOrDefault(item => EqualityComparer<T>.Default.Equals(item.ModelValue, modelValue));

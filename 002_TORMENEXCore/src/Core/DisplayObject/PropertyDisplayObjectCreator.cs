@@ -20,6 +20,11 @@ namespace TORMENEX.Core.DisplayObject
             return null;
         }
 
+        protected virtual string GetDisplayDescription(T modelValue)
+        {
+            return null;
+        }
+
         protected TValue Cast<TValue>(T modelValue)
         {
             return (TValue)(object)modelValue;
@@ -30,13 +35,13 @@ namespace TORMENEX.Core.DisplayObject
         /// </summary>
         public virtual ObservableCollection<PropertyDisplayObject<T>> CreatePropertyObservableCollection()
         {
-            return this.CreatePropertyObservableCollection(Enum.GetValues(typeof(T)).Cast<T>());
+            return this.CreatePropertyObservableCollection(Enum.GetValues(typeof(T)).Cast<T>().Distinct());
         }
 
         public ObservableCollection<PropertyDisplayObject<T>> CreatePropertyObservableCollection(IEnumerable<T> modelValues)
         {
             return new ObservableCollection<PropertyDisplayObject<T>>(
-                modelValues.Select(value => new PropertyDisplayObject<T>(value, this.GetDisplayName(value), this.GetImagePath(value))));
+                modelValues.Select(value => new PropertyDisplayObject<T>(value, this.GetDisplayName(value), this.GetImagePath(value)) { DisplayDescription = this.GetDisplayDescription(value) }));
         }
     }
 }

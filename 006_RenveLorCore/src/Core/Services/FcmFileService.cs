@@ -3,7 +3,6 @@ using ScanCanvas.Fcm;
 using ScanCanvas.Fcmx;
 using System.IO;
 using RenveLor.Core.Models;
-using ScanCanvas.XDocumentSerializer;
 
 namespace RenveLor.Core.Services
 {

@@ -1,11 +1,8 @@
-using TORMENEX.Core.Extensions;
 using TORMENEX.Core.Utils;
 using RenveLor.Core.CanvasDrawMessages;
-using RenveLor.Core.CanvasWorkspace;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
 using RenveLor.Core.MvxMessages;
-using RenveLor.Core.Notifications;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Resources.Strings;
@@ -17,12 +14,11 @@ using ScanCanvas.Figure;
 using ScanCanvas.Geometry;
 using ScanCanvas.Group;
 using ScanCanvas.Messages;
-using ScanCanvas.Reized;
 using ScanCanvas.Rhinestone;
 using ScanCanvas.UIOperationImplementer;
 using System;
 using System.Linq;
-using RenveLor.Core.Resources;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

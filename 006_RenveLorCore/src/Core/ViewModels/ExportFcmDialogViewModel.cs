@@ -1,7 +1,7 @@
 using MvvmCross.Core.ViewModels;
 using RenveLor.Core.Services;
 using RenveLor.Core.Models;
-using RenveLor.Resources.Localizations;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -14,8 +14,8 @@ using System.Linq;
 using RenveLor.Resources.Strings;
 using ScanCanvas;
 using ScanCanvas.Figure;
-using RenveLor.Core.Extensions;
 using System.Threading.Tasks;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -8,12 +8,13 @@ using MvvmCross.Platform;
 using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.Figure.UnionDivide;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 using ScanCanvas.ImageTrace;
 using ScanCanvas.Structures;
 
 namespace RenveLor.Core.ViewModels
 {
+    using ImageTraceManager = RenveLor.Core.Models.ImageTraceManager;
     public class ImageTraceCanvasViewModel : RenveLor.Core.ViewModels.DrawableViewModel
     {
         private ImageTraceView imageTraceView;
@@ -124,7 +125,7 @@ namespace RenveLor.Core.ViewModels
         }
 
         public ImageTraceCanvasViewModel(string imageFilePath, RenveLor.Core.Models.ImageTraceManager.TraceProcType traceProcType, int colorCount, bool shouldIncludeBackground)
-            : base(RenveLor.Core.ViewModels.ToolMode.IMAGE_TRACE)
+            : base(15)
         {
             this.initCommonSetting(traceProcType, colorCount, shouldIncludeBackground);
 
@@ -134,7 +135,7 @@ namespace RenveLor.Core.ViewModels
         }
 
         public ImageTraceCanvasViewModel(ScanData scanData, RenveLor.Core.Models.ImageTraceManager.TraceProcType traceProcType, int colorCount, bool shouldIncludeBackground)
-            : base(RenveLor.Core.ViewModels.ToolMode.IMAGE_TRACE)
+            : base(15)
         {
             this.initCommonSetting(traceProcType, colorCount, shouldIncludeBackground);
 
@@ -144,7 +145,7 @@ namespace RenveLor.Core.ViewModels
         }
 
         public ImageTraceCanvasViewModel(ScanCanvas.IFreeForm freeForm, RenveLor.Core.Models.ImageTraceManager.TraceProcType traceProcType, int colorCount, bool shouldIncludeBackground)
-            : base(RenveLor.Core.ViewModels.ToolMode.IMAGE_TRACE)
+            : base(15)
         {
             this.initCommonSetting(traceProcType, colorCount, shouldIncludeBackground);
 
@@ -185,7 +186,7 @@ namespace RenveLor.Core.ViewModels
 
             this.ImageTraceCanvasManager.CanvasManager.CanvasBack.InkCanvasMouseLeftButtonUp += this.CanvasBack_InkCanvasMouseLeftButtonUp;
 
-            this.LoadImage(this.ImageBinData, false, RenveLor.Core.Models.CDI.Resolve<ISupportFunctionService>().IsEITSupported());
+            this.LoadImage(this.ImageBinData, false, RenveLor.Core.CDI.Resolve<ISupportFunctionService>().IsEITSupported());
             this.HiddenInkCanvas();
         }
 
@@ -218,7 +219,7 @@ namespace RenveLor.Core.ViewModels
             bool shouldIncludeBackground, bool traceOutsideEdge, RenveLor.Core.Models.ImageTraceManager.SmoothingLevel smoothingLevel, bool changeTraceMode)
         {
             Tuple<ImageTraceManager.ImageTraceResult, byte[], Dpi> result = null;
-            var indicatorDialogService = RenveLor.Core.Models.CDI.Resolve<IIndicatorDialogService>();
+            var indicatorDialogService = RenveLor.Core.CDI.Resolve<IIndicatorDialogService>();
 
             if (traceProcType == ImageTraceManager.TraceProcType.EIT_OPTION)
             {
@@ -324,7 +325,7 @@ namespace RenveLor.Core.ViewModels
              * スレッドが反映される前にやってくる場合もあり、一先ずIndicatorは表示を試みる。
              */
             Tuple<ImageTraceManager.ImageTraceResult, List<SVGPathAttr>> result = null;
-            var indicatorDialogService = RenveLor.Core.Models.CDI.Resolve<IIndicatorDialogService>();
+            var indicatorDialogService = RenveLor.Core.CDI.Resolve<IIndicatorDialogService>();
 
             if (traceProcType == ImageTraceManager.TraceProcType.EIT_OPTION)
             {
@@ -358,7 +359,7 @@ namespace RenveLor.Core.ViewModels
         private void LoadImage(byte[] imageFile, bool initSelectionFrame, bool createInkCanvas)
         {
             var backgoundImage = this.ImageTraceCanvasManager.FreeFormFactory.CreateBackgroundImage(imageFile);
-            this.imageTraceView.LoadImage(backgoundImage, initSelectionFrame, createInkCanvas);
+            this.imageTraceView.LoadImage(backgoundImage, createInkCanvas); if (initSelectionFrame) this.imageTraceView.ResetFrame();
 
             if (createInkCanvas)
             {
@@ -389,7 +390,7 @@ namespace RenveLor.Core.ViewModels
 
             this.updateImageInfo(byteData);
 
-            this.LoadImage(this.ImageBinData, true, RenveLor.Core.Models.CDI.Resolve<ISupportFunctionService>().IsEITSupported());
+            this.LoadImage(this.ImageBinData, true, RenveLor.Core.CDI.Resolve<ISupportFunctionService>().IsEITSupported());
 
             var settingOnZoom = new CanvasSettingOnZoom(this.ImageTraceCanvasManager.CanvasManager);
             this.ImageTraceCanvasManager.CanvasManager.ScalePercent = DEFAULT_SCALE;

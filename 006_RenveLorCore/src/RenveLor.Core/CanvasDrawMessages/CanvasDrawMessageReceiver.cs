@@ -3,7 +3,6 @@ using TORMENEX.Core.Utils.DebugManager;
 using RenveLor.Core.Utils;
 using ScanCanvas;
 using ScanCanvas.Messages;
-using ScanCanvas.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

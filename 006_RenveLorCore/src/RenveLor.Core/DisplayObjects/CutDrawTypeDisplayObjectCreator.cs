@@ -5,7 +5,7 @@ using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using MvvmCross.Platform;
 using ScanCanvas;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -6,6 +6,7 @@ namespace RenveLor.Core.DisplayObjects
         Group,
         Attach,
         Object,        
+        Mat,
     }
 
     public enum MatLayerTypes

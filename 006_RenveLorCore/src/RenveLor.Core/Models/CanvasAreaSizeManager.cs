@@ -1,5 +1,5 @@
 using ScanCanvas;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using System.Collections.Generic;
 using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
 using RenveLor.Core.Services;

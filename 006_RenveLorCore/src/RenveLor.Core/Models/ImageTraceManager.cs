@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CYROVIA.LogOutput;
+using static CYROVIA.LogOutput;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using TORMENEX.Core.Model;
@@ -27,6 +27,8 @@ namespace RenveLor.Core.Models
 			E005_IMAGETRACE_PROC_FAILED_EIT,
 			E006_PREVIEW_PROC_FAILED_EIT,
 			N001_GRAPHCUT_FAILED,
+			OK = SUCCESS,
+			COMPLETE_INTERNAL = SUCCESS,
 		};
 
 		public enum TraceProcType

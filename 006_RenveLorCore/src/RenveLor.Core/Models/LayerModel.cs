@@ -2,13 +2,14 @@ using RenveLor.Resources.Strings;
 using System;
 using ScanCanvas;
 using ScanCanvas.Rhinestone;
+using RenveLor.Core.Services;
 
 namespace RenveLor.Core.Models
 {
     public class LayerModel
     {
         public IScanCanvasObject ScanCanvasObject { get; private set; }
-        public Models.ThumbnailData ThumbnailData { get; private set; }
+        public Services.ThumbnailData ThumbnailData { get; private set; }
 
         public LayerModel(IScanCanvasObject scanCanvasObject)
         {

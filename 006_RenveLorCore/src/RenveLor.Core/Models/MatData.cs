@@ -1,6 +1,6 @@
 using System;
 using Action = System.Action;
-using Microsoft.Practices.Unity;
+using Unity;
 using CYROVIA;
 
 namespace RenveLor.Core.Models

@@ -4,7 +4,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using MvvmCross.Platform;
 using MvvmCross.Platform.IoC;
-using RenveLor.Core.ICon;
 
 namespace RenveLor.Core.Models
 {

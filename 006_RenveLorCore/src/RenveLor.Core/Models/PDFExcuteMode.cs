@@ -6,6 +6,7 @@ namespace RenveLor.Core.Models
         /// <summary>Everything is exported</summary>
         All,
         /// <summary>Only image layers of type raster are exported</summary>
-        ImageOnly
+        ImageOnly,
+        N4OrOver,
     }
 }

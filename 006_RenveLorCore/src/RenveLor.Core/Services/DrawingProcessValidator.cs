@@ -1,6 +1,4 @@
 using ScanCanvas.Figure;
-using ScanCanvas.Operations;
-using ScanCanvas.Serialize.SerializeFileFormat.Label;
 
 namespace RenveLor.Core.Services
 {

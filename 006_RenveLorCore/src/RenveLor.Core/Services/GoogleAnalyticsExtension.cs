@@ -6,7 +6,7 @@ using ScanCanvas.Text;
 
 namespace RenveLor.Core.Services
 {
-    public class GoogleAnalyticsExtension
+    public static class GoogleAnalyticsExtension
     {
         public static string GetProxyKind(RenveLor.Core.Utils.ProxyMode pm)
         {
@@ -21,7 +21,7 @@ namespace RenveLor.Core.Services
             }
         }
 
-        public static string GetOriginalLineKind(ScanCanvas.Figure.OffsetSelectedOriginalLine originalLine)
+        public static string GetOriginalLineKind(this ScanCanvas.Figure.OffsetSelectedOriginalLine originalLine)
         {
             switch (originalLine)
             {
@@ -46,22 +46,22 @@ namespace RenveLor.Core.Services
             }
         }
 
-        public static string GetLinePropertyKind(ScanCanvas.Figure.LineProperty.CutDrawType type)
+        public static string GetLinePropertyKind(this ScanCanvas.Figure.LineProperty.CutDrawType type)
         {
             return type.ToString();
         }
 
-        public static string GetAlignPositionKind(AlignPosition pos)
+        public static string GetAlignPositionKind(this AlignPosition pos)
         {
             return pos.ToString();
         }
 
-        public static string GetPathDirectionKind(FittingDirection dir)
+        public static string GetPathDirectionKind(this FittingDirection dir)
         {
             return dir.ToString();
         }
 
-        public static string GetGeometryPositionKind(GeometryPosition pos)
+        public static string GetGeometryPositionKind(this GeometryPosition pos)
         {
             switch (pos)
             {
@@ -135,7 +135,7 @@ namespace RenveLor.Core.Services
             }
         }
 
-        public static string GetSelectedObjectCategory(MajorShapeTypes type)
+        public static string GetSelectedObjectCategory(this MajorShapeTypes type)
         {
             switch (type)
             {
@@ -162,7 +162,7 @@ namespace RenveLor.Core.Services
             }
         }
 
-        public static string GetSelectedControlCategory(ControlModeTypes type)
+        public static string GetSelectedControlCategory(this ControlModeTypes type)
         {
             switch (type)
             {
@@ -179,7 +179,7 @@ namespace RenveLor.Core.Services
             }
         }
 
-        public static string GetRhinestoneArrangementLabel(ScanCanvas.Rhinestone.RhinestoneManager.ArrangementPatterns pattern)
+        public static string GetRhinestoneArrangementLabel(this ScanCanvas.Rhinestone.RhinestoneManager.ArrangementPatterns pattern)
         {
             switch (pattern)
             {

@@ -22,7 +22,7 @@ namespace RenveLor.Core.Services
         /// <param name="action"> 起こしたアクション (= ボタンの名前)</param>
         /// <param name="label"> 成否情報など記録 (= １か０が分かればよい)</param>
         /// <param name="value"> 使用回数など数字により与えられる推定値</param>
-        void TrackEvent(string category, string action, string label, int value = 1);
+        void TrackEvent(string category, string action, string label = null, int value = 1);
 
 
         /// <summary>

@@ -13,6 +13,8 @@ namespace RenveLor.Core.Services
         /// <param name="message">表示するメッセージ</param>
         void Show(String message);
 
+        void Show(string message, Action action);
+
         void ShowSynchronously(string message, Action action);
 
         /// <summary>

@@ -1,4 +1,4 @@
-using CYROVIA.LogOutput;
+using static CYROVIA.LogOutput;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;

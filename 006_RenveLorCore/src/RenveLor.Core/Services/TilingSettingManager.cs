@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using RenveLor.Core.Models;
 
 namespace RenveLor.Core.Services
 {
@@ -187,7 +188,7 @@ namespace RenveLor.Core.Services
                     }
                     manager.LayerManager.Selected = layer;
                     manager.SCObjectImpl.AddFreeFormToCanvas(tiles.Union(tileLine).ToArray(), null, false);
-                    manager.LayerManager.Selected = manager.LayerManager.Layers.First();
+                    manager.LayerManager.Selected = manager.LayerManager.Layers[0];
                 }
                 var path = manager.ThumbnailCreator.CreateFCMXThumbnail(new ThumbnailSetting()
                 {
@@ -233,7 +234,7 @@ namespace RenveLor.Core.Services
                     {
                         var part = TileSetting.GetTilingArea(col, row, height);
                         part = part.Move(tilingInfo.Item3.TopLeft);
-                        using (var tiler = new TilingCreator(manager, part, WeedingSpacing))
+                        using (var tiler = new TilingCreator(manager, manager.GetAllObjectsOnLayer<IFreeForm>().ToList(), part, WeedingSpacing))
                         {
                             if (manager.LayerManager.Selected.Items.Items.Count == 0)
                             {
@@ -284,7 +285,7 @@ namespace RenveLor.Core.Services
                 dialogService.ShowTilingWarning(warning);
             }
 
-            var foldername = Mvx.Resolve<IFileDialogService>().ShowFolderBrowserDialog(title: RenveLor.Resources.Strings.Resources.MESSAGE_TITLE_EXPORT_FCM_FILE_SELECT);
+            var foldername = Mvx.Resolve<IFileDialogService>().ShowFolderBrowserDialog(null, RenveLor.Resources.Strings.Resources.MESSAGE_TITLE_EXPORT_FCM_FILE_SELECT);
             if (string.IsNullOrEmpty(foldername))
             {
                 return false;

@@ -5,7 +5,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using RenveLor.Core.Services;
-using RenveLor.Core.Plugins.Messenger.Messages;
 using MvvmCross.Platform.Platform;
 using Newtonsoft.Json.Linq;
 using System.Runtime.Serialization.Json;

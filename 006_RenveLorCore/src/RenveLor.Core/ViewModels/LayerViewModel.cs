@@ -1,16 +1,13 @@
 using System;
 using RenveLor.Core.Services;
 using TORMENEX.Core.Interface;
-using RenveLor.Core.ViewModels.LayerChildren;
 using System.Collections.Generic;
 using MvvmCross.Core.ViewModels;
-using TORMENEX.Core.Utility;
 using TORMENEX.Core.Model;
 using RenveLor.Core.Models;
-using RenveLor.Core.Models.CanvasLayers;
 using RenveLor.Core.Utils;
 using RenveLor.Resources.Strings;
-using ScanCanvas.Texts;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

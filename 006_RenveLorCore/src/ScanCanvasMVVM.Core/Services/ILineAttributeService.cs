@@ -1,4 +1,4 @@
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 
 namespace RenveLor.Core.Services
 {

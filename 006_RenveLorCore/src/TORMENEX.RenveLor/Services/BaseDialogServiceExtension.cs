@@ -131,7 +131,7 @@ namespace RenveLor.Core.Services
 
         public static void ShowTilingSettingDialog(this IBaseDialogService service, CanvasViewModel canvasViewModel)
         {
-            using (var viewModel = new TilingSettingDialogViewModel(service, canvasViewModel))
+            var viewModel = new TilingSettingDialogViewModel(service, canvasViewModel);
             {
                 service.ShowWindow(viewModel);
             }

@@ -75,7 +75,8 @@ namespace ScanCanvas.Fcmx
 
         public enum ErrorCode
         {
-            None = 0, ErrS01, ErrS02, ErrS03, ErrS04, ErrS05, ErrS99
+            None = 0, ErrS01, ErrS02, ErrS03, ErrS04, ErrS05, ErrS99,
+            E10001, E10002, E10003, E10004, E10005, E02_INVALID_CANVAS_SIZE, Unknown
 
             /*
             내부 파일 저장 실패  ErrS01
@@ -89,7 +90,8 @@ namespace ScanCanvas.Fcmx
 
         public enum WarningCode
         {
-            WarS01, WarS02, WarS03, WarS04, WarS05, WarS06
+            WarS01, WarS02, WarS03, WarS04, WarS05, WarS06,
+            W00001, W01001, W01002, W01003, W01004, W01005, W10008, Unknown
             /*
             숨김 패스 제외 WarS01
             잠금 패스 제외 WarS02

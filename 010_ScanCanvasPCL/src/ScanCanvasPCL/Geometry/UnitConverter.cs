@@ -16,6 +16,7 @@ namespace ScanCanvas.Geometry
             pixel,
             sc,
             Px = pixel,
+            SC = sc, Sc = sc, MM = mm, Mm = mm, Millimeter = mm, MilliMeter = mm, Milli = mm, u_MilliMeter = mm, Inch = inch, Pixel = pixel, Pix = pixel, DPI = mm, Point = mm,
         }
 
         /// <summary>
@@ -71,6 +72,10 @@ namespace ScanCanvas.Geometry
         public static double MMToSC(double value) => value * SC_PER_MM;
 
         public static double SCToMM(double value) => value / SC_PER_MM;
+
+        public static double ToMM(double value, Unit unit) => SCToMM(ToSC(value, unit));
+
+        public static double MMToPixel(double value) => SCToPixel(MMToSC(value));
 
         public static double PixelToSC(double value, double dpi = DEFAULT_DPI) => value * SC_PER_MM * MM_PER_INCH / dpi;
 

@@ -37,7 +37,8 @@ namespace ScanCanvas.Rhinestone
 
 			FitFill,
 
-			Pierce
+			Pierce,
+            NONE = None, ALONG_LINE = AlongLine, LATTICE_FILL = LatticeFill, Grid = LatticeFill, CONTOUR_FILL = ContourFill, CONT_FILL = ContourFill, Contour = ContourFill, CIRCULAR_FILL = CircularFill, CIRCLE_FILL = CircularFill, Circular = CircularFill, FIT_FILL = FitFill, FREE_FILL = None, OuterBorder = AlongLine, Hybrid = FitFill,
         }
 
         public static RhinestoneManager Instance { get { return instance; } }

@@ -90,6 +90,8 @@ namespace ScanCanvas.Structures
 
         public Rect Move(double dx, double dy) => new Rect { Left = Left + dx, Top = Top + dy, Right = Right + dx, Bottom = Bottom + dy };
 
+        public Rect Move(DoublePoint d) => Move(d.X, d.Y);
+
         /// <summary>
         /// tolerance だけ離れていても交差とみなす
         /// </summary>

@@ -6,5 +6,6 @@ namespace ScanCanvas
 		up,
 		right,
 		down,
+		Left = left, Up = up, Right = right, Down = down, Top = up, Bottom = down,
 	}
 }

@@ -453,6 +453,7 @@ namespace ScanCanvas.Messages
             Stretch,	///< 伸長
             Rotate,		///< 回転
             PropertyChange, ///< プロパティの変更
+            RotateObjectEnd, ResizeObjectEnd, ResizeEditmodeEnd = Stretch, MoveObjectEnd = Move, RotateEditmodeEnd = Rotate,
         };
 
         public Operation Op { get; }

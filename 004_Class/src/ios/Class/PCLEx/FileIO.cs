@@ -16,17 +16,17 @@ namespace CYROVIA
             Open
         }
 
-        public static Task<bool> FileExistsAsync(string path)
+        public static Task<bool> FileExistsAsync(this string path)
         {
             return Task.FromResult(File.Exists(path));
         }
 
-        public static Task<bool> FolderExistsAsync(string path)
+        public static Task<bool> FolderExistsAsync(this string path)
         {
             return Task.FromResult(Directory.Exists(path));
         }
 
-        public static Task CreateFolderAsync(string path)
+        public static Task CreateFolderAsync(this string path)
         {
             Directory.CreateDirectory(path);
             return Task.CompletedTask;

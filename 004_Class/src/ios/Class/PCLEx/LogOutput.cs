@@ -139,6 +139,8 @@ namespace CYROVIA
             Callback,
             Exception,
             Error,
+            ErrorCatch,
+            BTASK,
         }
 
         public static object[] ObjectContainer(params object[] args)

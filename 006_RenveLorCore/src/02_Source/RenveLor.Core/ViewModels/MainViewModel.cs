@@ -28,6 +28,7 @@ using RenveLor.Core.Models.Canvas;
 using RenveLor.Core.MvxMessages;
 using RenveLor.Core.CanvasDrawMessages;
 using RenveLor.Core.Models.Canvas.Tool;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using TORMENEX.Core.Commands;
-using TORMENEX.Core.Logging;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using MvvmCross.Core.ViewModels;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

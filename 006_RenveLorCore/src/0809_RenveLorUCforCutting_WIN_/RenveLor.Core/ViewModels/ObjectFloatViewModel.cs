@@ -1,4 +1,5 @@
 using MvvmCross.Core.ViewModels;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

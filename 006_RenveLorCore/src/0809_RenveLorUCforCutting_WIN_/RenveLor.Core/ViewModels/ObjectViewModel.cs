@@ -4,6 +4,7 @@ using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Services;
 using MvvmCross.Platform;
 using System;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {   

@@ -1,11 +1,10 @@
 using System.Linq.Expressions;
-using TORMENEX.Core.Logging;
-using TORMENEX.Core.Util;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
+using TORMENEX.Core.Command;
 using Resource = RenveLor.Resources.Strings.Resources;
 
 namespace RenveLor.Core.ViewModels

@@ -4,19 +4,15 @@ using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 
-using ScanCanvas.PCL;
 
 using TORMENEX.Core.Model;
 
 using RenveLor.Core.Models;
-using RenveLor.Core.Constants;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
-using RenveLor.Core.Messages;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.ScanCanvasObjects;
-using RenveLor.Core.Services.ErrorMessage;
 using RenveLor.Resources.Strings;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

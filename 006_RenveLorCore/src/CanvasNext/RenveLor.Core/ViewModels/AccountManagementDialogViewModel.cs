@@ -4,6 +4,7 @@ using MvvmCross.Plugins.Messenger;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Core.Models;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 
-using RenveLor.Core.Constants;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Resources.Strings;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using MvvmCross.Core.ViewModels;
 
 using RenveLor.Core.DisplayObjects;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -5,11 +5,9 @@ using TORMENEX.Core.Model;
 using TORMENEX.Core.Interface;
 using RenveLor.Resources.Strings;
 using RenveLor.Core.Models;
-using RenveLor.Core.Constants;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.ScanCanvasObjects;
 using System.Runtime.CompilerServices;
 
 namespace RenveLor.Core.ViewModels

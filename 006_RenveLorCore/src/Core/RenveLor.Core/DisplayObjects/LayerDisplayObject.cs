@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MvvmCross.Core.ViewModels;
-using TORMENEX.Core.Extensions;
 using System.ComponentModel;
 using TORMENEX.Core.Interface;
 using TORMENEX.Core.Model;
@@ -16,6 +15,7 @@ using RenveLor.Core.Services;
 using ScanCanvas.Rhinestone;
 using ScanCanvas.Tool;
 using TORMENEX.Core.Utils.DebugManager;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.DisplayObjects
 {

@@ -9,6 +9,7 @@ using TORMENEX.Core.Services;
 using RenveLor.Core.Services;
 using PCLStorage;
 using Newtonsoft.Json;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.DisplayObjects
 {
@@ -55,7 +56,7 @@ namespace RenveLor.Core.DisplayObjects
                     }
                     else
                     {
-                        var messageDialogService = Models.CDI.Resolve<IMessageDialogService>();
+                        var messageDialogService = CDI.Resolve<IMessageDialogService>();
                         messageDialogService.Show(new MessageData(
                             MessageDialogType.Warning,
                             "同じ名前のマットがあります",

@@ -6,17 +6,17 @@ using ScanCanvas;
 using ScanCanvas.Structures;
 using ScanCanvas.Messages;
 using ScanCanvas.Misc;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Selection;
 using ScanCanvas.InputDevices;
 
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels.Sticker;
-using RenveLor.Core.ViewModels.Serializable;
 using RenveLor.Core.CanvasDrawMessages;
 using RenveLor.Core.DisplayObjects.Sticker;
 using RenveLor.Resources.Controls;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels.Sticker
 {

@@ -1,6 +1,5 @@
 namespace RenveLor.Core.Models
 {
-	using RenveLor.Core.Services.Setting;
 	using RenveLor.Resources.Strings;
 	using ScanCanvas.Geometry;
 	using static ScanCanvas.Geometry.UnitConverter;

@@ -3,6 +3,7 @@ using TORMENEX.Core.DisplayObject;
 using RenveLor.Core.Services;
 using RenveLor.Core.Models;
 using RenveLor.Core.DisplayObjects;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -7,6 +7,7 @@ using RenveLor.Core.Models;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Services;
 using ScanCanvas;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

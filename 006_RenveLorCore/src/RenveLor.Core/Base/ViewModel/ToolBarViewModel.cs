@@ -1,8 +1,5 @@
 using RenveLor.Resources.Strings;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.Messages;
-using RenveLor.Core.Models.Licensing;
-using RenveLor.Core.Models.Scaffolding;
 using RenveLor.Core.Services;
 using MvvmCross.Core.ViewModels;
 using System;
@@ -13,12 +10,10 @@ using ScanCanvas.Figure;
 using ScanCanvas.Geometry;
 using ScanCanvas.Selection;
 using RenveLor.Core.Models;
-using RenveLor.Core.Models.Scaffolding.History;
-using RenveLor.Core.Services.Errors;
 using Math = System.Math;
 using ScanCanvas.Tool;
-using ScanCanvas.Entities;
 using RenveLor.Core.Models.Canvas.Tool;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -16,7 +16,7 @@ namespace RenveLor.Core.DisplayObjects.Sticker
         {
             this.Data = data;
             this.Text = Data.Deftext;
-            fontService = Models.CDI.Resolve<IFontService>();
+            fontService = CDI.Resolve<IFontService>();
             fontFamily = fontService.GetFontDisplayInfo(Data.Font); //初期フォントを記録する
             fontStyle = fontService.GetDefaultFontTypeface(FontFamily.FontTypefaceInfoList); //初期フォントスタイルを記録する
         }

@@ -209,6 +209,7 @@ namespace RenveLor.Core.Models
         N12001,
         ///<summary>Failed to get Jedge+ version. Cannot get Jedge+ version </summary>
         N93001,
+        F1024, F1025, F1026, F1027, F1028, F1029, F1030, F1031, F1032, F1033, F1034, F1035, FileUnknownError, FileWriteError, DiskFull, NetworkError, Canvas_ServerError, Error_InternetConnection, Error_NetworkError, FactoryValueSaveFailedByNoAuth, ProxyNeedInput, ProxyOutOfRange, PC_INVALID_NETWORK_SETTING, PC_INVALID_NETWORK_SETTING_PORT, N10011, N10064, N10065, N10066, ERR_AlreadyBooted, ERR_OutOfMemory, ERR_UnexpectedProblem,
 
 
         ///<summary>Error message unknown</summary>

@@ -18,7 +18,8 @@ using TORMENEX.Core.DisplayObject;
 using ScanCanvas.Group;
 using ScanCanvas.Messages;
 using ScanCanvas.Rhinestone;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
+using TORMENEX.Core.Command;
 using static TORMENEX.Core.DisplayObject.PropertyDisplayObjectExtension;
 
 namespace RenveLor.Core.ViewModels

@@ -5,10 +5,10 @@ using ScanCanvas.Figure;
 using ScanCanvas.Figure.Svg;
 using ScanCanvas.Geometry;
 using ScanCanvas.Group;
-using ScanCanvas.Publisher.Impl;
 using ScanCanvas.Structures;
 using System;
 using System.Linq;
+using static ScanCanvas.Figure.LineProperty;
 
 namespace RenveLor.Core.Models
 {
@@ -66,7 +66,7 @@ namespace RenveLor.Core.Models
                 }
 
                 //オブジェクトを追加
-                manager.SCObjectImpl.AddFreeFormToCanvasWorkArea(svgBuildResult.FreeForms, manager.EditModeManager.EditMode.Group);
+                manager.SCObjectImpl.AddFreeFormToCanvasWorkArea(svgBuildResult.FreeForms, manager.EditModeManager.EditMode.Group, true);
 
                 //また、グルーピング
                 if (svgBuildResult.FreeForms.Length > 1)
@@ -74,11 +74,11 @@ namespace RenveLor.Core.Models
                     //ラインデータの場合はラインでグルーピング
                     if (objectData.ObjectCategoryId == 5)
                     {
-                        manager.GroupImpl.FastGrouping("", true, svgBuildResult.FreeForms.ToList(), GroupType.Line);
+                        manager.GroupImpl.FastGrouping("", true, svgBuildResult.FreeForms.ToList<IScanCanvasObject>(), ScanCanvas.Group.GroupType.Line);
                     }
                     else
                     {
-                        manager.GroupImpl.FastGrouping("", true, svgBuildResult.FreeForms.ToList(), GroupType.Basic);
+                        manager.GroupImpl.FastGrouping("", true, svgBuildResult.FreeForms.ToList<IScanCanvasObject>(), ScanCanvas.Group.GroupType.Basic);
                     }
                 }
                 else
@@ -149,7 +149,7 @@ namespace RenveLor.Core.Models
         /// <param name="height">px</param>
         /// <returns></returns>
         public static IFreeForm AddImageElement(this IManager manager, byte[] image,
-            double x, double y, double width, double height, UnitConverter.Unit unit)
+            double x, double y, double width, double height, UnitConverter.Unit unit = UnitConverter.Unit.sc)
         {
 
             return AddImageElement(manager, System.Convert.ToBase64String(image),
@@ -205,7 +205,7 @@ namespace RenveLor.Core.Models
         {
             // 貼り付け位置
             DoublePoint rect = manager.CanvasManager.OriginForAdd;
-            rect.SubXY(manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft);
+            rect = rect.SubXY(manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft.X, manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft.Y);
 
             // 対象グループの取得
             IGroup targetGroup = manager.EditModeManager.EditMode.Group;
@@ -235,11 +235,11 @@ namespace RenveLor.Core.Models
             // 対象グループの取得
             IGroup targetGroup = manager.EditModeManager.EditMode.Group;
 
-            manager.SCObjectImpl.AddFreeFormToCanvasWorkArea(freeForms, targetGroup);
+            manager.SCObjectImpl.AddFreeFormToCanvasWorkArea(freeForms, targetGroup, true);
 
             // 作業領域の左上を原点とした座標系に変換
             DoublePoint rect = manager.CanvasManager.OriginForAdd;
-            rect.SubXY(manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft);
+            rect = rect.SubXY(manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft.X, manager.CanvasManager.CanvasBack.WorkAreaFromCanvasOrigin.TopLeft.Y);
 
             //貼り付けたオブジェクトを配置する。
             foreach (var freeForm in freeForms)

@@ -7,6 +7,7 @@ using ScanCanvas;
 using MvvmCross.Platform;
 using ScanCanvas.Figure;
 using RenveLor.Core.ViewModels;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.DisplayObjects
 {

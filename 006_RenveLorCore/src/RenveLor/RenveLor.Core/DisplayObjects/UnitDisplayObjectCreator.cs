@@ -1,7 +1,7 @@
 using TORMENEX.Core.DisplayObject;
 using RenveLor.Core.Models;
 using System.Linq;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace RenveLor.Core.DisplayObjects
 {

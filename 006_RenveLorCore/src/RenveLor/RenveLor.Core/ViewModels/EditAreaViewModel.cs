@@ -14,6 +14,8 @@ using RenveLor.Core.MvxMessages;
 using ScanCanvas;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Utils;
+using TORMENEX.Core.Command;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace RenveLor.Core.ViewModels
 {

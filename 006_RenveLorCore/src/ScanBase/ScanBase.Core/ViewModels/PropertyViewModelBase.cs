@@ -9,7 +9,7 @@ using MvvmCross.Platform;
 using RenveLor.Core.Services;
 using RenveLor.Core.Models;
 using ScanCanvas;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 using RenveLor.Core.MvxMessages;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Utils;
@@ -21,6 +21,8 @@ using TORMENEX.Core.DisplayObject;
 using RenveLor.Core.CanvasDrawMessages;
 using ScanCanvas.Messages;
 using TORMENEX.Core.Utils;
+using TORMENEX.Core.Command;
+using ScanCanvas.Geometry;
 
 namespace RenveLor.Core.ViewModels
 {

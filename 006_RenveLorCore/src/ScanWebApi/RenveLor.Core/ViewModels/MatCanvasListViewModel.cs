@@ -2,7 +2,6 @@ using TORMENEX.Core.Interface;
 using TORMENEX.Core.Utils;
 using RenveLor.Core.CanvasDrawMessages;
 using RenveLor.Core.DisplayObjects;
-using RenveLor.Core.Events;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using MvvmCross.Core.ViewModels;
@@ -15,6 +14,7 @@ using ScanCanvas.Selection;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -1,7 +1,5 @@
 using TORMENEX.Core;
 using TORMENEX.Core.Interface;
-using TORMENEX.Core.Messages;
-using TORMENEX.Core.EventArgs;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;

@@ -4,6 +4,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Core.Services
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     public static class IndicatorDialogExtension
     {
         static string DefaultMessage => Resources.LABEL_WAIT;

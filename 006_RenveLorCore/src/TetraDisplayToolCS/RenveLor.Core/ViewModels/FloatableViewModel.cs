@@ -3,11 +3,13 @@ using RenveLor.Core.Services;
 using MvvmCross.Core.ViewModels;
 using RenveLor.Core.Models;
 using MvvmCross.Platform;
-using Microsoft.Practices.Unity;
+using Unity;
 using RenveLor.Resources.Strings;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
 	public class FloatableViewModel : MvxViewModel
 	{
 		private IDockFloatWindowService windowService;

@@ -8,9 +8,11 @@ using RenveLor.Resources.Strings;
 using System.IO;
 using RenveLor.Core.Models;
 using System.Threading.Tasks;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
 	public class MatExportViewModel : BaseDialogViewModel
 	{
 

@@ -304,7 +304,8 @@ namespace ScanCanvas.ImageTrace {
             /// <summary>
             /// 字⾊消し
             /// </summary>
-            Hidden
+            Hidden,
+            ADD_PEN_MODE = Add, PEN_MODE = Delete, ERASER_MODE = Erase, ALL_CLEAR = AllClear, VISIBLE = Visible, VISIBLE_DRAW = Hidden,
         }
     }
 }

@@ -56,7 +56,8 @@ namespace ScanCanvas.Text
         Left,
         Center,
         Right,
-        Distribute
+        Distribute,
+        Distributed = Distribute, Both = Distribute,
     }
 
     /// <summary>
@@ -67,7 +68,8 @@ namespace ScanCanvas.Text
         /// <summary> パスに水平な方向に文字が進む </summary>
         Forward,
         /// <summary> パスに水平な方向に文字が 180 度傾いて進む </summary>
-        Backward
+        Backward,
+        StartToEnd = Forward, EndToStart = Backward,
     }
 
     /// <summary>
@@ -79,5 +81,6 @@ namespace ScanCanvas.Text
         Center,
         Baseline,
         Bottom,
+        TOP = Top, Middle = Center, CENTER = Center,
     }
 }

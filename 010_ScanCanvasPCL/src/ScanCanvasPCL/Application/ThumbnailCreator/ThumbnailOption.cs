@@ -9,6 +9,7 @@ namespace ScanCanvas.Fcmx {
 			Mat,
 			MatBack,
 			Custom,
+			WholeCanvas = Artboard, CUT = Mat, ThumbnailRect = Custom,
 		};
 
 		public Rect ThumbnailRect;

@@ -7,5 +7,6 @@ namespace ScanCanvas.Figure
 		ErrS12,
 		ErrS22,
 		ErrC01,
+		E92001, E92002, E92003, E92004, Unknown,
 	}
 }

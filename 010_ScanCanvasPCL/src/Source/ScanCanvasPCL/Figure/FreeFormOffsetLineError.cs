@@ -6,5 +6,6 @@ namespace ScanCanvas.Figure
 		ErrS06,
 		ErrS13,
 		ErrS22,
+		SpacingNG = ErrS06, NoFreeFormLineSelected = ErrS13, NoFigureSelected = ErrS22,
 	}
 }

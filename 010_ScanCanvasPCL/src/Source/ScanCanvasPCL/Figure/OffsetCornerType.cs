@@ -4,5 +4,6 @@ namespace ScanCanvas.Figure
 	{
 		Round,
 		Bevel,
+		OCT_Round = Round, OffsetWithRound = Round, OffsetWithBevel = Bevel,
 	}
 }

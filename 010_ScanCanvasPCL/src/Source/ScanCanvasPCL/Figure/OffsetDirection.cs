@@ -4,5 +4,6 @@ namespace ScanCanvas.Figure
 	{
 		Outward,
 		Inward,
+		OutOffset = Outward, OutWord = Outward, OD_External = Outward, InOffset = Inward, InWard = Inward,
 	}
 }

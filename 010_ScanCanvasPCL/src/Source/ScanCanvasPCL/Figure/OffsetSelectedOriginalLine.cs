@@ -5,5 +5,6 @@ namespace ScanCanvas.Figure
 		None,
 		Del,
 		Draw,
+		Delete = Del, Leave = None, SetToDraw = Draw, BecomeFreeFormLine = Draw, OSOL_Left = None, OSOL_NoEffect = Del, OSOL_ChangeToCutLine = Draw,
 	}
 }

@@ -200,7 +200,7 @@ namespace ScanCanvas.Figure
         /// <summary>
         /// 矩形のパス。clockwise は画面座標(下向きY)での時計回り
         /// </summary>
-        public static PathSegmentCollection FromRect(Rect rect, bool clockwise)
+        public static PathSegmentCollection FromRect(Rect rect, bool clockwise = true)
         {
             var ps = clockwise ?
                 new[] { rect.TopLeft, rect.TopRight, rect.BottomRight, rect.BottomLeft } :

@@ -14,5 +14,6 @@ namespace ScanCanvas.Figure
 		TopRight,  //右上隅
 		CenterRight,  //右端中央の縦方向への拡縮ポイント
 		BottomRight, //右下隅
+		LeftTop = TopLeft,
 	}
 }

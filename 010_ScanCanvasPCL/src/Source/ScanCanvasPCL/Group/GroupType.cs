@@ -10,5 +10,6 @@ namespace ScanCanvas.Group
 		ImageCrop,
 		Prim,
 		Special,
+		Attach = Asset, Basic = Asset, Line = Asset, CRAFT = Asset,
 	}
 }

@@ -17,5 +17,6 @@ namespace ScanCanvas.InputDevices
 		Wait,
 		Hand,
 		User,
+		MoveCursor = Size, MovePointCursor = MovePoint, PathCreaterNESWResizeCursor = SizeNESW, PathCreaterNSResizeCursor = SizeNS, PathCreaterNWSEResizeCursor = SizeNWSE, PathCreaterWEResizeCursor = SizeWE, SelectionWaitCursor = Wait,
 	}
 }

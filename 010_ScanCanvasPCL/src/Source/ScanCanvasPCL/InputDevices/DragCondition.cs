@@ -8,5 +8,6 @@ namespace ScanCanvas.InputDevices
 		Straight = 0,   // D&D
 		Duplicate,      // CTRL + D&D
 		GridSnap,       // SHIFT + D&D
+		CTRL_KEY = Duplicate, SHIFT_KEY = Straight,
 	}
 }

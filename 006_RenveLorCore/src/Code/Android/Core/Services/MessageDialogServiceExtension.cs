@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using RenveLor.Core.Models;
 using RenveLor.Resources.Strings;
-using ScanCanvasPCL.Models;
 
 namespace RenveLor.Core.Services
 {

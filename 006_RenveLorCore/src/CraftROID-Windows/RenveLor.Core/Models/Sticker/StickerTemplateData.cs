@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using RenveLor.Resources;
+using RenveLor.Core.Services;
 
 namespace RenveLor.Core.Models.Sticker
 {

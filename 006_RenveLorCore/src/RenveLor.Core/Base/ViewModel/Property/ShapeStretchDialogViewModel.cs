@@ -7,8 +7,7 @@ using System.Collections.Generic;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using RenveLor.Resources.Strings;
-using RenveLor.Core.ViewModels.Scaffolding;
-using RenveLor.Core.Messages;
+using TORMENEX.Core.Command;
 using Strings = RenveLor.Resources.Strings.Resources;
 
 namespace RenveLor.Core.ViewModels

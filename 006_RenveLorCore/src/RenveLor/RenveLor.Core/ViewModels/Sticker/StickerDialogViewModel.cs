@@ -11,15 +11,13 @@ using RenveLor.Resources.Strings;
 using MvvmCross.Core.ViewModels;
 using RenveLor.Core.Models;
 using RenveLor.Core.DisplayObjects;
-using ScanCanvas.Models;
-using ScanCanvas.Property;
 using ScanCanvas;
 using RenveLor.Core.Services;
 using System.Collections.ObjectModel;
 using MvvmCross.Platform;
 using ScanCanvas.Structures;
 using ScanCanvas.Figure;
-using RenveLor.Core.Libraries;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels.Sticker
 {
@@ -133,7 +131,7 @@ namespace RenveLor.Core.ViewModels.Sticker
 				if (value.HasValue &&
 					StretchX != value)
 				{
-					double validValue = ValidationManager.ValidateRange<double>(value.Value, SizeMaxValue, SizeMinValue);
+					double validValue = ValidationManager.ValidateRange(value.Value, SizeMaxValue, SizeMinValue);
 
 					if (KeepAspectRatio)
 					{
@@ -167,7 +165,7 @@ namespace RenveLor.Core.ViewModels.Sticker
 				if (value.HasValue &&
 					StretchY != value)
 				{
-					double validValue = ValidationManager.ValidateRange<double>(value.Value, SizeMaxValue, SizeMinValue);
+					double validValue = ValidationManager.ValidateRange(value.Value, SizeMaxValue, SizeMinValue);
 
 					if (KeepAspectRatio)
 					{

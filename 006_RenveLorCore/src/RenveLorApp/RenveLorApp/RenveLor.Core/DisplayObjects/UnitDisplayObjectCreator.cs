@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 using RenveLor.Core.Models;
 

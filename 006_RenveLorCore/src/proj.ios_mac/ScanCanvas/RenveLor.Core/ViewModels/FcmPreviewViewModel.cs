@@ -1,4 +1,3 @@
-using TORMENEX.Core.Utility;
 using RenveLor.Core;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
@@ -10,6 +9,7 @@ using ScanCanvas;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
 	/// <summary>
 	/// FCMプレビューダイアログ
 	/// </summary>
@@ -141,7 +141,7 @@ namespace RenveLor.Core.ViewModels
 				});
 
 				// サムネイル作成後にキャンバスを元に戻す
-				Manager.SetCanvasType(Manager.CanvasType, canvasSizeSC.W, canvasSizeSC.H, ScanCanvas.Geometry.UnitConverter.Unit.mm);
+				Manager.SetCanvasType(Manager.CanvasManager.Type, canvasSizeSC.W, canvasSizeSC.H, ScanCanvas.Geometry.UnitConverter.Unit.mm);
 
 				return thumbnailData;
 			}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TORMENEX.Core.Utility;
 using ScanCanvas;
 using ScanCanvas.Fcm;
 using MvvmCross.Platform;
@@ -10,9 +9,12 @@ using RenveLor.Core.Models.Canvas;
 using RenveLor.Core.Services;
 using RenveLor.Resources.Strings;
 using RenveLor.Core.Utils;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
+    using ImageTraceManager = RenveLor.Core.Models.ImageTraceManager;
 	/// <summary>
 	/// 画像トレースファイル選択ダイアログViewModel
 	/// </summary>

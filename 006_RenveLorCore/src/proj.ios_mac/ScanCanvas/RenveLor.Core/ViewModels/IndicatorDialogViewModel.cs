@@ -3,6 +3,7 @@ using RenveLor.Core.Services;
 using RenveLor.Core.DisplayObjects;
 using TORMENEX.Core.Model;
 using System;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

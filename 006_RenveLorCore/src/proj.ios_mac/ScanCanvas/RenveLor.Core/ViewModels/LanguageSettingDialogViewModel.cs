@@ -10,6 +10,7 @@ using MvvmCross.Platform;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
 	/// <summary>
 	/// 言語設定ダイアログViewModel
 	/// </summary>

@@ -6,6 +6,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
 	/// <summary>
 	/// ライセンス表示ダイアログViewModel
 	/// </summary>

@@ -4,6 +4,7 @@ using RenveLor.Core.MvxMessages;
 using RenveLor.Core.Services;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

@@ -10,6 +10,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using MvvmCross.Platform;
 using RenveLor.Resources.Controls;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

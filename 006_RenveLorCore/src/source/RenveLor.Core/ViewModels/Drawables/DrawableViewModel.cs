@@ -4,11 +4,12 @@ using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
 using ScanCanvas;
 using ScanCanvas.Figure;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Misc;
 using System;
 using System.Collections.Generic;
 using RenveLor.Resources.Controls;
+using TORMENEX.Core.Command;
 
 namespace RenveLor.Core.ViewModels
 {

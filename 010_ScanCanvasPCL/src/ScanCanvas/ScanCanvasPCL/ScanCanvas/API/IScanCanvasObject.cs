@@ -74,7 +74,7 @@ namespace ScanCanvas
 
         void Move(double x, double y, UnitConverter.Unit unit);
 
-        void MoveBy(double dx, double dy, UnitConverter.Unit unit);
+        void MoveBy(double dx, double dy, UnitConverter.Unit unit = UnitConverter.Unit.sc);
 
         void FlipHorizontal();
 

@@ -1,5 +1,5 @@
 using ScanCanvas.Figure;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace RenveLor.Core.Models
 {

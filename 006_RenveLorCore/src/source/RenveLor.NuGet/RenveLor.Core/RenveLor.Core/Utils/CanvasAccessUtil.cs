@@ -8,7 +8,6 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using Microsoft.Practices.ObjectBuilder2;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Core;
 using RenveLor.Core.Models;

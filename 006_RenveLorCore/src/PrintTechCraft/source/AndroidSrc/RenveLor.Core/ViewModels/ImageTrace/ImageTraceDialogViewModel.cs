@@ -1,5 +1,4 @@
 using TORMENEX.Core.DisplayObject;
-using TORMENEX.Core.Utils.Extensions;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.CanvasDrawMessages;
 using RenveLor.Core.Models;
@@ -17,10 +16,13 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using TORMENEX.Core.Command;
 using Tuple = System.Tuple;
 
 namespace RenveLor.Core.ViewModels
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
+    using ImageTraceManager = RenveLor.Core.Models.ImageTraceManager;
 	public class ImageTraceDialogViewModel : BaseDialogViewModel, IDisposable
 	{
 		///
@@ -856,7 +858,7 @@ namespace RenveLor.Core.ViewModels
 
 				if(this.sourceDataType == ImageTraceSourceDataType.IMAGE_DATA)
 				{
-					manager.ObjectZIndexImpl.MoveTo(imageTrace_resultList.ToList<IScanCanvasObject>(), this.imageFreeForm.Parent, this.imageFreeForm);
+					manager.ObjectZIndexImpl.MoveTo(imageTrace_resultList.ToList<IScanCanvasObject>(), this.imageFreeForm.Parent, this.imageFreeForm, false);
 				}
 
 				if (imageTrace_resultList != null && imageTrace_resultList.Count > 0)
@@ -908,7 +910,7 @@ namespace RenveLor.Core.ViewModels
 			selectionObjects.Add(backgroundImageFreeForm);
 			selectionObjects.AddRange(tracedFreeFormList.ToList());
 			manager.SelectionImpl.ClearAndSelect(selectionObjects.ToArray());
-			manager.GroupImpl.Grouping("", true, GroupType.CRAFT);
+			manager.GroupImpl.Grouping("", true, ScanCanvas.Group.GroupType.CRAFT);
 		}
 
 		/// <summary>

@@ -1,0 +1,12 @@
+namespace RenveLor.Core.DisplayObjects
+{
+    public enum MatZoomTypes
+    {
+    }
+
+    public enum MatLayerSelectTypes
+    {
+        Layer,
+        Mat,
+    }
+}

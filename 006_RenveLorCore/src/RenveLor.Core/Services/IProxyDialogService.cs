@@ -1,0 +1,7 @@
+namespace RenveLor.Core.Services
+{
+    public interface IProxyDialogService
+    {
+        bool ShowProxyDialog();
+    }
+}

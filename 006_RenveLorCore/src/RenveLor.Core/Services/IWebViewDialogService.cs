@@ -1,0 +1,13 @@
+using RenveLor.Core.ViewModels;
+
+namespace RenveLor.Core.Services
+{
+    public interface IWebViewDialogService
+    {
+        bool ShowAccountManageDialog(AccountManagementDialogViewModel vm);
+
+        void ShowContentsCatalogDialog(ContentsCatalogDialogViewModel vm);
+
+        void CloseContentsCatalogDialog();
+    }
+}

@@ -1,0 +1,14 @@
+using MvvmCross.Core.ViewModels;
+
+namespace RenveLor.Core.Services
+{
+    /// <summary>
+    /// ViewModelに対応するウィンドウを表示/閉じるサービス
+    /// </summary>
+    public interface IWindowService
+    {
+        void ShowWindow(MvxViewModel viewModel);
+
+        void Dismiss();
+    }
+}

@@ -1,0 +1,9 @@
+namespace RenveLor.Core.Utils
+{
+    public enum VersionKind
+    {
+        Major,
+        Minor,
+        Build,
+    }
+}
