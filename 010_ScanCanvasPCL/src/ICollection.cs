@@ -25,7 +25,7 @@ namespace ScanCanvas
     {
         TopIsLast,
         TopIsFirst,
-        Stack = TopIsLast,
+        Stack = TopIsFirst,
     }
     public interface ICollection<T> where T : ICollectable
     {

@@ -17,7 +17,6 @@ using Unity;
 using Xunit;
 using static ScanCanvas.Geometry.UnitConverter;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace RenveLor.Core.Tests
 {

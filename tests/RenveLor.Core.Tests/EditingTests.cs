@@ -103,7 +103,8 @@ namespace RenveLor.Core.Tests
 
             layers.ArrangeBringToFrontCommand.Execute();
 
-            Assert.Equal(new IScanCanvasObject[] { top, bottom }, Manager.LayerManager.Selected.Items.Items.ToArray());
+            // the layer lists the top object first (CollectionOrder.Stack)
+            Assert.Equal(new IScanCanvasObject[] { bottom, top }, Manager.LayerManager.Selected.Items.Items.ToArray());
         }
 
         [Fact]

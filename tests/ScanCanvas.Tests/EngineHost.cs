@@ -12,6 +12,9 @@ using ScanCanvas.Geometry;
 using ScanCanvas.Structures;
 using ScanCanvas.Text;
 
+// the engine runs on one thread: SUnionDivide keeps globals, Global and the managers are static
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ScanCanvas.Tests
 {
     /// <summary>
@@ -86,11 +89,18 @@ namespace ScanCanvas.Tests
     }
 
     /// <summary>
-    /// A path figure that keeps its points and draws nothing.
+    /// A path figure that keeps its points and draws nothing; an image is a 2000 x 1000 rectangle (as 009 ImageElement gives it) that keeps its crop outline.
     /// </summary>
     public class HeadlessFigure : BaseFreeFormElement
     {
-        public HeadlessFigure(IManager manager) : base(manager) { }
+        private bool isImage;
+        public PathGeometry Cropped;
+
+        public HeadlessFigure(IManager manager, bool isImage = false) : base(manager)
+        {
+            this.isImage = isImage;
+            if (isImage) Figures.Figures.Add(PathSegmentCollection.FromRect(new Rect(0, 0, 2000, 1000), false));
+        }
 
         public override event SCMouseEventHandler MouseLeftButtonDown;
         public override event SCMouseEventHandler MouseLeftButtonUp;
@@ -106,7 +116,7 @@ namespace ScanCanvas.Tests
 
         public override IFigure Clone(IManager manager, bool addToCanvas = true)
         {
-            var clone = new HeadlessFigure(manager);
+            var clone = new HeadlessFigure(manager) { isImage = isImage };
             clone.Figures.Assign(Figures.Clone().Figures);
             if (addToCanvas) manager.CanvasManager.Add(clone);
             return clone;
@@ -117,12 +127,12 @@ namespace ScanCanvas.Tests
         public override T GetNativeShape<T>() => null;
         public override void SetSelectable(bool canSelect) { }
         public override void OnMouseLeftButtonUp(object sender, SCMouseEventArgs e) { }
-        public override bool IsImage => false;
+        public override bool IsImage => isImage;
         public override string Base64Image => "";
         public override string Base64ImageTransformed => "";
         public override string Base64ThumbnailImage => "";
         public override void ClipImage(double x, double y, double w, double h) { }
-        public override void CropImage(PathGeometry geo) { }
+        public override void CropImage(PathGeometry geo) => Cropped = geo;
         public override bool ContainsPoint(DoublePoint pos) => GetActualBounds().PtInRect(pos);
     }
 
@@ -130,7 +140,7 @@ namespace ScanCanvas.Tests
     {
         private IManager manager;
         public void SetManager(IManager manager) => this.manager = manager;
-        public IFigure Build(FigureType figType, string base64Image = "") => new HeadlessFigure(manager);
+        public IFigure Build(FigureType figType, string base64Image = "") => new HeadlessFigure(manager, figType == FigureType.image);
     }
 
     public class HeadlessDI : IDependencyInjectionService
@@ -146,11 +156,12 @@ namespace ScanCanvas.Tests
 
     public static class EngineHost
     {
+        // the program's order (CollectionOrder.Stack): the top object first
         public static Manager Create()
         {
             Global.Init(Fake.Of<INativeOperator>(), Fake.Of<IDeviceDependentParameters>(), Fake.Of<IInputDevices>(),
                 new FontCompatibilityConverter(), new FontCompatibilityConverter(), Fake.Of<ISvgImportConfig>());
-            var manager = new Manager(CollectionOrder.TopIsLast, Fake.Of<ICanvasCreator>(), new HeadlessDI(),
+            var manager = new Manager(CollectionOrder.Stack, Fake.Of<ICanvasCreator>(), new HeadlessDI(),
                 new UnitConverter.UnitVec2(0, 0, UnitConverter.Unit.sc));
             manager.CreateNew("Layer1");
             manager.CanvasManager.CanvasSelect.EnableSelection = true;

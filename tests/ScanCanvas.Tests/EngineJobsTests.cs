@@ -96,14 +96,14 @@ namespace ScanCanvas.Tests
             var bottom = EngineHost.AddRect(manager, 0, 0, 100, 100);
             var top = EngineHost.AddRect(manager, 50, 50, 100, 100);
             var items = manager.LayerManager.Selected.Items;
-            Assert.Equal(1, items.IndexOf(top));
+            Assert.Equal(0, items.IndexOf(top));
 
             manager.SelectionManager.SelectAndClear(bottom);
             manager.ObjectZIndexImpl.BringToFront();
-            Assert.Equal(1, items.IndexOf(bottom));
+            Assert.Equal(0, items.IndexOf(bottom));
 
             manager.ObjectZIndexImpl.SendToBack();
-            Assert.Equal(0, items.IndexOf(bottom));
+            Assert.Equal(1, items.IndexOf(bottom));
         }
 
         [Fact]

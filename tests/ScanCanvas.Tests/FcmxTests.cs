@@ -23,7 +23,7 @@ namespace ScanCanvas.Tests
         {
             Global.Init(Fake.Of<INativeOperator>(), Fake.Of<IDeviceDependentParameters>(), Fake.Of<IInputDevices>(),
                 new FontCompatibilityConverter(), new FontCompatibilityConverter(), Fake.Of<ISvgImportConfig>());
-            var manager = new Manager(CollectionOrder.TopIsLast, Fake.Of<ICanvasCreator>(), new HeadlessDI(),
+            var manager = new Manager(CollectionOrder.Stack, Fake.Of<ICanvasCreator>(), new HeadlessDI(),
                 new UnitConverter.UnitVec2(0, 0, UnitConverter.Unit.sc));
             var props = (Dictionary<string, object>)typeof(Fake).GetField("props", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(manager.CanvasManager.CanvasBack);

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using ScanCanvas.Canvas;
 using ScanCanvas.Figure;
 using SVGCircleAttr = ScanCanvas.Figure.UnionDivide.SVGCircleAttr;
 using ScanCanvas.Fcmx;
@@ -60,6 +62,34 @@ namespace ScanCanvas.Tests
         public void ColorTextIsArgbHex()
         {
             Assert.Equal("#80FF0010", new Color(0x80FF0010).ToString());
+        }
+
+        [Fact]
+        public void BuilderMakesRectangleAndCircle()
+        {
+            var manager = EngineHost.Create();
+
+            var rect = new FreeFormBuilder(FigureType.path).AddStart(100, 200).AddRectangle(400, 0).Build(manager);
+            var circle = new FreeFormBuilder(FigureType.path).AddStart(0, 0).AddCircle(1000, 1000).Build(manager);
+
+            Assert.True(rect.Figure.Figures.Figures[0].Closed);
+            Assert.Equal(new Rect(100, 0, 300, 200), rect.Figure.Figures.GetBounds());
+            Assert.Equal(1000, rect.Figure.Figures.Length, 6);
+            Assert.Equal(new Rect(0, 0, 1000, 1000), circle.Figure.Figures.GetBounds());
+            Assert.Equal(Math.PI * 1000, circle.Figure.Figures.Length, 0);
+        }
+
+        [Fact]
+        public void MatSizeInMm()
+        {
+            // the 12" mat: work area and margins make 304.8 mm; paper sizes are cut on the 12" or 24" mat
+            Assert.Equal(304.8, CanvasSizeInfo.Inch12P.AllSize.W, 9);
+            Assert.Equal(304.8, CanvasSizeInfo.Inch12P.AllSize.H, 9);
+            Assert.Equal(CanvasSizeInfo.Inch24P.AllSizeSC, CanvasSizeInfo.GetMatSize(CanvasMatType.A3P, null));
+            // roll feeder: the length given, less its top and bottom margins
+            var roll = CanvasSizeInfo.GetInfo(CanvasMatType.RollFeederP, new DoubleSize(0, 100000));
+            Assert.Equal(956.5, roll.Height, 9);
+            Assert.Equal(1000, roll.AllHeight, 9);
         }
 
         private class Tolerance : System.Collections.Generic.IEqualityComparer<double>

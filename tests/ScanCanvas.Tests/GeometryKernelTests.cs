@@ -6,7 +6,7 @@ using static ScanCanvas.Figure.UnionDivide.geoPointArray;
 
 namespace ScanCanvas.Tests
 {
-    // Union/divide and offset as ShapeEngineC calls them (units: 1/100 mm, paths as P, C1, C2 per segment)
+    // Union/divide and offset rules the implementer tests (ShapeJobsTests) don't reach, as ShapeEngineC calls them (units: 1/100 mm, paths as P, C1, C2 per segment)
     public class GeometryKernelTests
     {
         private static geoFPointArray Polygon(bool closed, params double[] xy)
@@ -67,39 +67,20 @@ namespace ScanCanvas.Tests
             return Enumerable.Range(0, output.nRegions).SelectMany(i => output.pRegions[i].pRegion.Take(output.pRegions[i].nRegion)).ToArray();
         }
 
-        private static geoFPointArray[] Offset(geoFPointArray path, double spacing, int count, bool outward, bool miter, int expectedReturn = 1)
+        private static geoFPointArray[] Offset(geoFPointArray path, double spacing, int count, bool outward, bool miter)
         {
             var input = geoFPointArrayArray_New(0);
             geoFPointArrayArray_Add(ref input, path);
             var output = new geoFPointArrayArray();
             int ret = ArrangeRhinestone.CreateOffsetLine(input, 0, spacing, count, outward ? 1 : 0, miter ? 1 : 0, ref output);
-            Assert.Equal(expectedReturn, ret);
-            return output.pFPointArray?.Take(output.nFPointArray).ToArray();
+            Assert.Equal(1, ret);
+            return output.pFPointArray.Take(output.nFPointArray).ToArray();
         }
 
         private static (double l, double t, double r, double b) Bounds(geoFPointArray p)
         {
             var pts = p.pFPoint.Take(p.nFPoint).ToArray();
             return (pts.Min(q => q.fX), pts.Min(q => q.fY), pts.Max(q => q.fX), pts.Max(q => q.fY));
-        }
-
-        [Fact]
-        public void UnionOfTwoOverlappingRectanglesIsOneOutline()
-        {
-            var regions = Combine(true, Rect(0, 0, 1000, 1000), Rect(500, 500, 1500, 1500));
-
-            var region = Assert.Single(regions);
-            Assert.Equal(0, region.InsidePaths.nPath);
-            Assert.Equal(1750000, Area(region.OutsidePath.BezPath), 0);
-            Assert.Equal(8, region.OutsidePath.BezPath.nFPoint / 3);
-        }
-
-        [Fact]
-        public void DivideOfTwoOverlappingRectanglesGivesThePiecesAndTheOverlap()
-        {
-            var regions = Combine(false, Rect(0, 0, 1000, 1000), Rect(500, 500, 1500, 1500));
-
-            Assert.Equal(new[] { 250000.0, 750000.0, 750000.0 }, regions.Select(r => Math.Round(Area(r.OutsidePath.BezPath))).OrderBy(a => a));
         }
 
         [Fact]
@@ -123,27 +104,6 @@ namespace ScanCanvas.Tests
         }
 
         [Fact]
-        public void SquareOffsetOutwardWithMiterGivesLargerSquares()
-        {
-            var lines = Offset(Rect(0, 0, 1000, 1000), 100, 2, true, true);
-
-            Assert.Equal(2, lines.Length);
-            Assert.Equal((-100.0, -100.0, 1100.0, 1100.0), Bounds(lines[0]));
-            Assert.Equal((-200.0, -200.0, 1200.0, 1200.0), Bounds(lines[1]));
-            Assert.Equal(4, lines[0].nFPoint / 3);
-            Assert.Equal(1440000, Area(lines[0]), 0);
-        }
-
-        [Fact]
-        public void SquareOffsetInwardGivesSmallerSquare()
-        {
-            var line = Assert.Single(Offset(Rect(0, 0, 1000, 1000), 100, 1, false, true));
-
-            Assert.Equal((100.0, 100.0, 900.0, 900.0), Bounds(line));
-            Assert.Equal(640000, Area(line), 0);
-        }
-
-        [Fact]
         public void RoundJunctionKeepsTheDistanceAtTheCorners()
         {
             var line = Assert.Single(Offset(Rect(0, 0, 1000, 1000), 100, 1, true, false));
@@ -163,12 +123,6 @@ namespace ScanCanvas.Tests
 
             Assert.Equal(1, line.bClosed);
             Assert.Equal((-100.0, -100.0, 1100.0, 100.0), Bounds(line));
-        }
-
-        [Fact]
-        public void InwardOffsetWiderThanTheShapeFails()
-        {
-            Assert.Null(Offset(Rect(0, 0, 1000, 1000), 600, 1, false, true, -1));
         }
     }
 }
