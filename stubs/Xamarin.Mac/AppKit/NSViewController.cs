@@ -1,10 +1,12 @@
-// Plain stand-in for Xamarin.Mac's AppKit.NSViewController (macOS only): View loads on first use, then ViewDidLoad.
+// Plain stand-in for Xamarin.Mac's AppKit.NSViewController (macOS only): the view loads from the controller's nib
+// on first use, then ViewDidLoad; appearing and disappearing follow the window.
 using System;
+using CoreGraphics;
 using Foundation;
 
 namespace AppKit
 {
-    public class NSViewController : NSObject
+    public class NSViewController : NSResponder
     {
         private NSView view;
 
@@ -16,7 +18,7 @@ namespace AppKit
         {
         }
 
-        public NSViewController(NSCoder coder)
+        public NSViewController(NSCoder coder) : base(coder)
         {
         }
 
@@ -27,6 +29,16 @@ namespace AppKit
 
         public string NibName { get; private set; }
 
+        public virtual string Title { get; set; }
+
+        public NSObject RepresentedObject { get; set; }
+
+        public CGSize PreferredContentSize { get; set; }
+
+        public NSViewController PresentingViewController { get; private set; }
+
+        public bool IsViewLoaded => view != null;
+
         public NSView View
         {
             get
@@ -34,20 +46,67 @@ namespace AppKit
                 if (view == null)
                 {
                     LoadView();
+                    if (view != null)
+                    {
+                        view.NextResponder = this;
+                    }
                     ViewDidLoad();
                 }
                 return view;
             }
-            set { view = value; }
+            set
+            {
+                view = value;
+                if (value != null)
+                {
+                    value.NextResponder = this;
+                }
+            }
         }
 
         public virtual void LoadView()
         {
-            view = new NSView();
+            view = NibName != null ? NibLoader.LoadView(NibName, this) : new NSView();
         }
 
         public virtual void ViewDidLoad()
         {
+        }
+
+        public virtual void ViewWillAppear()
+        {
+        }
+
+        public virtual void ViewDidAppear()
+        {
+        }
+
+        public virtual void ViewWillDisappear()
+        {
+        }
+
+        public virtual void ViewDidDisappear()
+        {
+        }
+
+        public virtual void ViewWillLayout()
+        {
+        }
+
+        public virtual void ViewDidLayout()
+        {
+        }
+
+        public void DismissController(NSObject sender)
+        {
+            View.Window?.Close();
+        }
+
+        public void PresentViewControllerAsModalWindow(NSViewController viewController)
+        {
+            var window = new NSWindow { ContentViewController = viewController };
+            viewController.PresentingViewController = this;
+            NSApplication.SharedApplication.RunModalForWindow(window);
         }
     }
 }

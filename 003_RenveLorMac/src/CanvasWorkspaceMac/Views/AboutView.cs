@@ -1,5 +1,4 @@
 using System;
-using TORMENEX.Core.Common;
 
 using Foundation;
 using AppKit;

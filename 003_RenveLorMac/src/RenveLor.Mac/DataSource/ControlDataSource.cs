@@ -3,8 +3,6 @@ using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.ViewModels;
 using RenveLor.Mac.Services;
 using RenveLor.Mac.Views.Cell;
-using RenveLor.Mac.Views.Message;
-using RenveLor.Mac.Views.Panel;
 using RenveLor.Resources;
 using Foundation;
 using System;

@@ -21,6 +21,26 @@ namespace RenveLor.Mac.Services
 
         #region Public Methods
 
+        // the other members of IBaseDialogService: its extension methods do them over ShowWindow
+        public void ShowMatPreviewDialog() => BaseDialogServiceExtension.ShowMatPreviewDialog(this);
+        public void ShowMatExportDialog(System.Collections.Generic.IList<MatData> matDataList) => BaseDialogServiceExtension.ShowMatExportDialog(this, matDataList);
+        public void ShowShapeStretchDialog(CanvasViewModel canvasViewModel, double orgW, double orgH, System.Action cancelButtonPressedAction) => BaseDialogServiceExtension.ShowShapeStretchDialog(this, canvasViewModel, orgW, orgH, cancelButtonPressedAction);
+        public void ShowOffsetDialog(CanvasViewModel canvasViewModel) => BaseDialogServiceExtension.ShowOffsetDialog(this, canvasViewModel);
+        public void ShowAboutDialog() => BaseDialogServiceExtension.ShowAboutDialog(this);
+        public void ShowLicenseDialog() => BaseDialogServiceExtension.ShowLicenseDialog(this);
+        public void ShowAuthentificationInformationDialog() => BaseDialogServiceExtension.ShowAuthentificationInformationDialog(this);
+        public void ShowExportDialog(byte[] fcmData) => BaseDialogServiceExtension.ShowExportDialog(this, fcmData);
+        public void ShowTilingSettingDialog(CanvasViewModel canvasViewModel) => BaseDialogServiceExtension.ShowTilingSettingDialog(this, canvasViewModel);
+        public bool ShowImageTraceDialog(string imageFilePath, CanvasViewModel canvasViewModel) => BaseDialogServiceExtension.ShowImageTraceDialog(this, imageFilePath, canvasViewModel);
+        public bool ShowImageTraceDialog(ScanData scanData, CanvasViewModel canvasViewModel) => BaseDialogServiceExtension.ShowImageTraceDialog(this, scanData, canvasViewModel);
+        public bool ShowImageTraceDialog(ScanCanvas.IFreeForm freeForm, CanvasViewModel canvasViewModel) => BaseDialogServiceExtension.ShowImageTraceDialog(this, freeForm, canvasViewModel);
+        public void ShowImageTraceFileSelectDialog(CanvasViewModel canvasViewModel) => BaseDialogServiceExtension.ShowImageTraceFileSelectDialog(this, canvasViewModel);
+        public void ShowStickerDialog() => BaseDialogServiceExtension.ShowStickerDialog(this);
+        public void ShowStickerAddDialog(RenveLor.Core.ViewModels.Sticker.StickerCanvasViewModel viewModel) => BaseDialogServiceExtension.ShowStickerAddDialog(this, viewModel);
+        public void ShowLanguageSettingDialog() => BaseDialogServiceExtension.ShowLanguageSettingDialog(this);
+        public void ShowWeedingBoxDialog(CanvasViewModel canvasViewModel) => BaseDialogServiceExtension.ShowWeedingBoxDialog(this, canvasViewModel);
+        public void ShowRhinestoneCountDialog(CanvasViewModel canvasViewModel, RhinestoneViewModel rhinestoneViewModel) => BaseDialogServiceExtension.ShowRhinestoneCountDialog(this, canvasViewModel, rhinestoneViewModel);
+
         public void ShowTransferSuccessDialog()
         {
             var body = new MessageData(MessageDialogType.TransferSuccess, Resources.Strings.Resources.TEXT_TRANSER_SUCCESS_BODY1, Resources.Strings.Resources.LABEL_TRANSFER_SUCCESS_BODY);

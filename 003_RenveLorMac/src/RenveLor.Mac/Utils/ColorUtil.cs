@@ -1,6 +1,6 @@
 using System;
 using AppKit;
-using CYROVIA.LogOutput;
+using static CYROVIA.LogOutput;
 using RenveLor.Core.Utils;
 using RenveLor.Resources.Controls;
 using ScanCanvas;

@@ -6,7 +6,6 @@ using RenveLor.Resources.Strings;
 using RenveLor.Core.ViewModels;
 using RenveLor.Mac;
 using ScanCanvas.Geometry;
-using RenveLor.Mac.Resources;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using ScanCanvas.Figure;

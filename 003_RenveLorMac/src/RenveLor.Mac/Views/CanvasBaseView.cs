@@ -3,11 +3,9 @@ using System.Linq;
 using System.Collections.Generic;
 using CoreGraphics;
 using AppKit;
-using ScanCanvas.Mat;
 using RenveLor.Core.Models;
 using RenveLor.Mac.Utils;
 using ScanCanvas.Canvas;
-using ScanCanvas.ViewModels.Base;
 using Foundation;
 
 namespace RenveLor.Mac.Views

@@ -2,7 +2,6 @@ using AppKit;
 using TORMENEX.Core.Model;
 using Foundation;
 using ObjCRuntime;
-using ScanCanvasBase.Control;
 
 namespace RenveLor.Mac.Views
 {

@@ -2,10 +2,8 @@ using System;
 using Foundation;
 using AppKit;
 using CoreGraphics;
-using RenveLor.Mac.Canvas;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
-using RenveLor.Core.Messenger;
 using ScanCanvas.InputDevices;
 
 namespace RenveLor.Mac.Views

@@ -15,7 +15,7 @@ using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
 
-using CYROVIA.LogOutput;
+using static CYROVIA.LogOutput;
 using RenveLor.Mac.Views;
 using RenveLor.Mac.Utils;
 using Resources = RenveLor.Resources.Strings.Resources;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using RenveLor.Resources.Strings;
 using RenveLor.Core.Services;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 
 namespace RenveLor.Mac.Services
 {

@@ -20,7 +20,7 @@ namespace RenveLor.Mac.Views
 		public new ControlFloatViewModel ViewModel
 		{ 
 			get { return (ControlFloatViewModel)base.ViewModel; }
-			set { base.ViewModel = (MvvmCross.ViewModels.IMvxViewModel)value; }
+			set { base.ViewModel = (MvvmCross.Core.ViewModels.IMvxViewModel)value; }
 		}
 
 		public override string Title { 

@@ -29,7 +29,7 @@ namespace RenveLor.Mac.Views
 		public new LayerViewModel ViewModel
 		{ 
 			get { return (LayerViewModel)base.ViewModel; }
-			set { base.ViewModel = (MvvmCross.ViewModels.IMvxViewModel)value; }
+			set { base.ViewModel = (MvvmCross.Core.ViewModels.IMvxViewModel)value; }
 		}
 
 		public override string Title { 

@@ -96,7 +96,7 @@ namespace RenveLor.Mac.Utils
         /// </summary>
         /// <param name="placeHolderView">Place holder view.</param>
         /// <param name="actualView">Actual view.</param>
-        public static void ReplacePlaceHolderView(NSView placeHolderView, NSView actualView)
+        public static void ReplacePlaceHolderView(this NSView placeHolderView, NSView actualView)
         {
             actualView.Frame = placeHolderView.Frame;
             actualView.AutoresizingMask = placeHolderView.AutoresizingMask;
@@ -108,7 +108,7 @@ namespace RenveLor.Mac.Utils
         /// </summary>
         /// <param name="placeHolderView">Place holder view.</param>
         /// <param name="actualView">Actual view.</param>
-        public static void ReplacePlaceHolderViewAndConstraints(NSView placeHolderView, NSView actualView)
+        public static void ReplacePlaceHolderViewAndConstraints(this NSView placeHolderView, NSView actualView)
         {
             actualView.Frame = placeHolderView.Frame;
             actualView.AutoresizingMask = placeHolderView.AutoresizingMask;
@@ -140,7 +140,7 @@ namespace RenveLor.Mac.Utils
         }
 
 
-        public static IEnumerable<NSView> GetAllSubViews(NSView root)
+        public static IEnumerable<NSView> GetAllSubViews(this NSView root)
         {
             foreach (var item in root.Subviews)
             {

@@ -2,7 +2,6 @@ using Foundation;
 using ObjCRuntime;
 using CoreGraphics;
 using System;
-using MvvmCross.Platform.UI;
 using AppKit;
 using System.Linq;
 

@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 using AppKit;
 using TORMENEX.Core.DisplayObject;
 using CoreGraphics;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
 
 namespace RenveLor.Mac.Views

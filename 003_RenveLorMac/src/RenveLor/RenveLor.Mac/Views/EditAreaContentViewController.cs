@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TORMENEX.Core.DisplayObject;
-using TORMENEX.Core.DisplayObject.Enum;
 using RenveLor.Core.Models;
 using RenveLor.Core.ViewModels;
 using RenveLor.Mac.Views.Base;
@@ -13,7 +12,7 @@ using ScanCanvas.Geometry;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using AppKit;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
 
 namespace RenveLor.Mac.Views

@@ -91,6 +91,11 @@ namespace RenveLor.Mac.Services
             }
         }
 
+        public string GetDefaultExportPath()
+        {
+            return string.Empty;
+        }
+
         public string GetIdentifierForUpdateCheckURL()
         {
 			return "Mac";

@@ -2,12 +2,9 @@ using AppKit;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views.Cell;
-using RenveLor.Mac.Views.Card;
-using RenveLor.Mac.Views.Layer;
 using CoreGraphics;
 using Foundation;
 using System;
-using RenveLor.Core.DisplayObjects.Layer;
 
 namespace RenveLor.Mac.Views.CustomControl
 {

@@ -3,7 +3,7 @@ using CoreGraphics;
 using Foundation;
 using ScanCanvas.Canvas;
 using ScanCanvas;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using AppKit;
 using RenveLor.Core.ViewModels.Sticker;
 using RenveLor.Core.ViewModels;

@@ -8,7 +8,7 @@ using RenveLor.Mac.Views.CustomControl;
 using RenveLor.Core.ViewModels;
 using RenveLor.Mac.Views.Base;
 using RenveLor.Resources.Strings;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using TORMENEX.Core.DisplayObject;
 
 namespace RenveLor.Mac.Views

@@ -7,7 +7,6 @@ using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.Fcmx;
 using ScanCanvas.Geometry;
-using ScanCanvas.i18n;
 
 namespace RenveLor.Mac.Services
 {

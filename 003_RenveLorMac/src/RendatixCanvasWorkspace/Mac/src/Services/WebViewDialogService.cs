@@ -1,8 +1,6 @@
 using AppKit;
 using RenveLor.Core.Models;
 using RenveLor.Core.ViewModels;
-using RenveLor.Mac.Presenters;
-using RenveLor.Mac.ViewControllers;
 using RenveLor.Core.Services;
 using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views.Windows;

@@ -15,7 +15,7 @@ namespace RenveLor.Mac.Views
 		{
 		}
 
-		protected override Task<bool> ShowWindowViewController(NSViewController viewController, MvxWindowPresentationAttribute attribute, MvvmCross.ViewModels.MvxViewModelRequest request)
+		protected override Task<bool> ShowWindowViewController(NSViewController viewController, MvxWindowPresentationAttribute attribute, MvvmCross.Core.ViewModels.MvxViewModelRequest request)
 		{
 			if (viewController is MainViewController)
 			{

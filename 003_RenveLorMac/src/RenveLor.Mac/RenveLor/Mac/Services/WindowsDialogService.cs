@@ -3,7 +3,6 @@ using RenveLor.Core.Services;
 using AppKit;
 using CoreGraphics;
 using RenveLor.Core.ViewModels;
-using RenveLor.Core.Managers;
 using RenveLor.Mac.Views;
 using RenveLor.Mac.Views.Windows;
 using System.Threading.Tasks;

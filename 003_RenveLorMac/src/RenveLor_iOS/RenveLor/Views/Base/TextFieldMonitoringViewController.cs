@@ -85,7 +85,7 @@ namespace RenveLor.Mac.Views.Base
 
 		protected void UpdateValue(string name)
 		{
-			View.UpdateValue (this, name);
+			ViewUtil.UpdateValue (this, name);
 		}
 	}
 

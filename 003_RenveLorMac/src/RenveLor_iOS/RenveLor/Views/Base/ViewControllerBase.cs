@@ -94,7 +94,7 @@ namespace RenveLor.Mac.Views.Base
 
 		protected void UpdateValue(string name)
 		{
-			View.UpdateValue (this, name);
+			ViewUtil.UpdateValue (this, name);
 		}
 
 		public virtual void RemoveFirstResponderFromTextField()

@@ -10,7 +10,6 @@ using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views.CustomControl;
 using System.Linq;
 using System.ComponentModel;
-using TORMENEX.Core.Extensions;
 using RenveLor.Mac.DataSource;
 
 namespace RenveLor.Mac.Views

@@ -7,7 +7,7 @@ using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;
 using RenveLor.Mac.Services;
 using Foundation;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 
 namespace RenveLor.Mac.Utils
 {

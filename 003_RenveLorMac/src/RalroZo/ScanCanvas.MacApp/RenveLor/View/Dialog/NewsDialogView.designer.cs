@@ -4,9 +4,6 @@ using System.Web;
 using RenveLor.Core.Models;
 using RenveLor.Core.ViewModels;
 using RenveLor.Resources.Strings;
-using RenveLor.WebHelper;
-using RenveLor.Shell.Component;
-using ScanCanvas.Settings;
 
 using Foundation;
 using WebKit;

@@ -4,7 +4,6 @@ using System.Web;
 using RenveLor.Core.Models;
 using RenveLor.Core.ViewModels;
 using RenveLor.Resources.Strings;
-using RenveLor.WebHelper;
 
 using Foundation;
 using WebKit;
@@ -12,7 +11,6 @@ using AppKit;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Commands;
 
-using ScanCanvas.Settings;
 
 namespace RenveLor.Mac.Views
 {

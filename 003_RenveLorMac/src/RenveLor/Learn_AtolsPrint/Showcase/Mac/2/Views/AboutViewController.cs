@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using Foundation;
 using RenveLor.Mac.Views.Base;
-using RenveLor.Mac.Views.Extensions;
 using RenveLor.Resources.Strings;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Binding.BindingContext;

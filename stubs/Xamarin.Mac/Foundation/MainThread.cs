@@ -1,0 +1,78 @@
+// Plain stand-in for the macOS main run loop (macOS only): calls made from other threads wait in a queue
+// that the application's loop runs; with no loop running they run at once.
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+
+namespace Foundation
+{
+    public static class MainThread
+    {
+        private static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        private static Thread thread;
+
+        public static bool IsMain => thread == null || Thread.CurrentThread == thread;
+
+        // the host's loop calls this once on the thread that becomes the main thread
+        public static void Attach()
+        {
+            thread = Thread.CurrentThread;
+        }
+
+        public static void Invoke(Action action)
+        {
+            if (IsMain)
+            {
+                action();
+                return;
+            }
+            using (var done = new ManualResetEventSlim())
+            {
+                Exception error = null;
+                queue.Add(() =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        error = e;
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                });
+                done.Wait();
+                if (error != null)
+                {
+                    throw error;
+                }
+            }
+        }
+
+        public static void BeginInvoke(Action action)
+        {
+            if (thread == null)
+            {
+                action();
+                return;
+            }
+            queue.Add(action);
+        }
+
+        // runs what waits in the queue; waits up to timeout for the first call
+        public static bool RunPending(int timeoutMilliseconds)
+        {
+            Action action;
+            var ran = false;
+            while (queue.TryTake(out action, ran ? 0 : timeoutMilliseconds))
+            {
+                action();
+                ran = true;
+            }
+            return ran;
+        }
+    }
+}
