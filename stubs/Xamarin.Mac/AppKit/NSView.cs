@@ -287,6 +287,8 @@ namespace AppKit
         {
         }
 
+        public virtual NSMenu MenuForEvent(NSEvent theEvent) => Menu;
+
         // draws this view and its subviews (each in its own coordinates) through DrawRect
         public void Display()
         {

@@ -15,6 +15,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	[Register ("OffsetViewController")]
 	public class OffsetViewController : ViewControllerBase
 	{

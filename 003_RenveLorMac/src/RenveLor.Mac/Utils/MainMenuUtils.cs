@@ -419,21 +419,21 @@ namespace RenveLor.Mac.Utils
                 case MainMenuTypes.Edit_Align:
                     return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute();
                 case MainMenuTypes.Edit_Align_Left:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Left);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Left);
                 case MainMenuTypes.Edit_Align_Center:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Centering);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Centering);
                 case MainMenuTypes.Edit_Align_Right:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Right);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Right);
                 case MainMenuTypes.Edit_Align_Top:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Top);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Top);
                 case MainMenuTypes.Edit_Align_Middle:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Middle);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Middle);
                 case MainMenuTypes.Edit_Align_Bottom:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Bottom);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Bottom);
                 case MainMenuTypes.Edit_Distribute_Horizontal:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Horizontal);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Horizontal);
                 case MainMenuTypes.Edit_Distribute_Vertical:
-                    return vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.CanExecute(RenveLor.Core.ViewModels.AlignmentPosition.Vertical);
+                    return vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.CanExecute(RenveLor.Core.Services.AlignmentPosition.Vertical);
                 case MainMenuTypes.Edit_Overlap:
                     return vm.ControlViewModelInstance.EditViewModelInstance.PathfinderCommand.CanExecute();
                 case MainMenuTypes.Edit_Overlap_Weld:
@@ -628,7 +628,7 @@ namespace RenveLor.Mac.Utils
                 }
                 return;
             }
-            var gaService = Core.Models.CDI.Resolve<IGoogleAnalyticsService>();
+            var gaService = Core.CDI.Resolve<IGoogleAnalyticsService>();
             switch (type)
             {
                 case MainMenuTypes.Application_Quit:
@@ -734,35 +734,35 @@ namespace RenveLor.Mac.Utils
                     break;
                 case MainMenuTypes.Edit_Align_Left:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Align, GoogleAnalyticsConsts.GALabel_Left, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Left);
+                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Left);
                     break;
                 case MainMenuTypes.Edit_Align_Center:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Align, GoogleAnalyticsConsts.GALabel_Center, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Centering);
+                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Centering);
                     break;
                 case MainMenuTypes.Edit_Align_Right:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Align, GoogleAnalyticsConsts.GALabel_Right, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Right);
+                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Right);
                     break;
                 case MainMenuTypes.Edit_Align_Top:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Align, GoogleAnalyticsConsts.GALabel_Top, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Top);
+                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Top);
                     break;
                 case MainMenuTypes.Edit_Align_Middle:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Align, GoogleAnalyticsConsts.GALabel_Middle, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Middle);
+                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Middle);
                     break;
                 case MainMenuTypes.Edit_Align_Bottom:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Align, GoogleAnalyticsConsts.GALabel_Bottom, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Bottom);
+                    vm.ControlViewModelInstance.EditViewModelInstance.AlignCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Bottom);
                     break;
                 case MainMenuTypes.Edit_Distribute_Horizontal:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Distribute_Objects, GoogleAnalyticsConsts.GALabel_Distribute_Horizontal, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Horizontal);
+                    vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Horizontal);
                     break;
                 case MainMenuTypes.Edit_Distribute_Vertical:
                     gaService.TrackEvent(GoogleAnalyticsConsts.GACategory_PC_Main, GoogleAnalyticsConsts.GAAction_Distribute_Objects, GoogleAnalyticsConsts.GALabel_Distribute_Vertical, 1);
-                    vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.Execute(RenveLor.Core.ViewModels.AlignmentPosition.Vertical);
+                    vm.ControlViewModelInstance.EditViewModelInstance.DistributeCommand.Execute(RenveLor.Core.Services.AlignmentPosition.Vertical);
                     break;
                 case MainMenuTypes.Edit_Overlap:
                     vm.ControlViewModelInstance.EditViewModelInstance.PathfinderCommand.Execute();

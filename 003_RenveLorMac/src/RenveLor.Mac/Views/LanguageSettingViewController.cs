@@ -12,6 +12,7 @@ using RenveLor.Core.Services;
 
 namespace RenveLor.Mac.Views
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     public partial class LanguageSettingViewController : ViewControllerBase
     {
         #region Constructors

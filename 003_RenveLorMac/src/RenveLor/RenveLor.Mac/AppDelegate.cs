@@ -22,6 +22,7 @@ using Resources = RenveLor.Resources.Strings.Resources;
 
 namespace RenveLor.Mac
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	[Register ("AppDelegate")]
 	public class AppDelegate : MvxApplicationDelegate<Setup, Core.App>
     {

@@ -10,5 +10,12 @@ namespace RenveLor.Core.Services
 		CenterY = 5,
 		Horizontal = 6,
 		Vertical = 7,
+		// the names the Mac views use (after the names above, which are the ones ToString gives)
+		HCenter = CenterX,
+		Centering = CenterX,
+		VCenter = CenterY,
+		Middle = CenterY,
+		HakedHCenter = Horizontal,
+		HakedVCenter = Vertical,
 	}
 }

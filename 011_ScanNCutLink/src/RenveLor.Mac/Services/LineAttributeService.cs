@@ -5,6 +5,7 @@ using static ScanCanvas.Figure.LineProperty;
 
 namespace RenveLor.Mac.Services
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	/// <summary>
 	/// macOS向け線種管理サービス
 	/// </summary>

@@ -7,6 +7,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Mac.Services
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	public class URLService : IURLService
 	{
 

@@ -16,6 +16,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Mac.Views
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     [Register("EditContentViewController")]
     public class EditContentViewController : TextFieldMonitoringViewController
     {

@@ -22,6 +22,7 @@ using RenveLor.Core.Services;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	[Register("LayerViewController")]
 	public class LayerViewController : Base.ViewControllerBase, IOutlineViewContextMenuEvent
 	{

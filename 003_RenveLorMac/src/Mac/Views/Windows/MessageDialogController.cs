@@ -109,7 +109,7 @@ namespace RenveLor.Mac.Views.Windows
 				stackButton.Hidden = false;
 				buttonLink.Activated += (a, b) =>
 				{
-					var gaService = Core.Models.CDI.Resolve<IGoogleAnalyticsService>();
+					var gaService = Core.CDI.Resolve<IGoogleAnalyticsService>();
 					gaService.TrackEvent(
 						GoogleAnalyticsConsts.GACategory_PC_Main,
 						GoogleAnalyticsConsts.GAAction_ViewPortalSite1,

@@ -48,7 +48,7 @@ namespace RenveLor.Mac.Views.Windows
 		public override void WindowDidLoad()
 		{
 			base.WindowDidLoad();
-			protectService = Core.Models.CDI.Resolve<IProtectedDataService>();
+			protectService = Core.CDI.Resolve<IProtectedDataService>();
 			windowDelegate = new ProxySettingWindowDelegate();
 			Window.Delegate = windowDelegate;
 
@@ -151,14 +151,14 @@ namespace RenveLor.Mac.Views.Windows
 		{
 			if (this.windowDelegate == null) return;
 
-			var gaService = Core.Models.CDI.Resolve<IGoogleAnalyticsService>();
+			var gaService = Core.CDI.Resolve<IGoogleAnalyticsService>();
 
 			// 入力チェック
 			if (isManualProxy)
 			{
 				if (string.IsNullOrEmpty(TextFieldAddress) || string.IsNullOrEmpty(TextFieldPort))
 				{
-					Core.Models.CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.PC_INVALID_NETWORK_SETTING, GoogleAnalyticsConsts.GACategory_PC_Proxy);
+					Core.CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.PC_INVALID_NETWORK_SETTING, GoogleAnalyticsConsts.GACategory_PC_Proxy);
 					return;
 				}
 			}
@@ -169,7 +169,7 @@ namespace RenveLor.Mac.Views.Windows
 			{
 				if (port < 0 || 65535 < port || portParseResult == false)
 				{
-					Core.Models.CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.PC_INVALID_NETWORK_SETTING_PORT, GoogleAnalyticsConsts.GACategory_PC_Proxy);
+					Core.CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.PC_INVALID_NETWORK_SETTING_PORT, GoogleAnalyticsConsts.GACategory_PC_Proxy);
 					return;
 				}
 			}

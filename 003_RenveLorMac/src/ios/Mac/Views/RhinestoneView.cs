@@ -79,7 +79,7 @@ namespace RenveLor.Mac.Views
                 });
 
 				// Download PDF File
-                var pdfData = Core.Models.CDI.Resolve<Core.Services.IIndicatorDialogService>().Show(Resources.Strings.Resources.LABEL_DOWNLOADING, () =>
+                var pdfData = Core.CDI.Resolve<Core.Services.IIndicatorDialogService>().Show(Resources.Strings.Resources.LABEL_DOWNLOADING, () =>
                 {
                     // Request to the server to download Pdf file.
                     return Foundation.NSData.FromUrl(httpResponse.Url);
@@ -121,18 +121,18 @@ namespace RenveLor.Mac.Views
             switch ((Foundation.NSUrlError)errorCode)
             {
                 case Foundation.NSUrlError.NotConnectedToInternet:
-                    Core.Models.CDI.Resolve<Core.Services.IMessageDialogService>().ShowError(Core.Models.ErrorCode.NotConnectedToInternet);
+                    Core.CDI.Resolve<Core.Services.IMessageDialogService>().ShowError(Core.Models.ErrorCode.NotConnectedToInternet);
                     break;
 
                 case Foundation.NSUrlError.TimedOut:
-                    Core.Models.CDI.Resolve<Core.Services.IMessageDialogService>().ShowError(Core.Models.ErrorCode.TimedOut);
+                    Core.CDI.Resolve<Core.Services.IMessageDialogService>().ShowError(Core.Models.ErrorCode.TimedOut);
                     break;
 
                 case Foundation.NSUrlError.Cancelled:
                     break;
                     
                 default:
-                    Core.Models.CDI.Resolve<Core.Services.IMessageDialogService>().ShowError(Core.Models.ErrorCode.ConnectToServerFailed);
+                    Core.CDI.Resolve<Core.Services.IMessageDialogService>().ShowError(Core.Models.ErrorCode.ConnectToServerFailed);
                     break;
             }
         }

@@ -13,6 +13,7 @@ using CoreGraphics;
 
 namespace RenveLor.Mac.Views.Sticker
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     [Register ("StickerAddViewController")]
     public class StickerAddViewController : ViewControllerBase
     {

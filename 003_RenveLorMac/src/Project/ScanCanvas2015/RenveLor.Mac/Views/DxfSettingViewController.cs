@@ -13,6 +13,7 @@ using TORMENEX.Core.DisplayObject;
 
 namespace RenveLor.Mac.Views
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     public partial class DxfSettingViewController : ViewControllerBase
     {
         #region Constructors

@@ -18,6 +18,7 @@ using RectangleF = CoreGraphics.CGRect;
 
 namespace RenveLor.Mac.Views
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     public partial class TilingSettingDialogViewController : ViewControllerBase
     {
         public TilingSettingDialogViewController(IntPtr handle) : base(handle)

@@ -13,6 +13,7 @@ using RenveLor.Mac.Views.CustomControl;
 
 namespace RenveLor.Mac.Views.Sticker
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     [Register("StickerViewController")]
     public partial class StickerViewController : ViewControllerBase
     {

@@ -22,11 +22,12 @@ using ScanCanvas.Text;
 using ScanCanvas.Structures;
 using static RenveLor.Core.ViewModels.ToolBarViewModel;
 using static RenveLor.Core.ViewModels.PropertyViewModelBase;
-using static RenveLor.Core.ViewModels.ColorViewModel.RecentColors;
-using static RenveLor.Core.Services.FontDB;
+//using static RenveLor.Core.ViewModels.ColorViewModel.RecentColors;
+//using static RenveLor.Core.Services.FontDB;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	public partial class ToolBarViewController : ViewControllerBase
 	{
 		#region "Constant"

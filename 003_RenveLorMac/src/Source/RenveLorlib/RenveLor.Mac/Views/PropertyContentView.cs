@@ -448,7 +448,7 @@ namespace RenveLor.Mac.Views
             }
             set
             {
-                RenveLor.Core.Models.CDI.Resolve<IGoogleAnalyticsService>().TrackEvent(
+                RenveLor.Core.CDI.Resolve<IGoogleAnalyticsService>().TrackEvent(
                     GoogleAnalyticsConsts.GACategory_PC_Main,
                     GoogleAnalyticsConsts.GAAction_LineDashPattern,
                     "", 1);

@@ -11,6 +11,7 @@ using RenveLor.Mac.Views.Cell;
 
 namespace RenveLor.Plugin.Mac.Views.Windows
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     [Register("LoginWindow")]
     public class LoginWindow : NSWindow
     {

@@ -17,6 +17,7 @@ using MvvmCross.Commands;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
     [Register ("ExportFcmDialogViewController")]
     public partial class ExportFcmDialogViewController : Base.ViewControllerBase
 	{

@@ -12,6 +12,7 @@ using MvvmCross.Core.ViewModels;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	[Register ("NewsDialogViewController")]
 	public partial class NewsDialogViewController : WebViewDialogViewController
 	{

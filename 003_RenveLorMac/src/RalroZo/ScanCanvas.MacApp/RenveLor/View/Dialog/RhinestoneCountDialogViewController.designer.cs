@@ -13,6 +13,7 @@ using RenveLor.Resources.Strings;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	[Register ("RhinestoneCountDialogViewController")]
 	public partial class RhinestoneCountDialogViewController : ViewControllerBase
 	{

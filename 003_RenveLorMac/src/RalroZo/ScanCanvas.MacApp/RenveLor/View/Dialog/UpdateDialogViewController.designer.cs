@@ -14,6 +14,7 @@ using MvvmCross.Commands;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	[Register ("UpdateDialogViewController")]
 	public partial class UpdateDialogViewController : Base.ViewControllerBase
 	{

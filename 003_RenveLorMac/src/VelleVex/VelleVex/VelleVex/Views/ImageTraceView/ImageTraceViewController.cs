@@ -16,7 +16,7 @@ using MvvmCross.Commands;
 using MvvmCross.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Canvas;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 
 namespace RenveLor.Mac.Views {
 

@@ -10,6 +10,7 @@ using RenveLor.Core.ViewModels;
 
 namespace RenveLor.Mac.Views
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     [Register ("AboutViewController")]
     public class AboutViewController : ViewControllerBase
     {

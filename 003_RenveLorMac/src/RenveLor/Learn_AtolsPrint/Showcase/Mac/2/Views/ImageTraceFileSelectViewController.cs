@@ -13,6 +13,7 @@ using MvvmCross.Binding.BindingContext;
 
 namespace RenveLor.Mac.Views
 {
+	using Resources = RenveLor.Resources.Strings.Resources;
 	[Register ("ImageTraceFileSelectViewController")]
 	public class ImageTraceFileSelectViewController : ViewControllerBase
 	{
