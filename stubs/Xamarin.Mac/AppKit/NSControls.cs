@@ -69,6 +69,16 @@ namespace AppKit
         Dark = 1,
     }
 
+    [Flags]
+    public enum NSCellStyleMask : ulong
+    {
+        NoCell = 0,
+        ContentsCell = 1,
+        PushIn = 2,
+        ChangeGray = 4,
+        ChangeBackground = 8,
+    }
+
     public enum NSImagePosition : ulong
     {
         NoImage = 0,
@@ -121,6 +131,8 @@ namespace AppKit
         public bool Highlighted { get; set; }
 
         public NSControl ControlView { get; set; }
+
+        public NSCellStyleMask HighlightsBy { get; set; }
 
         public virtual NSBackgroundStyle BackgroundStyle { get; set; }
 
@@ -806,6 +818,18 @@ namespace AppKit
 
     public class NSLayoutManager : NSObject
     {
+        internal NSTextView TextView { get; set; }
+
+        public void EnsureLayoutForTextContainer(NSTextContainer container)
+        {
+        }
+
+        // the text's size as laid out in the container's width
+        public CGRect GetUsedRectForTextContainer(NSTextContainer container)
+        {
+            var size = TextView?.TextStorage.Size ?? CGSize.Empty;
+            return new CGRect(CGPoint.Empty, size);
+        }
     }
 
     public class NSTextContainer : NSObject
@@ -835,7 +859,15 @@ namespace AppKit
 
         public NSTextStorage TextStorage { get; } = new NSTextStorage();
 
-        public NSLayoutManager LayoutManager { get; } = new NSLayoutManager();
+        private NSLayoutManager layoutManager;
+
+        public NSLayoutManager LayoutManager => layoutManager ?? (layoutManager = new NSLayoutManager { TextView = this });
+
+        public void SizeToFit()
+        {
+            var size = TextStorage.Size;
+            Frame = new CGRect(Frame.Location, new CGSize(Math.Max(Frame.Width, size.Width), size.Height));
+        }
 
         public NSTextContainer TextContainer { get; } = new NSTextContainer();
 

@@ -50,7 +50,7 @@ namespace AppKit
     {
     }
 
-    public class NSPasteboardItem : NSObject
+    public class NSPasteboardItem : NSObject, INSPasteboardWriting
     {
         private readonly Dictionary<string, NSObject> values = new Dictionary<string, NSObject>();
 

@@ -473,11 +473,21 @@ namespace AppKit
         {
         }
 
-        public NSDragOperation DraggingSourceOperationMaskForLocal { get; set; }
+        private NSDragOperation localDragMask = NSDragOperation.All;
+        private NSDragOperation externalDragMask = NSDragOperation.Copy;
+
+        public NSDragOperation DraggingSourceOperationMaskForLocal(bool flag) => flag ? localDragMask : externalDragMask;
 
         public void SetDraggingSourceOperationMask(NSDragOperation mask, bool isLocal)
         {
-            DraggingSourceOperationMaskForLocal = mask;
+            if (isLocal)
+            {
+                localDragMask = mask;
+            }
+            else
+            {
+                externalDragMask = mask;
+            }
         }
     }
 
@@ -571,9 +581,9 @@ namespace AppKit
         {
         }
 
-        public new INSOutlineViewDataSource DataSource { get; set; }
+        public new NSOutlineViewDataSource DataSource { get; set; }
 
-        public new INSOutlineViewDelegate Delegate { get; set; }
+        public new NSOutlineViewDelegate Delegate { get; set; }
 
         public NSTableColumn OutlineTableColumn => TableColumns().FirstOrDefault();
 

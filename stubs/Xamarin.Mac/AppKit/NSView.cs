@@ -154,17 +154,16 @@ namespace AppKit
 
         public NSLayoutConstraint[] Constraints => constraints.ToArray();
 
-        public NSTrackingArea[] TrackingAreas => trackingAreas.ToArray();
+        public NSTrackingArea[] TrackingAreas() => trackingAreas.ToArray();
 
-        public string[] RegisteredDraggedTypes { get; private set; } = new string[0];
+        private string[] registeredDragTypes = new string[0];
 
-        public CGRect VisibleRect
+        public string[] RegisteredDragTypes() => registeredDragTypes;
+
+        public CGRect VisibleRect()
         {
-            get
-            {
-                var clip = Superview as NSClipView;
-                return clip != null ? clip.DocumentVisibleRect : Bounds;
-            }
+            var clip = Superview as NSClipView;
+            return clip != null ? clip.DocumentVisibleRect : Bounds;
         }
 
         public NSScrollView EnclosingScrollView
@@ -445,6 +444,14 @@ namespace AppKit
             return trackingAreas.Count;
         }
 
+        public void RemoveTrackingRect(nint tag)
+        {
+            if (tag > 0 && tag <= trackingAreas.Count)
+            {
+                trackingAreas.RemoveAt((int)tag - 1);
+            }
+        }
+
         public virtual void UpdateTrackingAreas()
         {
         }
@@ -486,12 +493,12 @@ namespace AppKit
 
         public void RegisterForDraggedTypes(string[] newTypes)
         {
-            RegisteredDraggedTypes = newTypes;
+            registeredDragTypes = newTypes;
         }
 
         public void UnregisterDraggedTypes()
         {
-            RegisteredDraggedTypes = new string[0];
+            registeredDragTypes = new string[0];
         }
 
         public virtual NSDragOperation DraggingEntered(NSDraggingInfo sender) => NSDragOperation.None;

@@ -168,7 +168,23 @@ namespace AppKit
 
         public bool ReleasedWhenClosed { get; set; }
 
-        public bool IsVisible { get; private set; }
+        public bool IsVisible
+        {
+            get { return visible; }
+            set
+            {
+                if (value)
+                {
+                    Show();
+                }
+                else
+                {
+                    OrderOut(null);
+                }
+            }
+        }
+
+        private bool visible;
 
         public bool IsMiniaturized { get; private set; }
 
@@ -364,9 +380,9 @@ namespace AppKit
 
         public void OrderOut(NSObject sender)
         {
-            if (IsVisible)
+            if (visible)
             {
-                IsVisible = false;
+                visible = false;
                 NSApplication.SharedApplication.WindowHidden(this);
             }
         }
@@ -385,9 +401,9 @@ namespace AppKit
 
         private void Show()
         {
-            if (!IsVisible)
+            if (!visible)
             {
-                IsVisible = true;
+                visible = true;
                 NSApplication.SharedApplication.WindowShown(this);
             }
         }
@@ -423,7 +439,7 @@ namespace AppKit
                     child.Close();
                 }
                 ParentWindow?.RemoveChildWindow(this);
-                IsVisible = false;
+                visible = false;
                 NSApplication.SharedApplication.WindowClosed(this);
             }
             finally

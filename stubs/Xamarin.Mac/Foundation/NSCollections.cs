@@ -163,6 +163,18 @@ namespace Foundation
 
     public class NSMutableDictionary : NSDictionary
     {
+        public NSMutableDictionary()
+        {
+        }
+
+        public NSMutableDictionary(NSDictionary other, bool copyItems)
+        {
+            foreach (var entry in other ?? new NSDictionary())
+            {
+                entries[entry.Key] = entry.Value;
+            }
+        }
+
         public void Add(NSObject key, NSObject value)
         {
             entries[key] = value;

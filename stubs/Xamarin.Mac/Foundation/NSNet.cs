@@ -14,7 +14,13 @@ namespace Foundation
             AbsoluteString = urlString;
         }
 
+        public NSUrl(string path, bool isDir) : this(new Uri(System.IO.Path.GetFullPath(path) + (isDir ? "/" : string.Empty)).AbsoluteUri)
+        {
+        }
+
         public string AbsoluteString { get; }
+
+        public string RelativePath => Path;
 
         public bool IsFileUrl => uri != null && uri.IsAbsoluteUri && uri.IsFile;
 

@@ -77,6 +77,17 @@ namespace Foundation
             MainThread.BeginInvoke(action);
         }
 
+        // runs the action on the main thread after the delay
+        public void Invoke(Action action, double delay)
+        {
+            NSTimer.CreateScheduledTimer(delay, _ => action());
+        }
+
+        public void Invoke(Action action, TimeSpan delay)
+        {
+            Invoke(action, delay.TotalSeconds);
+        }
+
         public virtual void SetValueForKey(NSObject value, NSString key)
         {
             var property = FindProperty(key.ToString());

@@ -295,6 +295,8 @@ namespace Foundation
 
         public string Identifier => System.Globalization.CultureInfo.CurrentCulture.Name.Replace('-', '_');
 
+        public bool UsesMetricSystem => new System.Globalization.RegionInfo(System.Globalization.CultureInfo.CurrentCulture.Name == string.Empty ? "US" : System.Globalization.CultureInfo.CurrentCulture.Name).IsMetric;
+
         public string LanguageCode => System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
 
         public string CountryCode => Identifier.Contains("_") ? Identifier.Substring(Identifier.IndexOf('_') + 1) : string.Empty;

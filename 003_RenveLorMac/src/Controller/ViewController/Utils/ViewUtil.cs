@@ -133,6 +133,8 @@ namespace RenveLor.Mac.Utils
             }
         }
 
+        public static void addConstraint(NSView view, NSView toView, NSLayoutAttribute attribute, NSLayoutAttribute toAttribute) => addConstraint(view, toView, attribute, toAttribute, NSLayoutRelation.Equal, 1, 0);
+
         public static void addConstraint(NSView view, NSView toView, NSLayoutAttribute attribute, NSLayoutAttribute toAttribute, NSLayoutRelation relation, nfloat multiplier, nfloat constant)
         {
             var constraint = NSLayoutConstraint.Create(view, attribute, relation, toView, toAttribute, multiplier, constant);

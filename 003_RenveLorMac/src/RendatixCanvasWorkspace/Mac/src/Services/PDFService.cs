@@ -1,4 +1,5 @@
 using AppKit;
+using Foundation;
 using CoreGraphics;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;

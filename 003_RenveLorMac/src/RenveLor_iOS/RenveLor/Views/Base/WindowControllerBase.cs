@@ -20,10 +20,10 @@ namespace RenveLor.Mac.Views.Base
 		{
 		}
 
-		public WindowControllerBase (string windowNibName, NSViewController contentViewController) : base (windowNibName)
+		public WindowControllerBase (string windowNibName, NSViewController contentViewController, string title = null) : base (windowNibName)
 		{
 			this.ContentViewController = contentViewController;
-			this.WindowTitle = ContentViewController.Title;
+			this.WindowTitle = title ?? ContentViewController.Title;
 		}
 
 		public string WindowTitle { get; set; }

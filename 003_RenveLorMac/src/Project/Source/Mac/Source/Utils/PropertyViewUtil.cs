@@ -126,7 +126,7 @@ namespace RenveLor.Mac.Utils
         /// Popupmenuのアイテムをfontに合わせて表示する。
         /// </summary>
         /// <param name="popUpButton">Pop up button.</param>
-        public static void ApplyFontMenuItemStyle(NSPopUpButton popUpButton, bool needFont)
+        public static void ApplyFontMenuItemStyle(NSPopUpButton popUpButton, bool needFont = false)
         {
             if (popUpButton.SelectedItem is NSMenuItem selectedItem && !selectedItem.IsSeparatorItem)
             {
