@@ -8,7 +8,8 @@ namespace ScanCanvas
     public enum CanvasBackLineType
     {
         Solid,
-        Dash
+        Dash,
+        ShortDash = Dash, Dotted = Dash,
     }
 
     public interface ICanvasBack : IPanelWrapper
@@ -63,6 +64,7 @@ namespace ScanCanvas
         DoubleSize GetMatBackSize(CanvasMatType type);
 
         bool MatEnabled { get; }
+        bool ContainsMatConfig(CanvasMatType type);
 
         DoubleSize GetRulerSize(bool needSC, bool force);
 
@@ -108,7 +110,11 @@ namespace ScanCanvas
         LedgerP, LedgerL,
         FreeSizeRectangle, FreeSizeComplexTrapezoid,
         PlainPaper_210_297mm, PlainPaper_216_279mm, BlindTouch_216_279mm, Cut_216_279mm, PlainPaper_4inch, L_731x1016,
+        NEW_FCM_BOTTOM_OR_COVER, NEW_FCM_TOP_OR_SEAL,
         Inch12Portrait = Inch12P, Inch12Landscape = Inch12L, Inch24Portrait = Inch24P, Inch24Landscape = Inch24L, A4Portrait = A4P, A4Landscape = A4L, LetterPortrait = LetterP, LetterLandscape = LetterL, PostcardPortrait = PostCardP, PostcardLandscape = PostCardL, RollfeederPortrait = RollFeederP, RollfeederLandscape = RollFeederL, A3Portrait = A3P, A3Landscape = A3L, LedgerPortrait = LedgerP, LedgerLandscape = LedgerL,
+        A4H = Inch12P, FCM_A4H = Inch12L, A3H = Inch24P, FCM_A3H = Inch24L, V12inch = A4P, LeftHalf12inch = A4L, RightHalf12inch = LetterP, V12P_FCM1 = LetterL, V12P_FCM2 = PostCardP, V12P_FCM3 = PostCardL,
+        MatForAutoOn = Free, OnBack = ImageTraceMat, ImageTrace = ImageTraceMat, MatForAutoOnMirror = RollFeederP, MatForAutoOnMirrorOnly = RollFeederL, V12P = A3P, V12P_90DEG = A3L, V12P_FCM1_90DEG = LedgerP, V12P_FCM2_90DEG = LedgerL,
+        NormalSheetV = Free, NormalSheetF = Inch12P,
     }
 
     public interface IBackgroundImage

@@ -26,6 +26,8 @@ namespace ScanCanvas
         TopIsLast,
         TopIsFirst,
         Stack = TopIsFirst,
+        First = TopIsFirst,
+        INDEX = TopIsLast,
     }
     public interface ICollection<T> where T : ICollectable
     {

@@ -8,6 +8,8 @@ namespace ScanCanvas
         path,
         image,
         Image = image,
+        Path = path,
+        Common = unknown,
     }
     public delegate void GetAllObjectsCallback(IScanCanvasObject obj);
     public delegate bool CheckObjectCallback(IScanCanvasObject obj);

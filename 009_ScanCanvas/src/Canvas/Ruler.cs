@@ -1,4 +1,4 @@
-using ScanCanvas.Geometry;
+using UnitConverter = ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Misc;
 using ScanCanvas.Structures;
 using System;
@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using Point = System.Windows.Point;
 
 #pragma warning disable CS1591
 

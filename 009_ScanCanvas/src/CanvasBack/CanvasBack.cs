@@ -12,6 +12,7 @@ using ScanCanvas.ImageTrace;
 using ScanCanvas.Structures;
 using System.IO;
 using Rect = ScanCanvas.Structures.Rect;
+using Point = System.Windows.Point;
 using Unit = ScanCanvas.Geometry.UnitConverter.Unit;
 
 namespace ScanCanvas.Canvas {
@@ -168,6 +169,9 @@ namespace ScanCanvas.Canvas {
                     CreateBackFactors();
                 }
             }
+        }
+        public bool MatEnabled {
+            get { return this.MatVisible && this.Type != CanvasMatType.None; }
         }
         public double GridSize {
             get { return this.mGridBack.Size; }

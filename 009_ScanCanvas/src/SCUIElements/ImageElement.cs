@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System.IO;
 using Rect = System.Windows.Rect;
+using PathSegmentCollection = ScanCanvas.Figure.PathSegmentCollection;
 using Image = System.Drawing.Image;
 using Matrix = System.Windows.Media.Matrix;
 using Transform = System.Windows.Media.Transform;
@@ -454,9 +455,9 @@ namespace ScanCanvas.SCUIElements
                 ViewportUnits = BrushMappingMode.Absolute,
                 TileMode = TileMode.None,
             };
-            var movePointSrc = new ScanCanvas.Geometry.Polygon2D(new ScanCanvas.Geometry.Point2D[] { new ScanCanvas.Geometry.Point2D(0, 0), intersectRect.TopLeft.ToPoint2D() });
+            var movePointSrc = new MathNet.Spatial.Euclidean.Polygon2D(new MathNet.Spatial.Euclidean.Point2D[] { new MathNet.Spatial.Euclidean.Point2D(0, 0), intersectRect.TopLeft.ToPoint2D() });
             movePointSrc = transform.ToTransform().Convert(movePointSrc);
-            var bvector = movePointSrc[1] - movePointSrc[0];
+            var bvector = movePointSrc.Vertices.ElementAt(1) - movePointSrc.Vertices.ElementAt(0);
             InnerMoveBy(bvector.X, bvector.Y, UnitConverter.Unit.SC, false, false); // 逆変換行列から構築した行列で移動しているので。実寸値で移動させる。
             var path = new System.Windows.Shapes.Path()
             {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ScanCanvas.Figure;
 using System.Windows.Media;
+using Pen = System.Windows.Media.Pen;
 
 namespace ScanCanvas.SCUIElements
 {
@@ -146,6 +147,10 @@ namespace ScanCanvas.SCUIElements
         }
 
         public override bool IsImage => false;
+
+        public override void ClipImage(double x, double y, double w, double h) { }
+
+        public override void CropImage(ScanCanvas.Geometry.PathGeometry geo) { }
 
         public override void SetGeometryData(ScanCanvas.Geometry.PathGeometry pathGeometry, ScanCanvas.Geometry.FillRule fillRule)
         {

@@ -30,6 +30,7 @@ namespace ScanCanvas.Figure
             DashedLine9_3,
             line = Line,
             SolidLine = Line,
+            Solid = Line,
         }
 
         public static double[] DashedLineLength(LineType lineType)

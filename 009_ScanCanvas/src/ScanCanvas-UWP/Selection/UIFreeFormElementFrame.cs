@@ -9,6 +9,8 @@ using ScanCanvas.Figure;
 using ScanCanvas.Structures;
 using ScanCanvas.Vm;
 using Path = System.Windows.Shapes.Path;
+using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
 
 namespace ScanCanvas.Selection
 {
@@ -268,8 +270,12 @@ namespace ScanCanvas.Selection
                 }
             }
             var center = ((IScanCanvasObject)this.FreeForm).ObjFrame.GetCenterPoint();
-            SelectedLines.Update(canvasScale, center, ((IScanCanvasObject)this.FreeForm).Angle);
+            SelectedLines.Update(center, ((IScanCanvasObject)this.FreeForm).Angle);
         }
+
+        public void Update() { Update(Canvas.Owner.Scale); }
+
+        public void Update(IEnumerable<IUIFreeFormElementPoint> points) { Update(points, Canvas.Owner.Scale); }
 
         /// <summary>
         /// 一部のPointのみ更新
@@ -293,7 +299,7 @@ namespace ScanCanvas.Selection
             }
 
             var center = ((IScanCanvasObject)this.FreeForm).ObjFrame.GetCenterPoint();
-            SelectedLines.Update(scale, center, ((IScanCanvasObject)this.FreeForm).Angle);
+            SelectedLines.Update(center, ((IScanCanvasObject)this.FreeForm).Angle);
         }
 
         public void ClearSelectionPoint()
@@ -344,7 +350,7 @@ namespace ScanCanvas.Selection
             FreeForm.InsertSegment(segments);
         }
 
-        public void DeleteSegment(IUIFreeFormElementPointList items)
+        public void DeleteSegment(ScanCanvas.UI.Figure.UIFreeFormElementPointList items)
         {
             // Startポイントは除外する
             var startPointList = items.ExcludeStartPoint();
@@ -465,6 +471,8 @@ namespace ScanCanvas.Selection
                 ((UIFreeFormElementPoint)point).SetSelected(true);
             }
         }
+
+        public void SelectPoint(IEnumerable<IUIFreeFormElementPoint> points) { SelectPoint(points.ToArray()); }
 
         public IEnumerable<IUIFreeFormElementPoint> GetRepaintPoint(IUIFreeFormElementPoint dragingPoint)
         {

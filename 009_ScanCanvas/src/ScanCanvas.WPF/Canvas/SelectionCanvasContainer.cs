@@ -14,6 +14,7 @@ namespace ScanCanvas.Canvas
         private Panel mCanvasView;
         private Panel mSelectionCanvas;
         public IResizeToolTip ResizeToolTip { get; private set; }
+        public ISelectingRect SelectingRect { get; private set; }
         private ISelectorForTool mSelection;
 
         public long SelectingBorderColor
@@ -47,6 +48,7 @@ namespace ScanCanvas.Canvas
                 Visibility = Visibility.Visible
             };
             ResizeToolTip = new ResizeToolTip(this);
+            SelectingRect = new SelectingRect(mSelectingRect);
         }
 
         private static long GetColorFromBrush(Brush brush)
@@ -108,6 +110,8 @@ namespace ScanCanvas.Canvas
                 line.ZIndex = -1;
             });
         }
+        public void Add(IUIFreeFormSelectedLine line) { Add((UIFreeFormSelectedLine)line); }
+        public void Remove(IUIFreeFormSelectedLine line) { Remove(((UIFreeFormSelectedLine)line).Path); }
         public void Remove(IUIFreeFormElementFrame frame)
         {
             var uiFrame = (UIFreeFormElementFrame)frame;
@@ -158,9 +162,9 @@ namespace ScanCanvas.Canvas
             if (selecting)
             {
                 if(IsSelectionStarted()) mSelection.End();
-                if (Owner.Owner.ToolManager.Current is ToolZoom) mSelection = new ZoomSelector(this, mCanvasView, mSelectionCanvas, mSelectingRect);                
-                else if(Owner.Owner.ElementManager.IsActive()) mSelection = new ElementPointSelector(this, mCanvasView, mSelectionCanvas, mSelectingRect, Owner.Owner.ElementManager.FreeForm);
-                else mSelection = new NormalSelector(this, mCanvasView, mSelectionCanvas, mSelectingRect);
+                if (Owner.Owner.ToolManager.Current is ToolZoom) mSelection = new ZoomSelector(this);                
+                else if(Owner.Owner.ElementManager.IsActive()) mSelection = new ElementPointSelector(this, Owner.Owner.ElementManager.FreeForm);
+                else mSelection = new NormalSelector(this);
             }
             else
             {

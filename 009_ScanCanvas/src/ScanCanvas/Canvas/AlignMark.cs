@@ -1,4 +1,3 @@
-using ScanCanvas.CanvasUtils;
 using ScanCanvas.Geometry;
 using ScanCanvas.SCUIElements;
 using ScanCanvas.Structures;

@@ -1,6 +1,5 @@
 using ScanCanvas;
 using ScanCanvas.Canvas;
-using ScanCanvas.DrawingDc.BmpJobs;
 using ScanCanvas.ImageTrace;
 using ScanCanvas.SCUIElements;
 using ScanCanvas.Structures;
@@ -127,6 +126,23 @@ namespace ScanCanvas.Fcmx
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// タイリング用サムネイル(excludes の図形を除いた画像)
+        /// </summary>
+        public override byte[] CreateTilingThumbnail(System.Collections.Generic.IEnumerable<IFreeForm> excludes)
+        {
+            var hidden = excludes.Where(form => form.Visible).ToList();
+            hidden.ForEach(form => form.Visible = false);
+            try
+            {
+                return Convert.FromBase64String(CreateFCMXThumbnail(new ThumbnailSetting()));
+            }
+            finally
+            {
+                hidden.ForEach(form => form.Visible = true);
             }
         }
 

@@ -5,7 +5,8 @@ using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.SCUIElements;
 using ScanCanvas.Structures;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
+using Point = System.Windows.Point;
 
 namespace ScanCanvas.InputDevices
 {

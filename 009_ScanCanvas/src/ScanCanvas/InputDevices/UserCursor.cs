@@ -1,5 +1,5 @@
 using ScanCanvas;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;

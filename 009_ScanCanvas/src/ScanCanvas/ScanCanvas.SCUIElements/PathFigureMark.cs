@@ -238,6 +238,14 @@ namespace ScanCanvas.SCUIElements
             MoveCurrentC(ref mCurrentC2, ref mCurrentC2Line, x2, y2, cx2, cy2);
         }
 
+        public void CreateSnapped(double x, double y) { CreateSnaped(x, y); }
+
+        public void DeleteSnapped() { DeleteSnaped(); }
+
+        public void DeleteCurrent() { RemoveCurrentSub(ref mCurrent); }
+
+        public void MoveCurrent(double x1, double y1, double cx1, double cy1, double cx2, double cy2) { MoveCurrent(x1, y1, cx1, cy1, x1, y1, cx2, cy2); }
+
         private void RemoveCurrentSub(ref Shape shape)
         {
             if (shape != null)

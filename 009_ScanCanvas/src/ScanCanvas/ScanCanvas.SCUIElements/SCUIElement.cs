@@ -99,7 +99,7 @@ namespace ScanCanvas.SCUIElements
 
         private static SCKeyEventArgs CreateKeyArgs(KeyEventArgs e)
         {
-            return new SCKeyEventArgs(e.Key, e.IsDown, e.IsUp,
+            return new SCKeyEventArgs(e.Key.ToSCKey(), e.IsDown, e.IsUp,
                 (Keyboard.Modifiers & ModifierKeys.Shift) != 0,
                 (Keyboard.Modifiers & ModifierKeys.Control) != 0,
                 (Keyboard.Modifiers & ModifierKeys.Alt) != 0);

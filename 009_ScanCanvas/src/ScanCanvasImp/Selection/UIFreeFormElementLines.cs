@@ -1,13 +1,15 @@
 namespace ScanCanvas.Selection
 {
     using ScanCanvas.Geometry;
-	using ScanCanvas.Global;
+	using static ScanCanvas.Global;
 	using ScanCanvas.InputDevices;
 	using ScanCanvas.Structures;
 	using ScanCanvas.Vm;
 	using System.Windows.Input;
 	using System.Windows.Media;
 	using System.Windows.Shapes;
+	using PathGeometry = ScanCanvas.Geometry.PathGeometry;
+	using InputDevices = ScanCanvas.Global.InputDevices;
 
 
 	public class UIFreeFormElementLines : UIBaseFreeFormElementLines
@@ -22,7 +24,7 @@ namespace ScanCanvas.Selection
 			}
 		}
 
-		public UIFreeFormElementLines(UIFreeFormElementFrame frame, IFreeForm form) : 		
+		public UIFreeFormElementLines(UIBaseFreeFormElementFrame frame, IFreeForm form) : 		
 			base(frame, form)
 		{
 			Path = new Path();

@@ -150,6 +150,8 @@ namespace ScanCanvas.Selection {
 
         public abstract void Update(double scale);
 
+        public void Update() { Update(Canvas.Owner.Scale); }
+
         public abstract void OnPointMouseDown(object sender, SCSelectionFramePointMouseEventArgs e);
         public abstract void OnPointMouseRightButtonDown(object sender, SCSelectionFramePointMouseEventArgs e);
         public abstract void OnPointMouseRightButtonUp(object sender, SCSelectionFramePointMouseEventArgs e);

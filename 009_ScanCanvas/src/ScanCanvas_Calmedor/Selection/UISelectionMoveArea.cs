@@ -7,7 +7,7 @@ using ScanCanvas.Vm;
 using ScanCanvas.Canvas;
 using ScanCanvas.Structures;
 using ScanCanvas.InputDevices;
-using ScanCanvas.Routines;
+using MouseDevice = ScanCanvas.InputDevices.MouseDevice;
 
 namespace ScanCanvas.Selection {
     public abstract class UISelectionMoveArea : PathVm {

@@ -8,6 +8,12 @@ using ScanCanvas.Figure;
 using ScanCanvas.Vm;
 using ScanCanvas.Canvas;
 using ScanCanvas.Structures;
+using Point = System.Windows.Point;
+using Rect = System.Windows.Rect;
+using Transform = System.Windows.Media.Transform;
+using TransformGroup = System.Windows.Media.TransformGroup;
+using RotateTransform = System.Windows.Media.RotateTransform;
+using TranslateTransform = System.Windows.Media.TranslateTransform;
 
 namespace ScanCanvas.Selection {
     public class UISelectionPathFittingPoint : PathVm {

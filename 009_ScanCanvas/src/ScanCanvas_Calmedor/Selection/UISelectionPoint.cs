@@ -9,6 +9,8 @@ using ScanCanvas.Canvas;
 using ScanCanvas.Vm;
 using ScanCanvas.Structures;
 using ScanCanvas.InputDevices;
+using MouseDevice = ScanCanvas.InputDevices.MouseDevice;
+using Rect = System.Windows.Rect;
 
 namespace ScanCanvas.Selection {
     public class UISelectionPoint : PathVm {

@@ -8,6 +8,8 @@ using ScanCanvas.Vm;
 using ScanCanvas.Canvas;
 using ScanCanvas.Structures;
 using ScanCanvas.InputDevices;
+using MouseDevice = ScanCanvas.InputDevices.MouseDevice;
+using Point = System.Windows.Point;
 
 namespace ScanCanvas.Selection {
     public class UISelectionRotationPoint : PathVm {

@@ -138,6 +138,15 @@ namespace ScanCanvas.Figure
          return pathGeometry;
       }
 
+      /// <summary>
+      /// 回転ハンドルの中心(表示倍率を掛けた座標。上辺中央から上へ離し、図形の角度で回す)
+      /// </summary>
+      public static ScanCanvas.Structures.DoublePoint GetRotatedRationPoint(ScanCanvas.Structures.Rect bounds, double angle, double scale)
+      {
+         var top = new ScanCanvas.Structures.DoublePoint(bounds.TopCenter.X * scale, bounds.TopCenter.Y * scale + ScanCanvas.Selection.SelectionFrameCoordinate.RotationPointTop);
+         return top.RotateAround(angle, new ScanCanvas.Structures.DoublePoint(bounds.CenterPoint.X * scale, bounds.CenterPoint.Y * scale));
+      }
+
       public static RotatedRect GetRotatedBounds(ScanCanvas.Geometry.PathGeometry geomerty)
       {
          ScanCanvas.Geometry.PathFigure figure = geomerty.Figures[0];

@@ -81,6 +81,21 @@ namespace ScanCanvas.Geometry
     public abstract class Transform
     {
         public abstract MathNet.Numerics.LinearAlgebra.Matrix<double> Value { get; }
+
+        public MathNet.Spatial.Euclidean.Polygon2D Convert(MathNet.Spatial.Euclidean.Polygon2D polygon) =>
+            new MathNet.Spatial.Euclidean.Polygon2D(polygon.Vertices.Select(p => Matrix.TransformBy(new DoublePoint(p.X, p.Y), Value)).Select(p => new MathNet.Spatial.Euclidean.Point2D(p.X, p.Y)));
+    }
+
+    public class MatrixTransform : Transform
+    {
+        public MathNet.Numerics.LinearAlgebra.Matrix<double> Matrix { get; }
+
+        public MatrixTransform(MathNet.Numerics.LinearAlgebra.Matrix<double> matrix)
+        {
+            Matrix = matrix;
+        }
+
+        public override MathNet.Numerics.LinearAlgebra.Matrix<double> Value => Matrix;
     }
 
     public class RotateTransform : Transform

@@ -77,6 +77,8 @@ namespace ScanCanvas.Geometry
 
         public static double MMToPixel(double value) => SCToPixel(MMToSC(value));
 
+        public static double InchToPixel(double value) => SCToPixel(ToSC(value, Unit.inch));
+
         public static double PixelToSC(double value, double dpi = DEFAULT_DPI) => value * SC_PER_MM * MM_PER_INCH / dpi;
 
         public static DoubleSize PixelToSC(DoubleSize size) => new DoubleSize(PixelToSC(size.W), PixelToSC(size.H));

@@ -17,6 +17,11 @@ namespace ScanCanvas.Structures
             this.range = range;
         }
 
+        public DoubleRange(double left, double top, double right, double bottom)
+            : this(new Rect { Left = left, Top = top, Right = right, Bottom = bottom })
+        {
+        }
+
         public DoublePoint GetPointWithinRange(DoublePoint p) => GetPointWithinRange(p.X, p.Y);
 
         public DoublePoint GetPointWithinRange(double x, double y) =>

@@ -19,10 +19,9 @@ namespace ScanCanvas.Structures
         }
     }
 
-    public class SCMouseWheelEventArgs : EventArgs
+    public class SCMouseWheelEventArgs : SCMouseEventArgs
     {
         public int Delta { get; private set; }
-        public bool Handled { get; set; }
         public SCMouseWheelEventArgs(int delta) { Delta = delta; }
     }
 

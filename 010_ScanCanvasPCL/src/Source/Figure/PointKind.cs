@@ -39,6 +39,14 @@ namespace ScanCanvas.Figure
         }
 
         /// <summary>
+        /// 座標を center の周りに angle 度回した点
+        /// </summary>
+        public DoublePoint GetRotatedPoint(DoublePoint center, double angle)
+        {
+            return GetPoint().RotateAround(angle, center);
+        }
+
+        /// <summary>
         /// 座標情報を返す。
         /// </summary>
         /// <returns>座標</returns>
@@ -221,6 +229,8 @@ namespace ScanCanvas.Figure
             ControlPoint_1 = BezierControl1,
             ControlPoint_2 = BezierControl2,
             CurveEnd = BezierEnd,
+            StartPoint = LineStart, EndPoint = LineEnd, BezierStartPoint = BezierStart, Ctrl1Point = BezierControl1, Ctrl2Point = BezierControl2, BezierEndPoint = BezierEnd,
+            Make = LineEnd, StartControl = BezierControl1, EndControl = BezierControl2, HybirdControl = BezierEnd,
         }
     }
 

@@ -4,5 +4,6 @@ namespace ScanCanvas
 	{
 		upper,
 		bottom,
+		Left = upper,
 	}
 }

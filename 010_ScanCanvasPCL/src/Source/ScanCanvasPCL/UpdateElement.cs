@@ -8,5 +8,6 @@ namespace ScanCanvas
 		visible,
 		selected,
 		locked,
+		SIZE = point,
 	}
 }

@@ -255,6 +255,11 @@ namespace ScanCanvas.Canvas
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
+        public static CanvasSizeInfo GetInfo(CanvasMatType type)
+        {
+            return GetInfo(type, new DoubleSize());
+        }
+
         public static CanvasSizeInfo GetInfo(CanvasMatType type, DoubleSize canvasSize)
         {
             switch (type)

@@ -88,7 +88,7 @@ namespace ScanCanvas.UI.Figure
             get { return FreeForm.Manager.CanvasManager.ConvertPointToSelect(Coordinate); }
         }
 
-        public IFreeFormSegment GetSelectionSegment()
+        public virtual IFreeFormSegment GetSelectionSegment()
         {
             foreach (var segment in Segments) {
                 switch (segment.Kind) {

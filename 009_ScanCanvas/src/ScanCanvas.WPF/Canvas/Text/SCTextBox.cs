@@ -1,4 +1,3 @@
-using ScanCanvas.Text.Font;
 using System;
 using System.Windows;
 using System.Windows.Media;

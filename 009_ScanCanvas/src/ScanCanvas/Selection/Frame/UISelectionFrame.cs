@@ -13,6 +13,8 @@ using ScanCanvas.Structures;
 using ScanCanvas.Text;
 using PathGeometry = ScanCanvas.Geometry.PathGeometry;
 using Rect = ScanCanvas.Structures.Rect;
+using Point = System.Windows.Point;
+using ScaleTransform = System.Windows.Media.ScaleTransform;
 
 namespace ScanCanvas.Selection
 {

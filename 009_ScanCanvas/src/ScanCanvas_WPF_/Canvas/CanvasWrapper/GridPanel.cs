@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Misc;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 
 namespace ScanCanvas.Canvas
 {

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using ScanCanvas.Structures;
 using System.Windows.Interactivity;
 using System.Windows.Controls;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 using System.Windows.Shapes;
 using ScanCanvas.Tool;
 using Microsoft.Win32;
@@ -15,9 +15,10 @@ using System.Windows.Media.Effects;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Misc;
 using ScanCanvas.ImageTrace;
+using Point = System.Windows.Point;
+using MouseButton = System.Windows.Input.MouseButton;
 using GdiInkCanvas = System.Windows.Controls.InkCanvas;
 using GdiInkCanvasEditingMode = System.Windows.Controls.InkCanvasEditingMode;
-using ScanCanvas.SCLayer;
 
 namespace ScanCanvas.Canvas
 {
@@ -104,7 +105,7 @@ namespace ScanCanvas.Canvas
             }
         }
         #endregion
-        public bool MouseInMe { get { return NativeOperator.HitTestMouse(Container); } }
+        public bool MouseInMe { get { return Global.NativeOperator.HitTestMouse(Container); } }
 
         #region event
         public event SCSizeChangedHandler SizeChanged;
@@ -170,6 +171,16 @@ namespace ScanCanvas.Canvas
                 mContainer.MouseLeave += Canvas_MouseLeave;
                 mContainer.LostMouseCapture += Canvas_LostMouseCapture;
             }
+        }
+
+        public DoublePoint ConvertPointTo(DoublePoint point, IPanelWrapper relativeTo)
+        {
+            return mContainer.TranslatePoint(point.ToWinPoint(), ((PanelWrapper)relativeTo).Container).ToDoublePoint();
+        }
+
+        public System.Collections.Generic.IEnumerable<IShapeWrapper> Shapes
+        {
+            get { return System.Linq.Enumerable.Select(System.Linq.Enumerable.OfType<Shape>(mContainer.Children), shape => (IShapeWrapper)new ShapeWrapper(shape)); }
         }
 
         public bool IsEquals(object obj)

@@ -306,6 +306,7 @@ namespace ScanCanvas.ImageTrace {
             /// </summary>
             Hidden,
             ADD_PEN_MODE = Add, PEN_MODE = Delete, ERASER_MODE = Erase, ALL_CLEAR = AllClear, VISIBLE = Visible, VISIBLE_DRAW = Hidden,
+            NONE_MODE = None, ADD_LINE_MODE = Add, DELETE_LINE_MODE = Delete, ERASER_CIRCLE_MODE = Erase, ALL_ERASER_MODE = AllClear, DRAW_SHOW_MODE = Visible, DRAW_NONSHOW_MODE = Hidden,
         }
     }
 }

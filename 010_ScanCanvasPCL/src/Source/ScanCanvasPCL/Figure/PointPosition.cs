@@ -15,5 +15,8 @@ namespace ScanCanvas.Figure
 		CenterRight,  //右端中央の縦方向への拡縮ポイント
 		BottomRight, //右下隅
 		LeftTop = TopLeft,
+		Top = TopCenter, RightTop = TopRight, Right = CenterRight, RightBottom = BottomRight, Bottom = BottomCenter, LeftBottom = BottomLeft, Left = CenterLeft,
+		CenterTop = TopCenter, CenterBottom = BottomCenter, LeftCenter = CenterLeft, RightCenter = CenterRight,
+		UpperLeft = TopLeft, UpperCenter = TopCenter, UpperRight = TopRight, MiddleLeft = CenterLeft, MiddleRight = CenterRight, DownLeft = BottomLeft, DownCenter = BottomCenter, DownRight = BottomRight,
 	}
 }

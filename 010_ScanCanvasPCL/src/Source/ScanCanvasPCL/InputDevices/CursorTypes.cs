@@ -18,5 +18,6 @@ namespace ScanCanvas.InputDevices
 		Hand,
 		User,
 		MoveCursor = Size, MovePointCursor = MovePoint, PathCreaterNESWResizeCursor = SizeNESW, PathCreaterNSResizeCursor = SizeNS, PathCreaterNWSEResizeCursor = SizeNWSE, PathCreaterWEResizeCursor = SizeWE, SelectionWaitCursor = Wait,
+		Default = None, HandSelect = Cross, Text = IBeam, Locked = Size, SizeAll = Size, Move = Size, ResizeNESW = SizeNESW, ResizeNS = SizeNS, ResizeNWSE = SizeNWSE, ResizeEW = SizeWE,
 	}
 }

@@ -1,7 +1,7 @@
 using System.Windows.Media;
 using System.Windows.Shapes;
 using ScanCanvas.Figure;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Structures;
 using ScanCanvas.Vm;

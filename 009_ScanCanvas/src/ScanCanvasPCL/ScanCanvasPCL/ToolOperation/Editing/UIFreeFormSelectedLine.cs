@@ -7,7 +7,7 @@ using ScanCanvas.Vm;
 
 namespace ScanCanvas.Selection
 {
-    public class UIFreeFormSelectedLine : PathVm
+    public class UIFreeFormSelectedLine : PathVm, IUIFreeFormSelectedLine
     {
         private const long BorderColor = 0xFF00FFFFL;
         private const int BorderWidth = 1;
@@ -28,6 +28,11 @@ namespace ScanCanvas.Selection
             SnapsToDevicePixels = true;
             PathBinding.Bind(path, this);
             Path = path;
+        }
+
+        public void Update(DoublePoint centerPoint, double angle)
+        {
+            Update(Manager?.CanvasManager.Scale ?? 1, centerPoint, angle);
         }
 
         internal void Update(double canvasScale, DoublePoint centerPoint, double angle)

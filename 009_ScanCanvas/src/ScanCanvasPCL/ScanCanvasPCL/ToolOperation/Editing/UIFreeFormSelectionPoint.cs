@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using ScanCanvas.Figure;
 using ScanCanvas.Geometry;
-using ScanCanvas.Global;
+using static ScanCanvas.Global;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Structures;
 using System.Windows.Controls;
@@ -29,7 +29,7 @@ namespace ScanCanvas.Selection
         internal static readonly long FILL_STROKE = 0xFF00FFFFL;
     }
 
-    public abstract class UIFreeFormElementPoint : UIBaseFreeFormElementPoint
+    public abstract class UIFreeFormElementPoint : ScanCanvas.UI.Figure.UIBaseFreeFormElementPoint
     {
         private UIFreeFormElementFrame frame;
 
@@ -37,7 +37,7 @@ namespace ScanCanvas.Selection
 
         protected PathVm pathVM { get; }
 
-        internal bool IsVisible { set { pathVM.IsVisible = value; } }
+        public override bool IsVisible { set { pathVM.IsVisible = value; } }
 
         public System.Windows.Media.Geometry Data { get { return pathVM.Data; } set { pathVM.Data = value; } }
 
@@ -116,7 +116,7 @@ namespace ScanCanvas.Selection
             pathVM.ZIndex = 0;
         }
 
-        private void SetCursor(bool global)
+        protected override void SetCursor(bool global)
         {
             if (global)
             {
@@ -126,7 +126,7 @@ namespace ScanCanvas.Selection
                 Path, false);
         }
 
-        private void ClearCursor()
+        protected override void ClearCursor()
         {
             Global.InputDevices.Mouse.Cursor = CursorTypes.Default;
             Global.InputDevices.Mouse.UserCursor.Unassign(Path);
@@ -161,10 +161,15 @@ namespace ScanCanvas.Selection
             return new System.Windows.Point(point.X * canvasScale, point.Y * canvasScale);
         }
 
-        internal void SetSelected(bool isSelected)
+        public override void SetSelected(bool isSelected)
         {
             if (isSelected) Selected();
             else NotSelected();
+        }
+
+        public override void Update()
+        {
+            frame.Update(new IUIFreeFormElementPoint[] { this });
         }
 
         public override IFreeFormSegment GetSelectionSegment()

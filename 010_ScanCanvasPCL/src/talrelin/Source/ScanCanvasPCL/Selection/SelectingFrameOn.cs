@@ -5,6 +5,7 @@ namespace ScanCanvas.Selection
 		None,
 		Point,
 		Move,
-		RotatePoint
+		RotatePoint,
+		FramePoint = Point, FrameLineArea = Move, FrameRotationPoint = RotatePoint,
 	}
 }
