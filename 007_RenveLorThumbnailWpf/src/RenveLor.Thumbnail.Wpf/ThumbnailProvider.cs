@@ -5,7 +5,7 @@ using ScanCanvas.Fcmx;
 using ScanCanvas.Figure;
 using ScanCanvas.Figure.Svg;
 using ScanCanvas.Geometry;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.Text;
 
 using System;
@@ -21,6 +21,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Xml.Linq;
+using TranslateTransform = System.Windows.Media.TranslateTransform;
 
 namespace RenveLor.Thumbnail.Wpf
 {

@@ -20,15 +20,16 @@ namespace ScanCanvas.Canvas
         public override void Init(object obj)
         {
             base.Init(obj);
-            MouseMove += (sender, e) =>
+            // ドラッグはこのキャンバスの外で押したボタンから始まるので、WPFのイベントを直接受ける
+            Container.MouseMove += (sender, e) =>
             {
                 if (!Dragging) { return; }
-                var position = e.CanvasPosition;
+                var position = InputDevices.MouseDevice.CreateMouseArgs(Owner?.Owner, Container, e).CanvasPosition;
                 dragDropAction.OnMouseMove(position.X, position.Y, position.X - lastPosition.X, position.Y - lastPosition.Y);
                 lastPosition = position;
                 e.Handled = true;
             };
-            MouseLeftButtonUp += (sender, e) =>
+            Container.MouseLeftButtonUp += (sender, e) =>
             {
                 if (!Dragging) { return; }
                 EndDrag();

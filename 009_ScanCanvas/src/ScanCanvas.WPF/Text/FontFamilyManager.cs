@@ -16,6 +16,10 @@ namespace ScanCanvas.Text
 
         public static FontFamily GetFontFamily(string name)
         {
+            if (string.IsNullOrEmpty(name))
+            {
+                name = Global.WindowsDefaultTextBoxFont;
+            }
             lock (families)
             {
                 FontFamily family;

@@ -80,7 +80,7 @@ namespace ScanCanvas.Text
         {
             var data = new StringBuilder();
             Action<string, Point[]> add = (command, points) =>
-                data.Append(command).Append(string.Join(" ", points.Select(p => p.X.ToString(CultureInfo.InvariantCulture) + "," + p.Y.ToString(CultureInfo.InvariantCulture)))).Append(' ');
+                data.Append(command).Append(string.Join(" ", points.Select(p => p.X.ToString("0.####", CultureInfo.InvariantCulture) + "," + p.Y.ToString("0.####", CultureInfo.InvariantCulture)))).Append(' ');
             foreach (var figure in System.Windows.Media.PathGeometry.CreateFromGeometry(geometry).Figures)
             {
                 var current = figure.StartPoint;

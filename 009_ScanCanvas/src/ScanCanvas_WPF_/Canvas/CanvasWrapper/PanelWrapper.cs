@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Input;
@@ -178,9 +180,9 @@ namespace ScanCanvas.Canvas
             return mContainer.TranslatePoint(point.ToWinPoint(), ((PanelWrapper)relativeTo).Container).ToDoublePoint();
         }
 
-        public System.Collections.Generic.IEnumerable<IShapeWrapper> Shapes
+        public IEnumerable<IShapeWrapper> Shapes
         {
-            get { return System.Linq.Enumerable.Select(System.Linq.Enumerable.OfType<Shape>(mContainer.Children), shape => (IShapeWrapper)new ShapeWrapper(shape)); }
+            get { return mContainer.Children.OfType<Shape>().Select(shape => new ShapeWrapper(shape)); }
         }
 
         public bool IsEquals(object obj)
