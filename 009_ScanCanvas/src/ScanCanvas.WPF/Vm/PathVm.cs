@@ -43,7 +43,7 @@ namespace ScanCanvas.Vm
         public double StrokeThickness { get { return strokeThickness; } set { Set(ref strokeThickness, value); } }
 
         /// <summary>
-        /// マウスに反応する線の太さの広がり
+        /// マウスに反応させたい線の太さの広がり(WPFのPathは線を一本しか持たないので PathBinding は映さない)
         /// </summary>
         public double StrokeThicknessExpand { get; set; }
 
