@@ -124,7 +124,7 @@ namespace RenveLor.Core.Models
                         { URLUtil.PostParameterAccessCode, CanvasAccessUtil.AccessCode }
                     });
                 kind = ret.Item1;
-                result = kind == HttpErrorKind.HEK_SUCCESS ? CanvasAccessUtil.ParseResponse<CommonXml>(ret.Item2) : CanvasResult.ERROR_UNKNOWN;
+                result = kind == HttpErrorKind.HEK_SUCCESS ? CanvasAccessUtil.ParseResponse<DataTransferXml>(ret.Item2) : CanvasResult.ERROR_UNKNOWN;
                 Mvx.Resolve<MvvmCross.Platform.Core.IMvxMainThreadDispatcher>().RequestMainThreadAction(() => indicator.Dismiss());
             });
             indicator.Show(Resources.LABEL_WAIT);

@@ -37,7 +37,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetSupportURL()
         {
-            return Resources.URL_SUPPORT;
+            return CDI.Resolve<IURLService>().GetURLForWebView() + Resources.URL_SUPPORT;
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetQRGURL()
         {
-            return CDI.Resolve<IURLService>().GetURLForQRG();
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForQRG();
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetHelpRhinestoneURL()
         {
-            return CDI.Resolve<IURLService>().GetURLForHelpRhinestone();
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpRhinestone();
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetHelpStickerURL()
         {
-            return CDI.Resolve<IURLService>().GetURLForHelpSticker();
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpSticker();
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetHelpEITURL()
         {
-            return CDI.Resolve<IURLService>().GetURLForHelpEIT();
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpEIT();
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetHelpRollFeederURL()
         {
-            return CDI.Resolve<IURLService>().GetURLForHelpRollFeeder();
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpRollFeeder();
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetHelpPerforatingURL()
         {
-            return CDI.Resolve<IURLService>().GetURLForHelpPerforating();
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpPerforating();
         }
 
 
@@ -94,7 +94,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetVideoTutorialURL()
         {
-            return Resources.URL_VIDEO_TUTORIAL;
+            return CDI.Resolve<IURLService>().GetURLForWebView() + Resources.URL_VIDEO_TUTORIAL;
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetTransferGuideURL()
         {
-            return Resources.URL_TRANSFER_GUIDE;
+            return CDI.Resolve<IURLService>().GetURLForWebView() + Resources.URL_TRANSFER_GUIDE;
         }
 
         /// <summary>
@@ -271,7 +271,7 @@ namespace RenveLor.Core.Utils
         /// </summary>
         public static string GetURLForInstructionManual()
         {
-            return CDI.Resolve<IURLService>().GetURLForInstructionManual();
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForInstructionManual();
         }
 
         //****************************************************** 共通
