@@ -403,8 +403,10 @@ namespace AppKit
         {
             if (!visible)
             {
+                contentViewController?.ViewWillAppear();
                 visible = true;
                 NSApplication.SharedApplication.WindowShown(this);
+                contentViewController?.ViewDidAppear();
             }
         }
 
@@ -432,6 +434,7 @@ namespace AppKit
             closing = true;
             try
             {
+                contentViewController?.ViewWillDisappear();
                 WillClose?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSWindowWillCloseNotification", this)));
                 (Delegate as NSWindowDelegate)?.WillClose(new NSNotification("NSWindowWillCloseNotification", this));
                 foreach (var child in childWindows.ToArray())
@@ -441,6 +444,7 @@ namespace AppKit
                 ParentWindow?.RemoveChildWindow(this);
                 visible = false;
                 NSApplication.SharedApplication.WindowClosed(this);
+                contentViewController?.ViewDidDisappear();
             }
             finally
             {

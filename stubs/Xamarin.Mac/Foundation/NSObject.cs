@@ -94,7 +94,7 @@ namespace Foundation
             WillChangeValue(key.ToString());
             if (property != null && property.CanWrite)
             {
-                property.SetValue(this, value is NSString && property.PropertyType == typeof(string) ? value.ToString() : value);
+                property.SetValue(this, FromObject(value, property.PropertyType));
             }
             else
             {
@@ -109,10 +109,51 @@ namespace Foundation
             if (property != null)
             {
                 var value = property.GetValue(this);
-                return value as NSObject ?? (value == null ? null : new NSString(value.ToString()));
+                switch (value)
+                {
+                    case bool b:
+                        return new NSNumber(b);
+                    case int i:
+                        return new NSNumber(i);
+                    case long l:
+                        return new NSNumber(l);
+                    case double d:
+                        return new NSNumber(d);
+                    case null:
+                        return null;
+                    default:
+                        return value as NSObject ?? new NSString(value.ToString());
+                }
             }
             NSObject found;
             return values.TryGetValue(key.ToString(), out found) ? found : null;
+        }
+
+        // a key's NSObject value as the .NET type of the property behind it
+        private static object FromObject(NSObject value, Type type)
+        {
+            var number = value as NSNumber;
+            if (type == typeof(string))
+            {
+                return value?.ToString();
+            }
+            if (number != null && type == typeof(bool))
+            {
+                return number.BoolValue;
+            }
+            if (number != null && type == typeof(int))
+            {
+                return number.Int32Value;
+            }
+            if (number != null && type == typeof(nint))
+            {
+                return number.NIntValue;
+            }
+            if (number != null && type == typeof(double))
+            {
+                return number.DoubleValue;
+            }
+            return value;
         }
 
         public virtual void WillChangeValue(string forKey)
