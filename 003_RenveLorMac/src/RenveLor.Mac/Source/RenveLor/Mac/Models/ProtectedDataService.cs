@@ -31,7 +31,7 @@ namespace RenveLor.Mac.Services
                     return AESService.Instance.DectyptTextToTextWithAES(data);
 
                 default:
-                    return "";
+                    return loadKeyChain(user, type) ?? "";
             }
         }
 
@@ -48,7 +48,7 @@ namespace RenveLor.Mac.Services
 
 
                 default:
-                    return "";
+                    return saveKeyChain(data, user, type) == SecStatusCode.Success ? user : "";
             }
         }
 
