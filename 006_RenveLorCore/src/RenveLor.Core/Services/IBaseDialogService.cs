@@ -12,6 +12,8 @@ namespace RenveLor.Core.Services
     /// </summary>
     public interface IBaseDialogService : IWindowService
     {
+        void ShowWindow(MvvmCross.Core.ViewModels.MvxViewModel viewModel);
+
         /// <summary>
         /// MAT size dialog display
         /// </summary>

@@ -1,5 +1,3 @@
-using MvvmCross.Core.ViewModels;
-
 namespace RenveLor.Core.Services
 {
     /// <summary>
@@ -7,8 +5,6 @@ namespace RenveLor.Core.Services
     /// </summary>
     public interface IWindowService
     {
-        void ShowWindow(MvxViewModel viewModel);
-
         void Dismiss();
     }
 }
