@@ -111,6 +111,7 @@ namespace ScanCanvas
         FreeSizeRectangle, FreeSizeComplexTrapezoid,
         PlainPaper_210_297mm, PlainPaper_216_279mm, BlindTouch_216_279mm, Cut_216_279mm, PlainPaper_4inch, L_731x1016,
         NEW_FCM_BOTTOM_OR_COVER, NEW_FCM_TOP_OR_SEAL,
+        MatW12, MatW24, ScanNCutDL6, Mat2_1220_610, Mat2_1220_1200, Mat2_610_1200, Mat_W12, Mat_W12_2, Mat_W12_3, Mat_W12_4, Mat_W12_5, Mat_W12_6, Mat_W24, Mat_W24_2, Mat_W24_3, Mat_W24_4,
         Inch12Portrait = Inch12P, Inch12Landscape = Inch12L, Inch24Portrait = Inch24P, Inch24Landscape = Inch24L, A4Portrait = A4P, A4Landscape = A4L, LetterPortrait = LetterP, LetterLandscape = LetterL, PostcardPortrait = PostCardP, PostcardLandscape = PostCardL, RollfeederPortrait = RollFeederP, RollfeederLandscape = RollFeederL, A3Portrait = A3P, A3Landscape = A3L, LedgerPortrait = LedgerP, LedgerLandscape = LedgerL,
         A4H = Inch12P, FCM_A4H = Inch12L, A3H = Inch24P, FCM_A3H = Inch24L, V12inch = A4P, LeftHalf12inch = A4L, RightHalf12inch = LetterP, V12P_FCM1 = LetterL, V12P_FCM2 = PostCardP, V12P_FCM3 = PostCardL,
         MatForAutoOn = Free, OnBack = ImageTraceMat, ImageTrace = ImageTraceMat, MatForAutoOnMirror = RollFeederP, MatForAutoOnMirrorOnly = RollFeederL, V12P = A3P, V12P_90DEG = A3L, V12P_FCM1_90DEG = LedgerP, V12P_FCM2_90DEG = LedgerL,

@@ -2,14 +2,10 @@ using System;
 using Microsoft.Win32;
 using System.Windows.Controls;
 
-using Craft.Logging;
-using Craft.ViewModels.Utils;
 
 using RenveLor.Core;
 using RenveLor.Core.ViewModels;
-using RenveLor.Wpf.ViewModels;
 using RenveLor.Wpf.Views.CustomControl;
-using RenveLor.Resources.Dictionaries;
 
 namespace RenveLor.Wpf.Views
 {

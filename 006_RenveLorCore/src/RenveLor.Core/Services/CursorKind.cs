@@ -23,5 +23,6 @@ namespace RenveLor.Core.Services
         IncreaseStroke,
         ReduceStroke,
         Erase,
+        Normal = Arrow, Text = InputText, SizeNeSw = SizeNESW, SizeNs = SizeNS, SizeNwSe = SizeNWSE, SizeWe = SizeWE, MovelayoutImage = Move, RotateHandle = Rotate, Hand = HandOpen, SelectHand = HandClose, ZoomIn = ZoomPlus, ZoomOut = ZoomMinus, Path = InputPath, Freehand = InputFreehand, PathRhinestone = InputRhinestone, QuickModeWeedingIncreaseCursor = IncreaseStroke, QuickModeWeedingReduceCursor = ReduceStroke, QuickModeWeedingEraseCursor = Erase,
     }
 }

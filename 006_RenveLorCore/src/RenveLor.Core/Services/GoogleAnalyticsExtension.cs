@@ -8,7 +8,7 @@ namespace RenveLor.Core.Services
 {
     public static class GoogleAnalyticsExtension
     {
-        public static string GetProxyKind(RenveLor.Core.Utils.ProxyMode pm)
+        public static string GetProxyKind(this RenveLor.Core.Utils.ProxyMode pm)
         {
             switch (pm)
             {

@@ -17,6 +17,7 @@ namespace ScanCanvas.Geometry
             sc,
             Px = pixel,
             SC = sc, Sc = sc, MM = mm, Mm = mm, Millimeter = mm, MilliMeter = mm, Milli = mm, u_MilliMeter = mm, Inch = inch, Pixel = pixel, Pix = pixel, DPI = mm, Point = mm,
+            A4 = mm,
         }
 
         /// <summary>
@@ -33,6 +34,10 @@ namespace ScanCanvas.Geometry
                 X = x;
                 Y = y;
                 Unit = unit;
+            }
+
+            public UnitVec2(double x, double y) : this(x, y, Unit.mm)
+            {
             }
         }
 

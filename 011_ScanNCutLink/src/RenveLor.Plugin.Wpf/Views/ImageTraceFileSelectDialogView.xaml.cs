@@ -1,4 +1,3 @@
-using RenveLor.Core.Resources;
 using System.Windows;
 
 namespace RenveLor.Wpf.Views

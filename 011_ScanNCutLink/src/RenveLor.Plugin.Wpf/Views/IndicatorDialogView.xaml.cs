@@ -2,7 +2,6 @@ using RenveLor.Core.ViewModels;
 using System;
 using System.Windows;
 using Input = System.Windows.Input;
-using ConverterInput = RenveLor.Core.Utils.Input;
 using System.Windows.Threading;
 using RenveLor.Core.Models;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using RenveLor.Core.Services;
 using RenveLor.Wpf.Views;
 using MvvmCross.Core.ViewModels;
-using RenveLor.Wpf.Utils;
 using System.Windows.Controls;
 using System;
 using System.Linq;

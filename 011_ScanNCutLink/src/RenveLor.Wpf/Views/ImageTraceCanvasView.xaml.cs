@@ -1,7 +1,7 @@
 using RenveLor.Core.ViewModels;
 using ScanCanvas;
 using ScanCanvas.Canvas;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using System.Windows.Controls;
 
 namespace RenveLor.Wpf.Views
@@ -14,6 +14,12 @@ namespace RenveLor.Wpf.Views
         public ImageTraceCanvasView()
         {
             InitializeComponent();
+        }
+
+        protected override void InitializeManager(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+        {
+            drawableViewModel = e.NewValue as ImageTraceCanvasViewModel;
+            drawableViewModel.OnViewLoaded += loadedAction;
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using RenveLor.Core.Services;
-using ScanCanvas.Figure.LineProperty;
+using static ScanCanvas.Figure.LineProperty;
 using System.Collections.Generic;
 using CS = RenveLor.Resources.Strings;
 

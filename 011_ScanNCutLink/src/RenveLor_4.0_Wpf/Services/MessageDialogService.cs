@@ -23,7 +23,7 @@ namespace RenveLor.Wpf.Services
         /// <param name="code">エラーコード</param>
         public void ShowError(ErrorCode code)
         {
-            ((IMessageDialogService)this).ShowError(code);
+            MessageDialogServiceExtension.ShowError(this, code);
         }
 
         /// <summary>

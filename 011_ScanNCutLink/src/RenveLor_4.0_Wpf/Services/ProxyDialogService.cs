@@ -2,6 +2,7 @@ using System.Linq;
 using System.Windows;
 using RenveLor.Core.Services;
 using RenveLor.Wpf.Views;
+using RenveLor.Core;
 using RenveLor.Core.Models;
 
 namespace RenveLor.Wpf.Services

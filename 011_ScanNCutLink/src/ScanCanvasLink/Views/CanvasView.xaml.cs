@@ -8,7 +8,7 @@ using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.Figure.Svg;
 using ScanCanvas.Geometry;
-using ScanCanvas.Geometry.UnitConverter;
+using static ScanCanvas.Geometry.UnitConverter;
 using ScanCanvas.InputDevices;
 using ScanCanvas.Text;
 

@@ -5,6 +5,7 @@ using RenveLor.Core.Services;
 using MvvmCross.Plugins.Messenger;
 using MvvmCross.Wpf.Views;
 using RenveLor.Core.ViewModels;
+using RenveLor.Core;
 using RenveLor.Core.Models;
 
 namespace RenveLor.Plugin.Wpf.Views

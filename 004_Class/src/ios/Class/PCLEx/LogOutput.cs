@@ -141,6 +141,7 @@ namespace CYROVIA
             Error,
             ErrorCatch,
             BTASK,
+            SystemError,
         }
 
         public static object[] ObjectContainer(params object[] args)

@@ -23,5 +23,7 @@ namespace RenveLor.Core.Models
         Fcm,        //  FCM
         Fcmx,       //  FCMX
         Svg,        //  SVG
+        Cwprj,      //  CWPRJ
+        Bitmap = Bmp, JPEG = Jpeg, TIFF = Tiff, GIF = Gif, XPS = Xps, PDF = Pdf, Word = Msword, Power_Point = Powerpoint,
     }
 }

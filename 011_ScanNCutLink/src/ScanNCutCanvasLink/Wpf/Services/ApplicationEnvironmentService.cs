@@ -155,7 +155,7 @@ namespace RenveLor.Wpf.Services {
 		/// </summary>
 		/// <param name="url">対象とするURL。</param>
 		public void ShowURL(string url){
-			Process.Start(url);
+			Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
 		}
 
 		public string GetPlatform() {

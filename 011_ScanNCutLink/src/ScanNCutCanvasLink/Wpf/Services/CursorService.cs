@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using RenveLor.Core.Services;
 
 using ScanCanvas;
-using ScanCanvas.Global.InputDevices;
+using static ScanCanvas.Global.InputDevices;
 
 using System.Windows.Input;
 

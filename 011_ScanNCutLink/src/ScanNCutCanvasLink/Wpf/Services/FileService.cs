@@ -186,7 +186,7 @@ namespace RenveLor.Wpf.Services
 			Process proc = null;
 			try
 			{
-				proc = Process.Start(path);
+				proc = Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
 				return true;
 			}
 			catch

@@ -3,6 +3,7 @@ using System;
 using System.Management;
 using System.Reflection;
 using System.Windows;
+using RenveLor.Core;
 using RenveLor.Core.Models;
 
 namespace RenveLor.Plugin.Wpf.Services

@@ -13,7 +13,15 @@ namespace RenveLor.Plugin.Wpf.Services
         {
             var view = new IndicatorDialogView();
             var viewModel = new IndicatorDialogViewModel(message);
-            ShowWindow(view, viewModel, suppress: false);
+            ShowWindow(view, viewModel, isTrackView: false);
+        }
+
+        public void Show(string message, Action action)
+        {
+            var view = new IndicatorDialogView();
+            var viewModel = new IndicatorDialogViewModel(message, true, action, this);
+            view.ContentRendered += (sender, e) => viewModel.ContentRenderedCommand.Execute();
+            ShowWindow(view, viewModel, isTrackView: false);
         }
 
         public void ShowSynchronously(string message, Action action)

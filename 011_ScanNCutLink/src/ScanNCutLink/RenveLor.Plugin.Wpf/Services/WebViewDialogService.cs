@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Windows;
+using RenveLor.Core;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;

@@ -14,6 +14,7 @@ namespace RenveLor.Wpf.Views
         public DrawableView()
         {
             DataContextChanged += Initialize;
+            Loaded += (sender, e) => drawableViewModel?.ViewLoadedCommand.Execute();
         }
 
         public virtual void Dispose()

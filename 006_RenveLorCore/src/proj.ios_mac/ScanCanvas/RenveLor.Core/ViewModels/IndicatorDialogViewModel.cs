@@ -33,7 +33,7 @@ namespace RenveLor.Core.ViewModels
 
 		public bool ShouldShowRotateAnimation { get; set; }
 
-        public IndicatorDialogViewModel(string message, bool shouldShowRotateAnimation, Action action = null, IIndicatorDialogService indicatorService = null)
+        public IndicatorDialogViewModel(string message, bool shouldShowRotateAnimation = true, Action action = null, IIndicatorDialogService indicatorService = null)
         {
             this.message = message;
 			this.ShouldShowRotateAnimation = shouldShowRotateAnimation;

@@ -138,6 +138,7 @@ namespace RenveLor.Core.ViewModels
             /// トレース対象用キャンバス
             /// </summary>
             ImageTrace,
+            ImageTraceCanvas = ImageTrace,
         }
 
         /// <summary>
@@ -149,7 +150,7 @@ namespace RenveLor.Core.ViewModels
         /// <param name="managerType">管理者の種類</param>
         /// <param name="scaleBase">スケールのキャンバススケールに対する割合</param>
         /// <returns>新規作成した管理者</returns>
-        public Manager AddNewManager(ICanvasCreator canvasCreator, IDependencyInjectionService diService, UnitVec2 viewMargin, ManagerType managerType, double? scaleBase = null)
+        public Manager AddNewManager(ICanvasCreator canvasCreator, IDependencyInjectionService diService, UnitVec2 viewMargin, ManagerType managerType = ManagerType.Canvas, double? scaleBase = null)
         {
             Manager resultManager;
 

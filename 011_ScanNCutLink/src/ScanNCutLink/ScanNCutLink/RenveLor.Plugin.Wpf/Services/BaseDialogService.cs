@@ -6,6 +6,7 @@ using RenveLor.Wpf.Services;
 using RenveLor.Wpf.Views;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using RenveLor.Core.Services;
 using ScanCanvas;
@@ -14,6 +15,17 @@ namespace RenveLor.Plugin.Wpf.Services
 {
     public class BaseDialogService : WindowServiceBase, IBaseDialogService
     {
+        public void ShowWindow(MvvmCross.Core.ViewModels.MvxViewModel viewModel)
+        {
+            // the view of XxxViewModel is the window XxxView of this program (none: the dialog is not shown, like the empty Show...Dialog below)
+            var viewName = viewModel.GetType().Name.Replace("ViewModel", "View");
+            var viewType = GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == viewName && typeof(Window).IsAssignableFrom(t));
+            if (viewType != null)
+            {
+                ShowWindow((Window)Activator.CreateInstance(viewType), viewModel, true);
+            }
+        }
+
         public void ShowMatPreviewDialog()
         {
         }

@@ -4,6 +4,7 @@ using TORMENEX.Utils;
 using RenveLor.Core.Services;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform.Core;
+using RenveLor.Core;
 using RenveLor.Core.Models;
 
 namespace RenveLor.Wpf.Services

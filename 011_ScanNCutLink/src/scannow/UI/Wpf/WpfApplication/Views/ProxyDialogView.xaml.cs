@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using TORMENEX;
-using TORMENEX.Models;
 using RenveLor.Core;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
-using RenveLor.Wpf.Models;
-using RenveLor.Wpf.Utils;
 
 namespace RenveLor.Wpf.Views
 {

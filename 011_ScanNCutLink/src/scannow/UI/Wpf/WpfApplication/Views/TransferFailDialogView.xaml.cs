@@ -1,3 +1,4 @@
+using RenveLor.Core;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
@@ -23,7 +24,7 @@ namespace RenveLor.Wpf.Views
                                             GoogleAnalyticsConsts.GAAction_ViewPortalSite1,
                                             string.Empty, 1);
 
-            System.Diagnostics.Process.Start(URLUtil.GetTransferGuideURL());
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(URLUtil.GetTransferGuideURL()) { UseShellExecute = true });
         }
     }
 }
