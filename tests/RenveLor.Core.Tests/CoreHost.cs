@@ -1,4 +1,4 @@
-// Test host for the view models: the engine headless (ScanCanvas.Tests/EngineHost.cs) and recording doubles for the platform services.
+// Test host for the view models: the engine on its Mac layer (ScanCanvas.Tests/EngineHost.cs) and recording doubles for the platform services.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,24 +36,6 @@ namespace RenveLor.Core.Tests
         {
             Calls.Add((method.Name, args));
             return Returns.TryGetValue(method.Name, out var value) ? value : base.Invoke(method, args);
-        }
-    }
-
-    /// <summary>The platform's native operator for files: reads and writes the text of a file.</summary>
-    public class FileNativeOperator : Fake
-    {
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            if (method.Name == nameof(INativeOperator.SaveStringToFile))
-            {
-                File.WriteAllText((string)args[0], (string)args[1]);
-                return null;
-            }
-            if (method.Name == nameof(INativeOperator.LoadStringFromFile))
-            {
-                return File.ReadAllText((string)args[0]);
-            }
-            return base.Invoke(method, args);
         }
     }
 
@@ -95,11 +77,11 @@ namespace RenveLor.Core.Tests
                 Mvx.IoCProvider.RegisterSingleton(type, () => fake);
                 CDI.GetInstance().Container.RegisterInstance(type, fake);
             }
-            Global.Init(DispatchProxy.Create<INativeOperator, FileNativeOperator>(), Fake.Of<IDeviceDependentParameters>(), Fake.Of<IInputDevices>(),
+            Global.Init(new NativeOperator(), new ScanCanvas.Geometry.DeviceDependentParameter(), new ScanCanvas.InputDevices.InputDevices(),
                 new FontCompatibilityConverter(), new FontCompatibilityConverter(), Fake.Of<ISvgImportConfig>());
 
             var main = new MainViewModel();
-            main.CanvasViewModelInstance.AddNewManager(Fake.Of<ICanvasCreator>(), new HeadlessDI(), new UnitVec2(0, 0, Unit.sc),
+            main.CanvasViewModelInstance.AddNewManager(new CanvasCreator(new SCLFlippedView(new CoreGraphics.CGRect(0, 0, 800, 600))), new DependencyInjectionService(), new UnitVec2(0, 0, Unit.sc),
                 DrawableViewModel.ManagerType.Canvas);
             beforeViewLoaded?.Invoke(main.CanvasViewModelInstance);
             main.CanvasViewModelInstance.ViewLoadedCommand.Execute();

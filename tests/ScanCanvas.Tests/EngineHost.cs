@@ -1,9 +1,10 @@
-// Test host: the platform side the engine calls (canvases, figures, input devices), without a screen.
+// Test host: the engine joined to its Mac layer (ScanCanvas.Mac) on a view that no window shows.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CoreGraphics;
 using ScanCanvas;
 using ScanCanvas.Canvas;
 using ScanCanvas.Fcmx;
@@ -18,8 +19,8 @@ using ScanCanvas.Text;
 namespace ScanCanvas.Tests
 {
     /// <summary>
-    /// Any platform interface: methods do nothing and return empty values; Invoke/BeginInvoke run their action,
-    /// ConvertPointTo keeps the point, the selecting rectangle follows AddShape/MoveShape.
+    /// Any platform interface the program does not implement itself: methods do nothing and return empty values;
+    /// Invoke/BeginInvoke run their action.
     /// </summary>
     public class Fake : DispatchProxy
     {
@@ -32,16 +33,6 @@ namespace ScanCanvas.Tests
             if (args.Length == 1 && args[0] is Action action)
             {
                 action();
-                return null;
-            }
-            if (method.Name == "ConvertPointTo")
-            {
-                return args[0];
-            }
-            if ((method.Name == "AddShape" || method.Name == "MoveShape") && args[0] is HeadlessSelectingRect rect)
-            {
-                rect.X = (double)args[1];
-                rect.Y = (double)args[2];
                 return null;
             }
             if (method.Name.StartsWith("set_"))
@@ -66,8 +57,6 @@ namespace ScanCanvas.Tests
             if (type == typeof(void)) return null;
             if (type == typeof(string)) return "";
             if (type.IsValueType) return Activator.CreateInstance(type);
-            if (type == typeof(ISelectingRect)) return new HeadlessSelectingRect();
-            if (type == typeof(CanvasSizeInfo)) return CanvasSizeInfo.None;
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IList<>))
                 return Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GetGenericArguments()));
@@ -80,89 +69,23 @@ namespace ScanCanvas.Tests
         }
     }
 
-    public class HeadlessSelectingRect : ISelectingRect
-    {
-        public double X, Y, W, H;
-        public object NativeShape => this;
-        public void SetSize(double width, double height) { W = width; H = height; }
-        public Rect Bounds => new Rect(X, Y, W, H);
-    }
-
-    /// <summary>
-    /// A path figure that keeps its points and draws nothing; an image is a 2000 x 1000 rectangle (as 009 ImageElement gives it) that keeps its crop outline.
-    /// </summary>
-    public class HeadlessFigure : BaseFreeFormElement
-    {
-        private bool isImage;
-        public PathGeometry Cropped;
-
-        public HeadlessFigure(IManager manager, bool isImage = false) : base(manager)
-        {
-            this.isImage = isImage;
-            if (isImage) Figures.Figures.Add(PathSegmentCollection.FromRect(new Rect(0, 0, 2000, 1000), false));
-        }
-
-        public override event SCMouseEventHandler MouseLeftButtonDown;
-        public override event SCMouseEventHandler MouseLeftButtonUp;
-        public override event SCMouseEventHandler MouseRightButtonDown;
-        public override event SCMouseEventHandler MouseRightButtonUp;
-        public override event SCMouseEventHandler MouseMove;
-        public override event SCMouseEventHandler MouseEnter;
-        public override event SCMouseEventHandler MouseLeave;
-        public override event SCMouseEventHandler MouseDoubleClick;
-        public override event SCQueryCursorEventHandler SCQueryCursor;
-        public override event SCKeyEventHandler KeyDown;
-        public override event SCKeyEventHandler KeyUp;
-
-        public override IFigure Clone(IManager manager, bool addToCanvas = true)
-        {
-            var clone = new HeadlessFigure(manager) { isImage = isImage };
-            clone.Figures.Assign(Figures.Clone().Figures);
-            if (addToCanvas) manager.CanvasManager.Add(clone);
-            return clone;
-        }
-
-        protected override IFigure AddFigure(IManager manager) => Clone(manager);
-        public override void Destroy() { }
-        public override T GetNativeShape<T>() => null;
-        public override void SetSelectable(bool canSelect) { }
-        public override void OnMouseLeftButtonUp(object sender, SCMouseEventArgs e) { }
-        public override bool IsImage => isImage;
-        public override string Base64Image => "";
-        public override string Base64ImageTransformed => "";
-        public override string Base64ThumbnailImage => "";
-        public override void ClipImage(double x, double y, double w, double h) { }
-        public override void CropImage(PathGeometry geo) => Cropped = geo;
-        public override bool ContainsPoint(DoublePoint pos) => GetActualBounds().PtInRect(pos);
-    }
-
-    public class HeadlessFigureBuilder : IFigureBuilder
-    {
-        private IManager manager;
-        public void SetManager(IManager manager) => this.manager = manager;
-        public IFigure Build(FigureType figType, string base64Image = "") => new HeadlessFigure(manager, figType == FigureType.image);
-    }
-
-    public class HeadlessDI : IDependencyInjectionService
-    {
-        public IFigureBuilder FigureBuilder { get; } = new HeadlessFigureBuilder();
-        public IFreeFormFactory FreeFormFactory { get; } = Fake.Of<IFreeFormFactory>();
-        public ITextGeometryCreator TextGeometryCreator { get; } = Fake.Of<ITextGeometryCreator>();
-        public IUIContext UIContext { get; } = Fake.Of<IUIContext>();
-        public IEvents Events { get; } = Fake.Of<IEvents>();
-        public IThumbnailCreator ThumbnailCreator { get; } = Fake.Of<IThumbnailCreator>();
-        public void DeviceDependentConfig(IManager manager) { }
-    }
-
     public static class EngineHost
     {
-        // the program's order (CollectionOrder.Stack): the top object first
-        public static Manager Create()
+        /// <summary>
+        /// The engine as the Mac program joins it (ScanCanvas.Mac: native operator, input devices, canvases on a view,
+        /// figures); the SVG import settings are the program's (RenveLor.Core), faked here. The program's order
+        /// (CollectionOrder.Stack): the top object first.
+        /// </summary>
+        public static Manager Create(CanvasMatType mat = CanvasMatType.None)
         {
-            Global.Init(Fake.Of<INativeOperator>(), Fake.Of<IDeviceDependentParameters>(), Fake.Of<IInputDevices>(),
+            Global.Init(new NativeOperator(), new DeviceDependentParameter(), new InputDevices.InputDevices(),
                 new FontCompatibilityConverter(), new FontCompatibilityConverter(), Fake.Of<ISvgImportConfig>());
-            var manager = new Manager(CollectionOrder.Stack, Fake.Of<ICanvasCreator>(), new HeadlessDI(),
+            var manager = new Manager(CollectionOrder.Stack, new CanvasCreator(new SCLFlippedView(new CGRect(0, 0, 800, 600))), new DependencyInjectionService(),
                 new UnitConverter.UnitVec2(0, 0, UnitConverter.Unit.sc));
+            if (mat != CanvasMatType.None)
+            {
+                manager.SetCanvasType(mat);
+            }
             manager.CreateNew("Layer1");
             manager.CanvasManager.CanvasSelect.EnableSelection = true;
             return manager;

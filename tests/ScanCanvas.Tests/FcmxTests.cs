@@ -18,20 +18,8 @@ namespace ScanCanvas.Tests
     {
         private static Rect Bounds(IScanCanvasObject obj) => obj.ObjFrame.RotatedBounds.Rect;
 
-        // EngineHost.Create with the platform canvas of a 12" mat (size and cut area) set before the first history snapshot
-        private static Manager CreateOnMat()
-        {
-            Global.Init(Fake.Of<INativeOperator>(), Fake.Of<IDeviceDependentParameters>(), Fake.Of<IInputDevices>(),
-                new FontCompatibilityConverter(), new FontCompatibilityConverter(), Fake.Of<ISvgImportConfig>());
-            var manager = new Manager(CollectionOrder.Stack, Fake.Of<ICanvasCreator>(), new HeadlessDI(),
-                new UnitConverter.UnitVec2(0, 0, UnitConverter.Unit.sc));
-            var props = (Dictionary<string, object>)typeof(Fake).GetField("props", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(manager.CanvasManager.CanvasBack);
-            props["CurrentSizeInfo"] = CanvasSizeInfo.Inch12P;
-            props["WorkAreaFromCanvasOrigin"] = new Rect(0, 0, CanvasSizeInfo.Inch12P.SizeSC.W, CanvasSizeInfo.Inch12P.SizeSC.H);
-            manager.CreateNew("Layer1");
-            return manager;
-        }
+        // EngineHost.Create on a 12" mat (size and cut area) set before the first history snapshot
+        private static Manager CreateOnMat() => EngineHost.Create(CanvasMatType.Inch12P);
 
         [Fact]
         public void SaveCanvasWithTwoShapesToFcmxTextAndLoadItBack()

@@ -103,7 +103,7 @@ namespace ScanCanvas.Tests
         public void CropCutsTheImageToTheShape()
         {
             var manager = EngineHost.Create();
-            var image = new FreeFormBuilder(FigureType.image, "AA==").Build(manager);
+            var image = new FreeFormBuilder(FigureType.image, Convert.ToBase64String(Bmp(2000, 1000, 0, 0, 0, 0))).Build(manager);
             manager.CanvasManager.AddFreeForm(image, null, false, true, true);
             var shape = EngineHost.AddRect(manager, 1000, 500, 2000, 1000);
             manager.SelectionManager.Select(image, shape);
@@ -112,7 +112,7 @@ namespace ScanCanvas.Tests
 
             Assert.True(result.Success);
             var cropped = Assert.Single(result.Target);
-            AssertRect(1000, 500, 1000, 500, ((HeadlessFigure)cropped.Figure).Cropped.GetBounds());
+            AssertRect(1000, 500, 1000, 500, ((ScanCanvas.SCUIElements.ImageElement)cropped.Figure).Clip.GetBounds());
             Assert.Equal(new[] { cropped.Id }, manager.LayerManager.Selected.Items.Items.Select(o => o.Id));
         }
 
@@ -264,7 +264,7 @@ namespace ScanCanvas.Tests
         [Fact]
         public void TilingOfALargeShape()
         {
-            var manager = EngineHost.Create();
+            var manager = EngineHost.Create(CanvasMatType.Inch12P);
             var shape = EngineHost.AddRect(manager, 0, 0, 50000, 20000);
             var setting = new TileSetting { TilingSize = CanvasMatType.Inch12P, Overlap = 1000 };
 

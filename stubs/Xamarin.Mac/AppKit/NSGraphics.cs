@@ -40,6 +40,12 @@ namespace AppKit
         Square = 2,
     }
 
+    public enum NSWindingRule : ulong
+    {
+        NonZero = 0,
+        EvenOdd = 1,
+    }
+
     public enum NSBitmapImageFileType : ulong
     {
         Tiff = 0,
@@ -563,6 +569,12 @@ namespace AppKit
         public nfloat MiterLimit { get; set; } = 10;
 
         public bool IsEmpty => path.IsEmpty;
+
+        public NSWindingRule WindingRule
+        {
+            get { return path.FillType == SKPathFillType.EvenOdd ? NSWindingRule.EvenOdd : NSWindingRule.NonZero; }
+            set { path.FillType = value == NSWindingRule.EvenOdd ? SKPathFillType.EvenOdd : SKPathFillType.Winding; }
+        }
 
         public CGRect Bounds
         {

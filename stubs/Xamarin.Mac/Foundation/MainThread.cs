@@ -76,3 +76,19 @@ namespace Foundation
         }
     }
 }
+
+namespace Foundation
+{
+    public class NSRunLoop : NSObject
+    {
+        public static NSRunLoop Current { get; } = new NSRunLoop();
+
+        public static NSRunLoop Main => Current;
+
+        // runs the calls waiting for the main thread
+        public void RunUntil(NSDate date)
+        {
+            MainThread.RunPending(0);
+        }
+    }
+}

@@ -92,6 +92,20 @@ namespace Foundation
 
         public CGPoint TransformPoint(CGPoint aPoint) => new CGPoint(m11 * aPoint.X + m21 * aPoint.Y + tX, m12 * aPoint.X + m22 * aPoint.Y + tY);
 
+        public CGAffineTransform TransformStruct
+        {
+            get { return new CGAffineTransform((nfloat)m11, (nfloat)m12, (nfloat)m21, (nfloat)m22, (nfloat)tX, (nfloat)tY); }
+            set
+            {
+                m11 = value.xx;
+                m12 = value.yx;
+                m21 = value.xy;
+                m22 = value.yy;
+                tX = value.x0;
+                tY = value.y0;
+            }
+        }
+
         public CGSize TransformSize(CGSize aSize) => new CGSize(m11 * aSize.Width + m21 * aSize.Height, m12 * aSize.Width + m22 * aSize.Height);
 
         internal SKMatrix ToSKMatrix() => new SKMatrix((float)m11, (float)m21, (float)tX, (float)m12, (float)m22, (float)tY, 0, 0, 1);
