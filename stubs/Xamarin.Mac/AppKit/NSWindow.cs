@@ -286,6 +286,44 @@ namespace AppKit
 
         public CGPoint MouseLocationOutsideOfEventStream { get; set; }
 
+        private NSView mouseTarget;
+
+        // what AppKit does with an event: a mouse down goes to the view under it, the drags and the up that follow
+        // to that same view; keys go to the first responder
+        public virtual void SendEvent(NSEvent theEvent)
+        {
+            theEvent.Window = this;
+            MouseLocationOutsideOfEventStream = theEvent.LocationInWindow;
+            switch (theEvent.Type)
+            {
+                case NSEventType.LeftMouseDown:
+                    mouseTarget = ContentView?.HitTest(theEvent.LocationInWindow);
+                    mouseTarget?.MouseDown(theEvent);
+                    break;
+                case NSEventType.RightMouseDown:
+                    mouseTarget = ContentView?.HitTest(theEvent.LocationInWindow);
+                    mouseTarget?.RightMouseDown(theEvent);
+                    break;
+                case NSEventType.LeftMouseDragged:
+                    mouseTarget?.MouseDragged(theEvent);
+                    break;
+                case NSEventType.LeftMouseUp:
+                    mouseTarget?.MouseUp(theEvent);
+                    mouseTarget = null;
+                    break;
+                case NSEventType.RightMouseUp:
+                    mouseTarget?.RightMouseUp(theEvent);
+                    mouseTarget = null;
+                    break;
+                case NSEventType.KeyDown:
+                    (FirstResponder ?? this).KeyDown(theEvent);
+                    break;
+                case NSEventType.KeyUp:
+                    (FirstResponder ?? this).KeyUp(theEvent);
+                    break;
+            }
+        }
+
         public bool MakeFirstResponder(NSResponder aResponder)
         {
             if (FirstResponder == aResponder)
