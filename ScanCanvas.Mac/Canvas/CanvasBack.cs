@@ -254,6 +254,11 @@ namespace ScanCanvas.Canvas
             mMatMargins[type] = new DoubleSize(UnitConverter.ToSC(marginX, unit), UnitConverter.ToSC(marginY, unit));
         }
 
+        public bool ContainsMatConfig(CanvasMatType type)
+        {
+            return mMatMargins.ContainsKey(type);
+        }
+
         public void SetCanvasAlignMark(IShapeOperatorCanvas canvas)
         {
             mCanvasAlignMark = canvas as PanelWrapper;
