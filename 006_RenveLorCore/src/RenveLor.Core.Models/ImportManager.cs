@@ -24,7 +24,7 @@ namespace RenveLor.Core.Models
 
         public void SelectAndLoadFile(IManager manager)
         {
-            var path = selectFile(new List<FileType> { FileType.Svg, FileType.Jpeg, FileType.Png, FileType.Gif, FileType.Bmp }, Resources.FILE_MENU_IMPORT);
+            var path = selectFile(new List<FileType> { FileType.Svg, FileType.Dxf, FileType.Jpeg, FileType.Png, FileType.Gif, FileType.Bmp }, Resources.FILE_MENU_IMPORT);
             if (path != null)
             {
                 ImportFile(manager, path);

@@ -696,6 +696,48 @@ namespace RenveLor.Core.ViewModels
 			}
 		}
 
+		private PropertyBindableCommand fillPageCommand;
+		/// <summary>
+		/// 選択した図形の複製を並べて作業領域を埋める
+		/// </summary>
+		public PropertyBindableCommand FillPageCommand
+		{
+			get
+			{
+				return fillPageCommand = fillPageCommand ?? new PropertyBindableCommand(
+					() =>
+					{
+						var bounds = Manager.SelectionManager.Items.Select(obj => obj.ObjFrame.RotatedBounds).ToList();
+						double left = bounds.Min(b => b.Left), top = bounds.Min(b => b.Top);
+						double width = bounds.Max(b => b.Right) - left, height = bounds.Max(b => b.Bottom) - top;
+						var area = Manager.CanvasManager.CanvasArea;
+						if (width <= 0 || height <= 0)
+							return;
+
+						// 元の図形の位置を基準に、領域に収まる升目へ順に複製する(複製すると複製が選択される)
+						int firstColumn = -(int)Math.Floor((left - area.Left) / width), lastColumn = (int)Math.Floor((area.Right - left) / width) - 1;
+						int firstRow = -(int)Math.Floor((top - area.Top) / height), lastRow = (int)Math.Floor((area.Bottom - top) / height) - 1;
+						int column = 0, row = 0;
+						using (new HistoryProhibitManager(Manager.HistoryManager))
+						{
+							for (int r = firstRow; r <= lastRow; r++)
+								for (int c = firstColumn; c <= lastColumn; c++)
+								{
+									if (r == 0 && c == 0)
+										continue;
+									Manager.Clipboard.Duplicate((c - column) * width, (r - row) * height);
+									column = c;
+									row = r;
+								}
+						}
+					},
+					() =>
+					{
+						return !TreeViewRouteList.IsSelectionEmpty(false);
+					});
+			}
+		}
+
 		private PropertyBindableCommand deleteCommand;
 		public PropertyBindableCommand DeleteCommand
 		{
@@ -799,7 +841,9 @@ namespace RenveLor.Core.ViewModels
 			BringToFront,
 			BringForward,
 			SendBackward,
-			SendToBack
+			SendToBack,
+
+			BringFoward = BringForward, Backward = SendBackward, Back = SendToBack,
 		}
 
 		private PropertyBindableCommand<ArrangeKind> arrangeCommand;

@@ -15,7 +15,7 @@ namespace ScanCanvas.Figure
             Foil,
             Perforating,
             Guide,
-            Normal = Cut, Female = Draw, Pierce = Perforating, Gr = Perforating,
+            Normal = Cut, Female = Draw, Pierce = Perforating, Gr = Perforating, CutLine = Cut, DrawLine = Draw,
         }
 
         public enum LineType

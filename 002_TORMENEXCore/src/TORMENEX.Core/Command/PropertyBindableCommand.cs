@@ -59,12 +59,12 @@ namespace TORMENEX.Core.Command
             this.Execute();
         }
 
-        bool ICommand.CanExecute(object parameter)
+        public bool CanExecute(object parameter)
         {
             return this.CanExecuteWith(parameter);
         }
 
-        void ICommand.Execute(object parameter)
+        public void Execute(object parameter)
         {
             this.ExecuteWith(parameter);
         }

@@ -44,8 +44,7 @@ namespace RenveLor.Mac.Services
 
                     var versionService = CDI.Resolve<RenveLor.Core.Services.IApplicationEnvironmentService>();
                     var version = versionService.GetAppVersionForFCM();
-                    var thumbnailCreater = new ScanCanvas.Fcmx.FcmThumbnail(manager, manager.LayerManager.Selected);
-                    var thumbnail = thumbnailCreater.CreateBitmap();
+                    var thumbnail = manager.ThumbnailCreator.CreateFCMThumbnail();
                     return new ScanCanvas.Fcmx.FcmxFile(manager).ToFcm(writer, version, thumbnail);
                 }
             }

@@ -801,6 +801,14 @@ namespace RenveLor.Core.ViewModels
             }
         }
 
+        public PropertyBindableCommand FillPageCommand
+        {
+            get
+            {
+                return CanvasViewModel?.LayerTreeViewModel?.FillPageCommand;
+            }
+        }
+
         public double? RotateAngle
         {
             get

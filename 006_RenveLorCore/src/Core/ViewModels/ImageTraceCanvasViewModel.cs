@@ -415,6 +415,12 @@ namespace RenveLor.Core.ViewModels
             settingOnZoom.Update();
         }
 
+        public void CropArea()
+        {
+            this.ImageTraceCanvasManager.CanvasManager.ChangeInkCanvasMode(ImageTraceUtils.InkCanvasMode.None);
+            this.ImageTraceCanvasManager.CanvasManager.CanvasSelect.VisibleSelector();
+        }
+
         public void AddDrawArea()
         {
             this.ImageTraceCanvasManager.CanvasManager.CanvasSelect.HiddenSelector();

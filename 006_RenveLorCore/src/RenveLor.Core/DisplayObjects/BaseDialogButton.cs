@@ -42,6 +42,8 @@ namespace RenveLor.Core.DisplayObjects
             }
         }
 
+        public const ViewModels.BaseDialogViewModel.Buttons Ok = ViewModels.BaseDialogViewModel.Buttons.OK, Cancel = ViewModels.BaseDialogViewModel.Buttons.Cancel;
+
         public enum BaseDialogButtonStyleKind
         {
             Positive,

@@ -7,6 +7,8 @@ namespace RenveLor.Core.DisplayObjects
         Attach,
         Object,        
         Mat,
+
+        ROOT = Attach, GROUP = Group, CAD = Object,
     }
 
     public enum MatLayerTypes

@@ -7,5 +7,7 @@ namespace RenveLor.Core.Services
         Rhinestone,
         Layer,
         EditArea,
+
+        PROPERTY = Property, EDIT = Edit, RHINESTONE = Rhinestone, LAYER = Layer, ARTBOARD = EditArea,
     }
 }

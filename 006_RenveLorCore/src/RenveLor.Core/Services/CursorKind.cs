@@ -24,5 +24,8 @@ namespace RenveLor.Core.Services
         ReduceStroke,
         Erase,
         Normal = Arrow, Text = InputText, SizeNeSw = SizeNESW, SizeNs = SizeNS, SizeNwSe = SizeNWSE, SizeWe = SizeWE, MovelayoutImage = Move, RotateHandle = Rotate, Hand = HandOpen, SelectHand = HandClose, ZoomIn = ZoomPlus, ZoomOut = ZoomMinus, Path = InputPath, Freehand = InputFreehand, PathRhinestone = InputRhinestone, QuickModeWeedingIncreaseCursor = IncreaseStroke, QuickModeWeedingReduceCursor = ReduceStroke, QuickModeWeedingEraseCursor = Erase,
+        Default = Arrow, ArrowTip = Select, SelectMove = Move, SelectMoveControlPoint = MovePoint,
+        ArrowNeSw = SizeNESW, ArrowN_S = SizeNS, ArrowNwSe = SizeNWSE, ArrowE_W = SizeWE, Busy = Wait,
+        Hand_Clicked = HandClose, FreeHand = InputFreehand, EraseStroke = Erase,
     }
 }

@@ -42,7 +42,7 @@ namespace ScanCanvas.Figure.Svg
 		{
 		}
 
-		public static SvgParseResult ParseXml(string xml, IManager manager)
+		public static SvgParseResult ParseXml(string xml, IManager manager = null)
 		{
 			var pathDataList = new SvgPathDataList();
 			var error = SvgParseResult.SvgParseError.None;

@@ -76,7 +76,8 @@ namespace ScanCanvas.Fcmx
         public enum ErrorCode
         {
             None = 0, ErrS01, ErrS02, ErrS03, ErrS04, ErrS05, ErrS99,
-            E10001, E10002, E10003, E10004, E10005, E02_INVALID_CANVAS_SIZE, Unknown
+            E10001, E10002, E10003, E10004, E10005, E02_INVALID_CANVAS_SIZE, Unknown,
+            FileCannotCreate = ErrS01,
 
             /*
             내부 파일 저장 실패  ErrS01

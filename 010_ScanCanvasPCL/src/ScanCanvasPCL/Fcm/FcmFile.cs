@@ -17,6 +17,10 @@ namespace ScanCanvas.Fcm {
 			return fcm;
 		}
 
+		public static FcmFile Create(System.IO.BinaryReader reader) {
+			return Create(reader.ReadBytes((int)(reader.BaseStream.Length - reader.BaseStream.Position)));
+		}
+
 		public bool IncludeRhinestone => CutData.IncludeRhinestone;
 		public bool IncludePerforating => CutData.IncludePerforating;
 		public bool IncludeNeedAdjustPosition => CutData.IncludeNeedAdjustPosition;

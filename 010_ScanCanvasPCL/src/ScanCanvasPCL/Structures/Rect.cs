@@ -88,6 +88,8 @@ namespace ScanCanvas.Structures
         /// </summary>
         public Rect Inflate(double d) => new Rect { Left = Left - d, Top = Top - d, Right = Right + d, Bottom = Bottom + d };
 
+        public Rect Scale(double s) => new Rect { Left = Left * s, Top = Top * s, Right = Right * s, Bottom = Bottom * s };
+
         public Rect Move(double dx, double dy) => new Rect { Left = Left + dx, Top = Top + dy, Right = Right + dx, Bottom = Bottom + dy };
 
         public Rect Move(DoublePoint d) => Move(d.X, d.Y);

@@ -21,7 +21,7 @@ namespace RenveLor.Mac.Utils
         /// <returns>The view controller.</returns>
         /// <param name="actualViewModel">Actual view model.</param>
         /// <typeparam name="VMType">View model type.</typeparam>
-        public static MvxViewController CreateViewController<VMType>(VMType actualViewModel) where VMType : MvxViewModel
+        public static MvxViewController CreateViewController<VMType>(this VMType actualViewModel) where VMType : MvxViewModel
         {
             MvxViewController output = CreateViewController<VMType>() as MvxViewController;
             output.ViewModel = actualViewModel;
@@ -58,7 +58,7 @@ namespace RenveLor.Mac.Utils
         /// </summary>
         /// <returns>The view controller.</returns>
         /// <param name="actualViewModel">Actual view model.</param>
-        public static MvxViewController CreateViewController(MvxViewModel actualViewModel)
+        public static MvxViewController CreateViewController(this MvxViewModel actualViewModel)
         {
             var request = MvxViewModelRequest.GetDefaultRequest(actualViewModel.GetType());
             MvxViewController output = Mvx.IoCProvider.Resolve<IMvxMacViewCreator>().CreateView(request) as MvxViewController;

@@ -110,8 +110,8 @@ namespace RenveLor.Mac.DataSource
                 };
                 if (useSVGProperty)
                 {
-                    data.Fill = ColorUtil.ConvertNSColorFromlong(pathData.Fill.Color);
-                    data.Stroke = ColorUtil.ConvertNSColorFromlong(pathData.Stroke.Color);
+                    data.Fill = ColorUtil.ConvertNSColorFromlong(pathData.FillColor);
+                    data.Stroke = ColorUtil.ConvertNSColorFromlong(pathData.StrokeColor);
                 }
                 else
                 {

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross.Platform;
 using MvvmCross.Base;
+using TORMENEX.Core.Model;
 
 namespace RenveLor.Mac.Services
 {
@@ -80,6 +81,15 @@ namespace RenveLor.Mac.Services
                 return panel.Urls.First().Path;
             }
             return string.Empty;
+        }
+
+        string[] getFilter(SelectableFile selectableFile)
+        {
+            if (selectableFile.Mode == SelectableFileSetMode.All)
+            {
+                return null;
+            }
+            return selectableFile.FileTypeList.Where(fileExtMap.ContainsKey).SelectMany(type => fileExtMap[type]).ToArray();
         }
 
         string getDefaultFileName()

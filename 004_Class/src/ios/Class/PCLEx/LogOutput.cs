@@ -142,6 +142,8 @@ namespace CYROVIA
             ErrorCatch,
             BTASK,
             SystemError,
+
+            Detail = None, ERROR = Error, error = Error, Fatal = Exception,
         }
 
         public static object[] ObjectContainer(params object[] args)

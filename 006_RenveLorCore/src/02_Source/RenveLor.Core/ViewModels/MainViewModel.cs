@@ -771,6 +771,37 @@ namespace RenveLor.Core.ViewModels
 			}
 		}
 
+		private PropertyBindableCommand<HelpURLType> helpURLCommand;
+		/// <summary>
+		/// ヘルプメニューのURLを種類ごとのコマンドで表示する
+		/// </summary>
+		public PropertyBindableCommand<HelpURLType> HelpURLCommand
+		{
+			get
+			{
+				return helpURLCommand ??
+					(helpURLCommand = new PropertyBindableCommand<HelpURLType>(
+						type => getHelpURLCommand(type)?.Execute(),
+						type => getHelpURLCommand(type)?.CanExecute() ?? false));
+			}
+		}
+
+		private PropertyBindableCommand getHelpURLCommand(HelpURLType type)
+		{
+			switch (type)
+			{
+				case HelpURLType.QRG: return QuickReferenceGuidCommand;
+				case HelpURLType.VideoTutorial: return VideoTutorialCommand;
+				case HelpURLType.Support: return SupportPageCommand;
+				case HelpURLType.Rhinestone: return HelpRhinestoneCommand;
+				case HelpURLType.Sticker: return HelpStickerCommand;
+				case HelpURLType.EIT: return HelpEITCommand;
+				case HelpURLType.RollFeeder: return HelpRollFeederCommand;
+				case HelpURLType.Perforating: return HelpPerforatingCommand;
+				default: return null; // PrintToCut, VBK: IURLService にそのURLがない
+			}
+		}
+
 		private PropertyBindableCommand languageSettingCommand;
 		public PropertyBindableCommand LanguageSettingCommand
 		{

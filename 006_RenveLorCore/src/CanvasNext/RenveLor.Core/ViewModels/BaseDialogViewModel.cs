@@ -19,6 +19,15 @@ namespace RenveLor.Core.ViewModels
         /// </summary>
         public abstract List<BaseDialogButton> CommonButtonList { get; }
 
+        /// <summary>
+        /// フッター共通ボタンリストの並び
+        /// </summary>
+        public enum Buttons
+        {
+            OK,
+            Cancel,
+        }
+
         // フッターボタン選択コマンド
         private PropertyBindableCommand<BaseDialogButton> buttonSelectedCommand;
 

@@ -515,6 +515,8 @@ namespace RenveLor.Core.ViewModels
             Open,
             Close,
             None,
+
+            ExecuteOpen = Open, ExecuteClose = Close,
         }
         public class OpenAndCloseFunction
         {

@@ -214,5 +214,7 @@ namespace RenveLor.Core.Models
 
         ///<summary>Error message unknown</summary>
         Unknown,
+
+        NotConnectedToInternet = Error_InternetConnection, TimedOut = Canvas_ServerError, ConnectToServerFailed = Error_NetworkError,
     }
 }

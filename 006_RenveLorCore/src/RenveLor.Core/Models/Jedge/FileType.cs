@@ -23,7 +23,9 @@ namespace RenveLor.Core.Models
         Fcm,        //  FCM
         Fcmx,       //  FCMX
         Svg,        //  SVG
-        Cwprj,      //  CWPRJ
-        Bitmap = Bmp, JPEG = Jpeg, TIFF = Tiff, GIF = Gif, XPS = Xps, PDF = Pdf, Word = Msword, Power_Point = Powerpoint,
+        Dxf,        //  DXF
+
+        Bitmap = Bmp, JPEG = Jpeg, TIFF = Tiff, GIF = Gif, XPS = Xps, PDF = Pdf, Word = Msword, Power_Point = Powerpoint, Cwprj = Fcmx,
+        MsOffice = Msword, MsExcel = Excel, MsPowerPoint = Powerpoint, ArtisanCut = Fcm, CanvasWorkspace = Fcmx,
     }
 }

@@ -22,7 +22,9 @@ namespace ScanCanvas.Text
     public enum OsType
     {
         Win,
-        Mac
+        Mac,
+
+        MAC = Mac,
     }
 
     public interface ITextObjectCanvasManager

@@ -22,8 +22,6 @@ using ScanCanvas.Text;
 using ScanCanvas.Structures;
 using static RenveLor.Core.ViewModels.ToolBarViewModel;
 using static RenveLor.Core.ViewModels.PropertyViewModelBase;
-//using static RenveLor.Core.ViewModels.ColorViewModel.RecentColors;
-//using static RenveLor.Core.Services.FontDB;
 
 namespace RenveLor.Mac.Views
 {

@@ -16,6 +16,15 @@ namespace RenveLor.Core.Services
             service.ShowError(CanvasWorkspaceError.Instance.GetMessage(code));
         }
 
+        /// <summary>
+        /// エラーを表示し、そのエラーを指定したカテゴリで記録します。
+        /// </summary>
+        public static void ShowError(this IMessageDialogService service, ErrorCode code, string gaCategory)
+        {
+            CDI.Resolve<IGoogleAnalyticsService>().TrackEvent(gaCategory, GoogleAnalyticsConsts.GAAction_Error, code.ToString(), 1);
+            service.ShowError(code);
+        }
+
         public static void ShowWarning(this IMessageDialogService service, ErrorCode code)
         {
             service.ShowWarning(CanvasWorkspaceError.Instance.GetMessage(code));

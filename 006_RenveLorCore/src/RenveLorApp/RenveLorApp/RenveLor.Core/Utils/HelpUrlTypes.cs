@@ -14,6 +14,9 @@ namespace RenveLor.Core.Utils
         RollFeeder,
         Perforating,
         PrintToCut,
-		VBK
+		VBK,
+
+        QuickRefGuide = QRG, QuickRefGuide_Rhinestone = Rhinestone, QuickRefGuide_Sticker = Sticker, QuickRefGuide_EIT = EIT, QuickRefGuide_RollFeeder = RollFeeder,
+        QuickRefGuide_Perforating = Perforating, QuickRefGuide_PrintToCut = PrintToCut, QuickRefGuide_VBK = VBK, Help = VideoTutorial, NBAndroidAppSupport = Support,
     }
 }

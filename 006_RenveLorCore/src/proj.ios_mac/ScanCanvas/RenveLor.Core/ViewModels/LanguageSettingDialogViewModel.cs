@@ -19,7 +19,7 @@ namespace RenveLor.Core.ViewModels
 		private IBaseDialogService baseDialogService;
 
 		public override List<BaseDialogButton> CommonButtonList{
-			get{ return new List<BaseDialogButton>();}
+			get{ return new List<BaseDialogButton>(FooterButtonCollection);}
 		}
 
 		public LanguageSettingDialogViewModel(IBaseDialogService baseDialogService)

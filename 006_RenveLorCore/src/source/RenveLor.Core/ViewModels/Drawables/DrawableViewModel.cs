@@ -51,6 +51,11 @@ namespace RenveLor.Core.ViewModels
         public event Action OnViewLoaded;
 
         public event Action OnManagerInitialized;
+
+        /// <summary>
+        /// Viewの初期化が終わった際に管理者を作成する処理(Viewが設定する)を取得、設定します。
+        /// </summary>
+        public Func<Manager> CreateManager { get; set; }
         
         private PropertyBindableCommand viewLoadedCommand;
         /// <summary>
@@ -68,6 +73,7 @@ namespace RenveLor.Core.ViewModels
                             viewLoaded = true;
 
                             if (OnViewLoaded != null) OnViewLoaded();
+                            CreateManager?.Invoke();
 
                             this.SetMessageReceiver();
 
@@ -139,6 +145,7 @@ namespace RenveLor.Core.ViewModels
             /// </summary>
             ImageTrace,
             ImageTraceCanvas = ImageTrace,
+            Main = Canvas, ScaleOnly = Canvas, Image = ImageTrace,
         }
 
         /// <summary>

@@ -11,6 +11,8 @@ namespace RenveLor.Mac.Utils
 {
     public static class CommonUtil
     {
+        public static bool ProxyDisabled => AppDelegate.ProxyDisabled;
+
         public static bool IsAfterHighSierra
         {
             get => NSProcessInfo.ProcessInfo.IsOperatingSystemAtLeastVersion(new NSOperatingSystemVersion(10, 13, 0));

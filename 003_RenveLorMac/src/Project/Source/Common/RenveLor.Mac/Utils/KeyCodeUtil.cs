@@ -37,13 +37,13 @@ namespace RenveLor.Mac.Utils
                 key == SCKey.Minus;
         }
 
-        public static SCKeyEventArgs CreateSCKeyEventArgs(NSEvent theEvent, bool isDown)
+        public static SCKeyEventArgs CreateSCKeyEventArgs(NSEvent theEvent, bool isFlash = false)
         {
             var modifiers = (theEvent).ModifierFlags;
             var result = new SCKeyEventArgs(
                 key: KeyCodeConverter.ToSCKey((int)(theEvent).KeyCode),
-                isDown: isDown,
-                isUp: !isDown,
+                isDown: isFlash,
+                isUp: !isFlash,
                 shift: (modifiers & NSEventModifierMask.ShiftKeyMask) != 0,
                 ctrl: (modifiers & NSEventModifierMask.CommandKeyMask) != 0,
                 alt: (modifiers & NSEventModifierMask.AlternateKeyMask) != 0,

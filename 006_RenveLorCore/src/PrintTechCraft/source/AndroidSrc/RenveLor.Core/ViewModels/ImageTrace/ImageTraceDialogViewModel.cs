@@ -143,6 +143,24 @@ namespace RenveLor.Core.ViewModels
 		}
 
 		/// <Summary>
+		/// 切り取りチェック
+		/// </Summary>
+		private bool cropChecked;
+
+		public bool CropChecked
+		{
+			get { return this.cropChecked; }
+			set
+			{
+				if (cropChecked != value)
+				{
+					this.cropChecked = value;
+					RaisePropertyChanged(() => CropChecked);
+				}
+			}
+		}
+
+		/// <Summary>
 		/// 追加チェック
 		/// </Summary>
 		private bool addDrawChecked;
@@ -965,6 +983,17 @@ namespace RenveLor.Core.ViewModels
 		}
 
 		/// <Summary>
+		/// OK・Cancelボタンのコマンドとタイトル
+		/// </Summary>
+		private PropertyBindableCommand okPreviewCommand, cancelCommand;
+
+		public PropertyBindableCommand OKPreviewCommand => this.okPreviewCommand ?? (this.okPreviewCommand = new PropertyBindableCommand(OKButtonProc));
+
+		public PropertyBindableCommand CancelCommand => this.cancelCommand ?? (this.cancelCommand = new PropertyBindableCommand(CancelButtonProc));
+
+		public string OKPreviewButtonTitle => this.commonButtonList[0].BaseDialogButtonTitle;
+
+		/// <Summary>
 		/// 選択色数の最大値
 		/// </Summary>
 		public int ColorCountMaxValue
@@ -1041,6 +1070,25 @@ namespace RenveLor.Core.ViewModels
 			get
 			{
 				return (SelectedTraceType.ModelValue == ImageTraceManager.TraceProcType.EIT_OPTION) ? true : false;
+			}
+		}
+
+		/// <Summary>
+		/// 切り取りコマンド(トレース範囲の枠を表示する)
+		/// </summary>
+		private PropertyBindableCommand cropCommand;
+
+		public PropertyBindableCommand CropCommand
+		{
+			get
+			{
+				return this.cropCommand
+					?? (this.cropCommand =
+						new PropertyBindableCommand(() =>
+						{
+							this.ImageTraceCanvasViewModel.CropArea();
+						},
+						() => ShouldEnableForEIT));
 			}
 		}
 
