@@ -10,7 +10,7 @@ namespace RenveLor.Mac.Utils
 {
 	static class ColorUtil
 	{
-		public static NSColor ConvertNSColorFromString(string colorString)
+		public static NSColor ConvertNSColorFromString(this string colorString)
 		{
 			try
 			{
@@ -19,7 +19,7 @@ namespace RenveLor.Mac.Utils
 			}
 			catch (Exception ex)
 			{
-				LogOutputUtil.WriteAsync(Event.error, "ConvertNSColorFromString", ex.Message, ElapsedTime: 8).Wait();
+				LogOutputUtil.WriteAsync(Event.error, "ConvertNSColorFromString", ex.Message, 8).Wait();
 				return NSColor.Clear;
 			}
 		}

@@ -61,6 +61,14 @@ namespace RenveLor.Core.Services
                     IsBmpFile(path);
         }
 
+        /// <summary>
+        /// 開く(.cwprj)か取り込める(SVG・DXF・画像)ファイルか
+        /// </summary>
+        public bool IsSupportedFile(string path)
+        {
+            return IsFcmxFile(path) || IsSvgFile(path) || IsMatchExtension(path, ".dxf") || IsImageFile(path);
+        }
+
         private bool IsMatchExtension(string path, string ext)
         {
             return Path.GetExtension(path).Equals(ext,

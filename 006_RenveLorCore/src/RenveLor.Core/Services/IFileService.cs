@@ -46,6 +46,7 @@ namespace RenveLor.Core.Services
         bool IsJpgFile(string path);
         bool IsBmpFile(string path);
         bool IsImageFile(string path);
+        bool IsSupportedFile(string path);
 
         /// <summary>
         /// 拡張子を追加します。

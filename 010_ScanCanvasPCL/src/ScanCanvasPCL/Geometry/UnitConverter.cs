@@ -16,7 +16,7 @@ namespace ScanCanvas.Geometry
             pixel,
             sc,
             Px = pixel,
-            SC = sc, Sc = sc, MM = mm, Mm = mm, Millimeter = mm, MilliMeter = mm, Milli = mm, u_MilliMeter = mm, Inch = inch, Pixel = pixel, Pix = pixel, DPI = mm, Point = mm, Milimeter = mm,
+            SC = sc, Sc = sc, MM = mm, Mm = mm, Millimeter = mm, MilliMeter = mm, Milli = mm, u_MilliMeter = mm, Inch = inch, Pixel = pixel, Pix = pixel, DPI = mm, Point = mm, Milimeter = mm, Millimeters = mm,
             A4 = mm,
         }
 

@@ -413,7 +413,7 @@ namespace RenveLor.Core.ViewModels
 			AfterLoadFcmxFile(result);
 		}
 
-		private void LoadFcmxFile(string path)
+		public void LoadFcmxFile(string path)
 		{
 			if (ApplicationManager.Instance.CanClose())
 			{

@@ -27,5 +27,6 @@ namespace RenveLor.Core.Models
 
         Bitmap = Bmp, JPEG = Jpeg, TIFF = Tiff, GIF = Gif, XPS = Xps, PDF = Pdf, Word = Msword, Power_Point = Powerpoint, Cwprj = Fcmx,
         MsOffice = Msword, MsExcel = Excel, MsPowerPoint = Powerpoint, ArtisanCut = Fcm, CanvasWorkspace = Fcmx,
+        BMP = Bmp, PNG = Png, PowerPoint = Powerpoint, EXE = Exe, FCM = Fcm, SVG = Svg, Rabbit = Fcmx,
     }
 }
