@@ -16,6 +16,8 @@ namespace RenveLor.Core.DisplayObjects
         public double X { get; }
 
         public double Y { get; }
+
+        public static implicit operator DropPoint(ScanCanvas.Structures.DoublePoint point) => new DropPoint(point.X, point.Y);
     }
 
     public class DraggableImageTextDisplayObject : ImageTextDisplayObject
