@@ -55,27 +55,44 @@ namespace ScanCanvas.Text
             using (var font = new SKFont(typeface, (float)size))
             {
                 var baseLine = -font.Metrics.Ascent;
-                var glyphs = new List<GlyphInfo>();
-                foreach (var ch in Elements(textPath.Text))
+                return new GlyphCollection(Glyphs(font, textPath.Text, baseLine), baseLine, textPath);
+            }
+        }
+
+        /// <summary>
+        /// 文字列の字形（フォントのポイント単位、ベースラインが原点、y は下向き）
+        /// </summary>
+        public static List<GlyphInfo> GetGeometry(Foundation.NSAttributedString str, NSFont font)
+        {
+            var typeface = SKFontManager.Default.MatchFamily(font.FamilyName) ?? SKTypeface.Default;
+            using (var skFont = new SKFont(typeface, (float)font.PointSize))
+            {
+                return Glyphs(skFont, str.Value, 0);
+            }
+        }
+
+        private static List<GlyphInfo> Glyphs(SKFont font, string text, float baseLine)
+        {
+            var glyphs = new List<GlyphInfo>();
+            foreach (var ch in Elements(text))
+            {
+                var ids = font.GetGlyphs(ch);
+                var advance = font.GetGlyphWidths(ids).Sum();
+                var svg = new StringBuilder();
+                foreach (var id in ids)
                 {
-                    var ids = font.GetGlyphs(ch);
-                    var advance = font.GetGlyphWidths(ids).Sum();
-                    var svg = new StringBuilder();
-                    foreach (var id in ids)
+                    using (var path = font.GetGlyphPath(id))
                     {
-                        using (var path = font.GetGlyphPath(id))
+                        if (path != null)
                         {
-                            if (path != null)
-                            {
-                                path.Offset(0, baseLine);
-                                AppendSvg(svg, path);
-                            }
+                            path.Offset(0, baseLine);
+                            AppendSvg(svg, path);
                         }
                     }
-                    glyphs.Add(new GlyphInfo(svg.ToString(), advance));
                 }
-                return new GlyphCollection(glyphs, baseLine, textPath);
+                glyphs.Add(new GlyphInfo(svg.ToString(), advance));
             }
+            return glyphs;
         }
 
         /// <summary>
