@@ -175,7 +175,12 @@ namespace AppKit
                 modalSessions.Peek().Result = (nint)(long)NSModalResponse.Abort;
             }
             NSApplicationHost.Report.WindowClosed(window, true);
-            if (windows.Count == 0 && (Delegate as NSApplicationDelegate)?.ApplicationShouldTerminateAfterLastWindowClosed(this) == true)
+        }
+
+        // the user closed a window: when it was the last one, the delegate may end the program
+        internal void UserClosedWindow()
+        {
+            if (!windows.Any(w => w.IsVisible) && (Delegate as NSApplicationDelegate)?.ApplicationShouldTerminateAfterLastWindowClosed(this) == true)
             {
                 Terminate(this);
             }
@@ -327,8 +332,33 @@ namespace AppKit
             {
                 return new NSRunningApplication[0];
             }
-            var name = System.Diagnostics.Process.GetCurrentProcess().ProcessName;
-            return System.Diagnostics.Process.GetProcessesByName(name).Select(p => new NSRunningApplication()).ToArray();
+            // a .NET program's processes all run "dotnet": the program is the one whose command line names this assembly
+            var program = Assembly.GetEntryAssembly()?.Location ?? string.Empty;
+            return System.Diagnostics.Process.GetProcesses().Where(p => Executable(p.Id) == Environment.ProcessPath && CommandLine(p.Id).Contains(program)).Select(p => new NSRunningApplication()).ToArray();
+        }
+
+        private static string Executable(int pid)
+        {
+            try
+            {
+                return System.IO.File.ResolveLinkTarget("/proc/" + pid + "/exe", true)?.FullName;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private static string CommandLine(int pid)
+        {
+            try
+            {
+                return System.IO.File.ReadAllText("/proc/" + pid + "/cmdline").Replace('\0', ' ');
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
         }
 
         public bool Activate(NSApplicationActivationOptions options) => true;

@@ -18,8 +18,8 @@ namespace AppKit
 {
     public static class NSApplicationHost
     {
-        // how long the main thread must stay idle before the next action is taken
-        private const int QuietMilliseconds = 300;
+        // how long the main thread must stay idle before the next action is taken (the engine's message pump runs every 100 ms)
+        private const int QuietMilliseconds = 60;
         // how long an action waits for the window or view it names to appear
         private const int FindMilliseconds = 5000;
 
@@ -117,14 +117,14 @@ namespace AppKit
             var idleSince = DateTime.UtcNow;
             while (true)
             {
-                if (MainThread.RunPending(20))
-                {
-                    idleSince = DateTime.UtcNow;
-                    continue;
-                }
                 if (done())
                 {
                     return null;
+                }
+                if (MainThread.RunOne(20))
+                {
+                    idleSince = DateTime.UtcNow;
+                    continue;
                 }
                 if ((DateTime.UtcNow - idleSince).TotalMilliseconds < QuietMilliseconds)
                 {
@@ -241,7 +241,7 @@ namespace AppKit
                 {
                     return found;
                 }
-                MainThread.RunPending(50);
+                MainThread.RunOne(50);
             }
         }
 

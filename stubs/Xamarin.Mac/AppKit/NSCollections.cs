@@ -332,24 +332,34 @@ namespace AppKit
             itemClasses[identifier] = viewClass;
         }
 
+        // a registered class, else the nib of that name (its first object), else the class of that name
         private NSObject Make(string identifier)
         {
             Type type;
-            if (!itemClasses.TryGetValue(identifier, out type))
+            if (itemClasses.TryGetValue(identifier, out type))
             {
-                type = NibLoader.FindType(identifier);
+                // a registered class is made with init, as AppKit does
+                return (NSObject)Activator.CreateInstance(type);
             }
-            return NibLoader.Create(type ?? typeof(NSCollectionViewItem));
+            var created = new List<NSObject>();
+            var fromNib = NibFile.Load(identifier, this, created);
+            if (fromNib != null)
+            {
+                foreach (var o in created)
+                {
+                    o.AwakeFromNib();
+                }
+                return fromNib;
+            }
+            return NibLoader.Create(NibLoader.FindType(identifier) ?? typeof(NSCollectionViewItem));
         }
 
         public NSCollectionViewItem MakeItem(string identifier, NSIndexPath indexPath)
         {
             var item = (NSCollectionViewItem)Make(identifier);
             item.CollectionView = this;
-            if (item.NibName == null && !itemClasses.ContainsKey(identifier))
-            {
-                item.View = new NSView(new CGRect(0, 0, 50, 50));
-            }
+            // the item comes with its view loaded
+            item.View.NeedsDisplay = true;
             return item;
         }
 

@@ -1,6 +1,7 @@
 // Plain stand-in for Xamarin.Mac's AppKit.NSViewController (macOS only): the view loads from the controller's nib
 // on first use, then ViewDidLoad; appearing and disappearing follow the window.
 using System;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 
@@ -66,7 +67,8 @@ namespace AppKit
 
         public virtual void LoadView()
         {
-            view = NibName != null ? NibLoader.LoadView(NibName, this) : new NSView();
+            // no nib name: the nib named after the controller's class, as AppKit looks for it
+            view = NibLoader.LoadView(NibName ?? GetType().GetCustomAttributes(typeof(RegisterAttribute), false).OfType<RegisterAttribute>().FirstOrDefault()?.Name ?? GetType().Name, this);
         }
 
         public virtual void ViewDidLoad()

@@ -461,6 +461,7 @@ namespace AppKit
                 return;
             }
             Close();
+            NSApplication.SharedApplication.UserClosedWindow();
         }
 
         public virtual void Close()

@@ -275,6 +275,7 @@ namespace AppKit
                 case NSMenuItem menuItem:
                     menuItem.Title = title ?? string.Empty;
                     menuItem.KeyEquivalent = (string)element.Attribute("keyEquivalent") ?? string.Empty;
+                    menuItem.Tag = int.Parse((string)element.Attribute("tag") ?? "0", System.Globalization.CultureInfo.InvariantCulture);
                     menuItem.Enabled = enabled;
                     menuItem.Hidden = hidden;
                     var submenu = element.Elements("menu").FirstOrDefault();

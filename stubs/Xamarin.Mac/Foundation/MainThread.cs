@@ -62,17 +62,16 @@ namespace Foundation
             queue.Add(action);
         }
 
-        // runs what waits in the queue; waits up to timeout for the first call
-        public static bool RunPending(int timeoutMilliseconds)
+        // runs the next call that waits in the queue (waiting up to timeout for one); false: none came
+        public static bool RunOne(int timeoutMilliseconds)
         {
             Action action;
-            var ran = false;
-            while (queue.TryTake(out action, ran ? 0 : timeoutMilliseconds))
+            if (!queue.TryTake(out action, timeoutMilliseconds))
             {
-                action();
-                ran = true;
+                return false;
             }
-            return ran;
+            action();
+            return true;
         }
     }
 }
@@ -88,7 +87,9 @@ namespace Foundation
         // runs the calls waiting for the main thread
         public void RunUntil(NSDate date)
         {
-            MainThread.RunPending(0);
+            while (MainThread.RunOne(0))
+            {
+            }
         }
     }
 }

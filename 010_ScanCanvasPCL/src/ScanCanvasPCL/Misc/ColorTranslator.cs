@@ -12,6 +12,10 @@ namespace ScanCanvas.Misc
         /// </summary>
         public static Color FromHtml(string html)
         {
+            if (string.IsNullOrEmpty(html))
+            {
+                return new Color(0);
+            }
             if (html.StartsWith("#"))
             {
                 var hex = html.Substring(1);

@@ -69,7 +69,16 @@ namespace MvvmCross.Binding
                 }
                 leafOwner = current;
                 leafProperty = property;
-                current = property.GetValue(current);
+                try
+                {
+                    current = property.GetValue(current);
+                }
+                catch (System.Reflection.TargetInvocationException e)
+                {
+                    // as MvvmCross: a source that throws leaves the target as it is
+                    MvxTrace.Warning("Problem seen during binding execution for " + string.Join(".", path) + ": " + e.InnerException?.Message);
+                    return;
+                }
             }
             if (current != null || path.Length > 0)
             {

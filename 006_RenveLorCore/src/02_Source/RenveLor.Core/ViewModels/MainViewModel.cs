@@ -76,10 +76,15 @@ namespace RenveLor.Core.ViewModels
 
 			messageDialogService = CDI.Resolve<IMessageDialogService>();
 			gaService = CDI.Resolve<IGoogleAnalyticsService>();
-			Mvx.Resolve<IDockFloatWindowService>();
+			var dockFloatWindowService = Mvx.Resolve<IDockFloatWindowService>();
 
 			CanvasViewModelInstance = new CanvasViewModel();
 			CanvasViewModelInstance.OnManagerInitialized += CanvasViewModel_OnManagerInitialized;
+			PropertyViewModelInstance = new PropertyViewModelBase(CanvasViewModelInstance);
+			ObjectViewModelInstance = new ObjectViewModel(dockFloatWindowService, CanvasViewModelInstance);
+			ControlViewModelInstance = new ControlViewModel(dockFloatWindowService, CanvasViewModelInstance, PropertyViewModelInstance);
+			ToolBarViewModelInstance = new ToolBarViewModel(CanvasViewModelInstance, PropertyViewModelInstance, ControlViewModelInstance);
+			createObjectList();
 		}
 
 		private void HistoryProhibitManager_ProhibitionStarted()
@@ -1124,6 +1129,8 @@ namespace RenveLor.Core.ViewModels
 			}
 
 			Manager.UIContext.BeginInvoke(() => NewsDataManager.Instance.TryShowNewsDialog());
+			InitKeyDownBehavior();
+			LoadInitializeFileIfNeeded();
 		}
 
 		private void CanvasViewModelInstance_ToolModeChanged()
