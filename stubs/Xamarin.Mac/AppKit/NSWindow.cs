@@ -247,6 +247,11 @@ namespace AppKit
                 contentViewController = value;
                 if (value != null)
                 {
+                    // the window's title follows the controller's, as AppKit binds them
+                    if (!string.IsNullOrEmpty(value.Title))
+                    {
+                        Title = value.Title;
+                    }
                     var view = value.View;
                     if (view.Frame.Width > 0 && view.Frame.Height > 0)
                     {

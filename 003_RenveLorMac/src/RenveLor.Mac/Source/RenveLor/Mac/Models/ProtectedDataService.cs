@@ -31,7 +31,7 @@ namespace RenveLor.Mac.Services
                     return AESService.Instance.DectyptTextToTextWithAES(data);
 
                 default:
-                    return loadKeyChain(user, type) ?? "";
+                    return AESService.Instance.DectyptTextToTextWithAES(data);
             }
         }
 
@@ -48,7 +48,7 @@ namespace RenveLor.Mac.Services
 
 
                 default:
-                    return saveKeyChain(data, user, type) == SecStatusCode.Success ? user : "";
+                    return AESService.Instance.EncryptTextToTextWithAES(data);
             }
         }
 
