@@ -23,7 +23,9 @@ namespace AppKit
         // how long an action waits for the window or view it names to appear
         private const int FindMilliseconds = 5000;
 
-        private static readonly BlockingCollection<string> input = new BlockingCollection<string>();
+        // the user's lines not taken yet; a line waits at the head until what it names is on screen
+        private static readonly LinkedList<string> input = new LinkedList<string>();
+        private static bool inputEnded;
         private static readonly Queue<string> panelAnswers = new Queue<string>();
 
         public static bool IsRunning { get; private set; }
@@ -49,9 +51,15 @@ namespace AppKit
                 string line;
                 while ((line = Console.In.ReadLine()) != null)
                 {
-                    input.Add(line);
+                    if (line.Trim().Length > 0 && !line.TrimStart().StartsWith("#", StringComparison.Ordinal))
+                    {
+                        lock (input)
+                        {
+                            input.AddLast(line.Trim());
+                        }
+                    }
                 }
-                input.CompleteAdding();
+                inputEnded = true;
             }) { IsBackground = true };
             reader.Start();
 
@@ -103,7 +111,7 @@ namespace AppKit
                 Console.Out.WriteLine("> " + line);
                 try
                 {
-                    Execute(line.Trim());
+                    Execute(line);
                 }
                 catch (Exception e)
                 {
@@ -115,6 +123,7 @@ namespace AppKit
         private static string NextLine(Func<bool> done)
         {
             var idleSince = DateTime.UtcNow;
+            DateTime? waitingSince = null;
             while (true)
             {
                 if (done())
@@ -131,17 +140,57 @@ namespace AppKit
                     continue;
                 }
                 string line;
-                if (input.TryTake(out line, 20))
+                lock (input)
                 {
-                    if (line.Trim().Length > 0 && !line.TrimStart().StartsWith("#", StringComparison.Ordinal))
+                    line = input.First?.Value;
+                }
+                if (line == null)
+                {
+                    if (inputEnded)
                     {
-                        return line;
+                        lock (input)
+                        {
+                            if (input.Count == 0)
+                            {
+                                return null;
+                            }
+                        }
                     }
+                    continue;
                 }
-                else if (input.IsCompleted)
+                // what the line names may still be coming (a window opening): the main thread goes on meanwhile
+                waitingSince = waitingSince ?? DateTime.UtcNow;
+                if (!Ready(line) && (DateTime.UtcNow - waitingSince.Value).TotalMilliseconds < FindMilliseconds)
                 {
-                    return null;
+                    continue;
                 }
+                lock (input)
+                {
+                    input.RemoveFirst();
+                }
+                return line;
+            }
+        }
+
+        private static bool Ready(string line)
+        {
+            var words = line.Split(' ');
+            var name = words.Length > 1 ? words[1] : string.Empty;
+            switch (words[0])
+            {
+                case "menu":
+                    return FindMenuItem(name) != null;
+                case "click":
+                case "set":
+                case "pick":
+                    return FindView(name) != null;
+                case "mouse":
+                    return Canvas() != null;
+                case "close":
+                case "show":
+                    return FrontWindow != null || words[0] == "show";
+                default:
+                    return true;
             }
         }
 
@@ -230,21 +279,6 @@ namespace AppKit
             }
         }
 
-        // waits (running the main thread's work) until the thing looked for is there
-        private static T Await<T>(Func<T> find) where T : class
-        {
-            var until = DateTime.UtcNow.AddMilliseconds(FindMilliseconds);
-            while (true)
-            {
-                var found = find();
-                if (found != null || DateTime.UtcNow > until)
-                {
-                    return found;
-                }
-                MainThread.RunOne(50);
-            }
-        }
-
         private static IEnumerable<NSMenuItem> AllItems(NSMenu menu)
         {
             foreach (var item in menu?.Items ?? new NSMenuItem[0])
@@ -283,9 +317,11 @@ namespace AppKit
             return validate == null || (bool)validate.Invoke(target, new object[] { item });
         }
 
+        private static NSMenuItem FindMenuItem(string name) => AllItems(NSApplication.SharedApplication.MainMenu).FirstOrDefault(i => NameOf(i) == name || i.Title == name);
+
         private static void ChooseMenu(string name)
         {
-            var item = Await(() => AllItems(NSApplication.SharedApplication.MainMenu).FirstOrDefault(i => NameOf(i) == name || i.Title == name));
+            var item = FindMenuItem(name);
             if (item == null)
             {
                 Console.Out.WriteLine("[no menu item] " + name);
@@ -306,12 +342,9 @@ namespace AppKit
         // the named views of a window (nib outlets), deepest windows first
         private static NSView FindView(string name)
         {
-            return Await(() =>
-            {
-                var window = FrontWindow;
-                var views = window == null ? Enumerable.Empty<NSView>() : AllViews(window.ContentView);
-                return views.FirstOrDefault(v => v.Identifier == name);
-            });
+            var window = FrontWindow;
+            var views = window == null ? Enumerable.Empty<NSView>() : AllViews(window.ContentView);
+            return views.FirstOrDefault(v => v.Identifier == name);
         }
 
         internal static IEnumerable<NSView> AllViews(NSView root)
@@ -426,7 +459,7 @@ namespace AppKit
         // the canvas of the front window: its flipped drawing view
         private static NSView Canvas()
         {
-            return Await(() => AllViews(FrontWindow?.ContentView).LastOrDefault(v => IsCanvas(v.GetType()) && !v.IsHiddenOrHasHiddenAncestor));
+            return AllViews(FrontWindow?.ContentView).LastOrDefault(v => IsCanvas(v.GetType()) && !v.IsHiddenOrHasHiddenAncestor);
         }
 
         private static bool IsCanvas(Type type)

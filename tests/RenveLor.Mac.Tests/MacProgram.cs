@@ -1,0 +1,106 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace RenveLor.Mac.Tests
+{
+    /// <summary>
+    /// The Mac program started as the README says: the server stand-in on this machine, then the program with
+    /// action lines on standard input, in a folder and home of the test's own.
+    /// </summary>
+    public sealed class MacProgram : IDisposable
+    {
+        private readonly Process server;
+
+        public MacProgram()
+        {
+            Folder = Directory.CreateTempSubdirectory("renvelor").FullName;
+            Directory.CreateDirectory(Path.Combine(Folder, "home"));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            server = Start(Path.Combine(Root, "stubs/server/bin/Debug/net10.0/RenveLor.Server.dll"), "--urls " + ServerUrl);
+            using (var client = new System.Net.Http.HttpClient())
+            {
+                for (var i = 0; i < 100; i++)
+                {
+                    try
+                    {
+                        client.GetAsync(ServerUrl + "/").Wait();
+                        break;
+                    }
+                    catch (AggregateException)
+                    {
+                        Thread.Sleep(100);
+                    }
+                }
+            }
+        }
+
+        public string Folder { get; }
+
+        public string ServerUrl { get; }
+
+        private static string Root
+        {
+            get
+            {
+                var dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(dir.FullName, "RenveLor.sln")))
+                {
+                    dir = dir.Parent;
+                }
+                return dir.FullName;
+            }
+        }
+
+        private Process Start(string dll, string arguments)
+        {
+            var info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + arguments)
+            {
+                WorkingDirectory = Folder,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            info.Environment["HOME"] = Path.Combine(Folder, "home");
+            info.Environment["LANG"] = "en_US.UTF-8";
+            info.Environment["RENVELOR_SERVER_URL"] = ServerUrl;
+            return Process.Start(info);
+        }
+
+        /// <summary>
+        /// Runs the program with these action lines and returns what it printed.
+        /// </summary>
+        public string Run(params string[] actions)
+        {
+            using (var program = Start(Path.Combine(Root, "003_RenveLorMac/bin/Debug/net10.0/RenveLor.Mac.dll"), string.Empty))
+            {
+                program.ErrorDataReceived += (s, e) => { };
+                program.BeginErrorReadLine();
+                var output = program.StandardOutput.ReadToEndAsync();
+                foreach (var action in actions)
+                {
+                    program.StandardInput.WriteLine(action);
+                }
+                program.StandardInput.Close();
+                if (!program.WaitForExit(120000))
+                {
+                    program.Kill();
+                }
+                return output.Result;
+            }
+        }
+
+        public void Dispose()
+        {
+            server.Kill();
+            server.Dispose();
+        }
+    }
+}
