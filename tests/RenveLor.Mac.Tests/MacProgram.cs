@@ -5,6 +5,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
+// the programs refuse a second running copy of themselves: one at a time
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RenveLor.Mac.Tests
 {
     /// <summary>
@@ -74,12 +77,27 @@ namespace RenveLor.Mac.Tests
             return Process.Start(info);
         }
 
+        public int ExitCode { get; private set; }
+
         /// <summary>
         /// Runs the program with these action lines and returns what it printed.
         /// </summary>
         public string Run(params string[] actions)
         {
-            using (var program = Start(Path.Combine(Root, "003_RenveLorMac/bin/Debug/net10.0/RenveLor.Mac.dll"), string.Empty))
+            return RunProgram("003_RenveLorMac/bin/Debug/net10.0/RenveLor.Mac.dll", string.Empty, actions);
+        }
+
+        /// <summary>
+        /// Runs the ScanNCutLink plugin with its command line and these action lines.
+        /// </summary>
+        public string RunPlugin(string commandLine, params string[] actions)
+        {
+            return RunProgram("011_ScanNCutLink/Mac/bin/Debug/net10.0/RenveLor.Plugin.Mac.dll", commandLine, actions);
+        }
+
+        private string RunProgram(string dll, string commandLine, string[] actions)
+        {
+            using (var program = Start(Path.Combine(Root, dll), commandLine))
             {
                 program.ErrorDataReceived += (s, e) => { };
                 program.BeginErrorReadLine();
@@ -93,6 +111,7 @@ namespace RenveLor.Mac.Tests
                 {
                     program.Kill();
                 }
+                ExitCode = program.ExitCode;
                 return output.Result;
             }
         }

@@ -12,13 +12,11 @@ using MvvmCross.Platform;
 
 using TORMENEX.Core.Model;
 
-using CYROVIA.LogOutput;
+using static CYROVIA.LogOutput;
 
 using RenveLor.Mac;
 using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views;
-using RenveLor.Mac.ViewModels;
-using RenveLor.Mac.Extensions;
 using RenveLor.Mac.Services;
 
 using RenveLor.Core;
@@ -89,7 +87,7 @@ namespace RenveLor.Plugin.Mac
             CDI.RegisterType<IGoogleAnalyticsService, RenveLor.Plugin.Mac.Services.GoogleAnalyticsService>();
             CDI.RegisterType<IXmlSerializeService, XmlSerializeService>();
             CDI.RegisterType<IIndicatorDialogService, RenveLor.Plugin.Mac.Services.IndicatorDialogService>();
-            CDI.RegisterType<IHttpClientService, HttpClientService>();
+            CDI.RegisterType<IHttpClientService, RenveLor.Mac.Services.HttpClientService>();
             CDI.RegisterType<IProtectedDataService, ProtectedDataService>();
             CDI.RegisterType<IProxyDialogService, RenveLor.Plugin.Mac.Services.ProxyDialogService>();
             CDI.RegisterType<ILogOutputService, LogOutputService>();

@@ -25,10 +25,9 @@ using RenveLor.Core;
 using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;
 using RenveLor.Mac.Services;
+using RenveLor.Mac.EncryptDecript;
 using RenveLor.Mac.Views;
-using RenveLor.Mac.Views.Binding;
 using RenveLor.Mac.Views.CustomControl;
-using RenveLor.Mac.Views.ListCell;
 
 namespace RenveLor.Plugin.Mac
 {

@@ -212,7 +212,7 @@ namespace AppKit
             try
             {
                 theWindow.MakeKeyAndOrderFront(this);
-                NSApplicationHost.RunModal(() => session.Result != null);
+                NSApplicationHost.RunModal(() => session.Result != null, theWindow);
                 return session.Result ?? (nint)(long)NSModalResponse.Abort;
             }
             finally

@@ -22,6 +22,8 @@ namespace AppKit
         private const int QuietMilliseconds = 60;
         // how long an action waits for the window or view it names to appear
         private const int FindMilliseconds = 5000;
+        // how long an action waits for what the one before started
+        private const int BusyMilliseconds = 30000;
 
         // the user's lines not taken yet; a line waits at the head until what it names is on screen
         private static readonly LinkedList<string> input = new LinkedList<string>();
@@ -32,8 +34,15 @@ namespace AppKit
 
         public static bool Terminated { get; private set; }
 
+        // the program's async void methods (event handlers) still running
+        private static int running;
+
         private sealed class MainLoopContext : SynchronizationContext
         {
+            public override void OperationStarted() => Interlocked.Increment(ref running);
+
+            public override void OperationCompleted() => Interlocked.Decrement(ref running);
+
             public override void Post(SendOrPostCallback d, object state) => MainThread.BeginInvoke(() => d(state));
 
             public override void Send(SendOrPostCallback d, object state) => MainThread.Invoke(() => d(state));
@@ -82,23 +91,35 @@ namespace AppKit
             app.Running = true;
             appDelegate.WillFinishLaunching(new NSNotification("NSApplicationWillFinishLaunchingNotification", app));
             appDelegate.DidFinishLaunching(new NSNotification("NSApplicationDidFinishLaunchingNotification", app));
-            Loop(() => false);
+            Loop(() => false, 0);
         }
 
-        internal static void RunModal(Func<bool> done)
+        internal static void RunModal(Func<bool> done, NSWindow window)
         {
-            if (IsRunning)
+            if (!IsRunning)
             {
-                Loop(done);
+                return;
             }
+            // a window with nothing to act on (a progress window) takes no input: it goes when its work is done
+            if (!AllViews(window.ContentView).OfType<NSControl>().Any(c => c.Enabled && (c is NSButton || (c is NSTextField f && f.Editable))))
+            {
+                var until = DateTime.UtcNow.AddMilliseconds(BusyMilliseconds);
+                while (!done() && DateTime.UtcNow < until)
+                {
+                    MainThread.RunOne(20);
+                }
+                return;
+            }
+            // the handlers running when the window came are not waited for inside it
+            Loop(done, running);
         }
 
         // runs the main thread's work; when it has been idle a while, the next action
-        private static void Loop(Func<bool> done)
+        private static void Loop(Func<bool> done, int handlersBefore)
         {
             while (!done())
             {
-                var line = NextLine(done);
+                var line = NextLine(done, handlersBefore);
                 if (line == null)
                 {
                     if (done())
@@ -120,9 +141,10 @@ namespace AppKit
             }
         }
 
-        private static string NextLine(Func<bool> done)
+        private static string NextLine(Func<bool> done, int handlersBefore)
         {
             var idleSince = DateTime.UtcNow;
+            var since = DateTime.UtcNow;
             DateTime? waitingSince = null;
             while (true)
             {
@@ -136,6 +158,11 @@ namespace AppKit
                     continue;
                 }
                 if ((DateTime.UtcNow - idleSince).TotalMilliseconds < QuietMilliseconds)
+                {
+                    continue;
+                }
+                // the user acts when what the last action started has finished (a sign-in, a file loading...)
+                if (running > handlersBefore && (DateTime.UtcNow - since).TotalMilliseconds < BusyMilliseconds)
                 {
                     continue;
                 }
@@ -343,8 +370,9 @@ namespace AppKit
         private static NSView FindView(string name)
         {
             var window = FrontWindow;
-            var views = window == null ? Enumerable.Empty<NSView>() : AllViews(window.ContentView);
-            return views.FirstOrDefault(v => v.Identifier == name);
+            var views = window == null ? new NSView[0] : AllViews(window.ContentView).ToArray();
+            // a button the code made, without a name of its own: by its title
+            return views.FirstOrDefault(v => v.Identifier == name) ?? views.OfType<NSButton>().FirstOrDefault(b => b.Identifier == null && b.Title == name);
         }
 
         internal static IEnumerable<NSView> AllViews(NSView root)
@@ -642,10 +670,10 @@ namespace AppKit
             public static void Print(string what, NSWindow window)
             {
                 Console.Out.WriteLine("[" + what + "] " + Title(window));
-                foreach (var view in AllViews(window.ContentView).Where(v => !string.IsNullOrEmpty(v.Identifier)))
+                foreach (var view in AllViews(window.ContentView).Where(v => !string.IsNullOrEmpty(v.Identifier) || (v is NSButton b && b.Title.Length > 0)))
                 {
                     var text = Describe(view);
-                    Console.Out.WriteLine("  " + view.Identifier + ": " + view.GetType().Name + (text.Length > 0 ? " " + text : string.Empty)
+                    Console.Out.WriteLine("  " + (view.Identifier ?? "(button)") + ": " + view.GetType().Name + (text.Length > 0 ? " " + text : string.Empty)
                         + (view is NSControl c && !c.Enabled ? " (disabled)" : string.Empty) + (view.IsHiddenOrHasHiddenAncestor ? " (hidden)" : string.Empty));
                 }
             }

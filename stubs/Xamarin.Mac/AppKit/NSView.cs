@@ -186,7 +186,7 @@ namespace AppKit
             aView.RemoveFromSuperview();
             subviews.Add(aView);
             aView.Superview = this;
-            aView.NextResponder = this;
+            aView.ChainTo(this);
             aView.ViewDidMoveToSuperview();
             if (Window != null)
             {
@@ -220,11 +220,25 @@ namespace AppKit
             oldView.Superview = null;
             subviews[index] = newView;
             newView.Superview = this;
-            newView.NextResponder = this;
+            newView.ChainTo(this);
             newView.ViewDidMoveToSuperview();
             if (Window != null)
             {
                 newView.MovedToWindow();
+            }
+        }
+
+        // a view controller's view answers to its controller, and the controller to the superview
+        private void ChainTo(NSView superview)
+        {
+            var controller = NextResponder as NSViewController;
+            if (controller != null && controller.IsViewLoaded && controller.View == this)
+            {
+                controller.NextResponder = superview;
+            }
+            else
+            {
+                NextResponder = superview;
             }
         }
 

@@ -21,7 +21,13 @@ namespace AppKit
             if (registered == null)
             {
                 registered = new Dictionary<string, Type>();
-                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                // the program's own classes go last: a name it registers too (its "AppDelegate") is its own
+                var entry = Assembly.GetEntryAssembly();
+                foreach (var reference in entry?.GetReferencedAssemblies() ?? new AssemblyName[0])
+                {
+                    Assembly.Load(reference);
+                }
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == entry))
                 {
                     Type[] types;
                     try

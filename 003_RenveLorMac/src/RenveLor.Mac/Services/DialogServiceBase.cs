@@ -63,13 +63,27 @@ namespace RenveLor.Mac.Services
             return false;
         }
 
+        public nint ShowWindow(MvxViewModel viewModel, string title, NSWindow parent = null)
+        {
+            return ShowWindow(new GeneralDialogController(ViewUtil.CreateViewController(viewModel), title).Window, parent);
+        }
+
         // 引数で指定された Window を 指定された Window をparent(指定無い場合はアプリのmain windowでShowDialog)を の親にしてShowDialog する
-        public nint ShowWindow(NSWindow window, NSWindow parent = null, bool releasedWhenClosed = true, bool trackView = true)
+        public nint ShowWindow(NSWindow window, NSWindow parent = null, bool releasedWhenClosed = true, bool trackView = true, bool onlyOnMainWindow = false, bool isAlwaysForeground = false)
         {
 
             if (window == null)
             {
                 return 0;
+            }
+
+            if (onlyOnMainWindow)
+            {
+                parent = MainWindow;
+            }
+            if (isAlwaysForeground)
+            {
+                window.Level = NSWindowLevel.Floating;
             }
 
             this.window = window;

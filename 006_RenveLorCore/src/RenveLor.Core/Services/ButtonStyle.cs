@@ -4,5 +4,8 @@ namespace RenveLor.Core.Services
     {
         Postive,
         Normal,
+        // the names the Mac plugin uses
+        OK = Postive,
+        Cancel = Normal,
     }
 }

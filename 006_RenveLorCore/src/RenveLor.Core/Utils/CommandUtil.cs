@@ -83,6 +83,9 @@ namespace RenveLor.Core.Utils
                         case CommandType.Export:
                         case CommandType.Transfer:
                         case CommandType.Transferusb:
+                        case CommandType.Open:
+                        case CommandType.FcmPreview:
+                        case CommandType.CutWithError:
                             if (commandList.Length <= i + 1)
                             {
                                 return false;

@@ -11,13 +11,11 @@ using TORMENEX.Core.Model;
 
 using RenveLor.Mac.Utils;
 using RenveLor.Mac.Services;
-using RenveLor.Mac.ViewModels.Windows;
 
 using RenveLor.Core;
 using RenveLor.Core.Utils;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
-using RenveLor.Core.ViewModels.Windows;
 
 #pragma warning disable CS0067
 

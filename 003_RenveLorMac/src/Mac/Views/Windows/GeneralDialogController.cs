@@ -26,6 +26,11 @@ namespace RenveLor.Mac.Views.Windows
 			this.vcb = contentViewController;
         }
 
+		public GeneralDialogController(AppKit.NSViewController contentViewController, string title) : base("GeneralDialog", contentViewController, title)
+		{
+			this.vcb = contentViewController;
+		}
+
 		public override void AwakeFromNib()
 		{
 			base.AwakeFromNib();

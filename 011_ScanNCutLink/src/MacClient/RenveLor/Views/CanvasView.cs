@@ -9,16 +9,13 @@ using ScanCanvas.Canvas;
 using ScanCanvas.Figure.Svg;
 using ScanCanvas.Geometry;
 using ScanCanvas.InputDevices;
-using ScanCanvas.Shape;
 using ScanCanvas.Text;
 
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.ViewModels;
 using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views.Cell;
-using RenveLor.Mac.Views.Controller;
 using RenveLor.Core.Models;
-using ScanCanvas.Log;
 
 namespace RenveLor.Plugin.Mac.Views
 {

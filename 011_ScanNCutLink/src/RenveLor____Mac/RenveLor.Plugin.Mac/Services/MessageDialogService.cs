@@ -94,6 +94,11 @@ namespace RenveLor.Plugin.Mac.Services
             ShowWindow(controller.Window);
         }
 
+        public async void Show(string message, Action action)
+        {
+            await System.Threading.Tasks.Task.Run(action);
+        }
+
         public void ShowSynchronously(string message, Action action)
         {
             action();
@@ -111,6 +116,8 @@ namespace RenveLor.Plugin.Mac.Services
 
     public class BaseDialogService : DialogServiceBase, IBaseDialogService
     {
+        public void ShowWindow(MvxViewModel viewModel) => ShowWindow(viewModel, null);
+
         public void ShowMatPreviewDialog()
         {
         }

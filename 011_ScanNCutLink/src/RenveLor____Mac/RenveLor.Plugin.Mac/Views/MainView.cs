@@ -3,7 +3,6 @@ using System;
 using AppKit;
 using RenveLor.Core.Models;
 using RenveLor.Core.Utils;
-using RenveLor.Core.Views;
 
 using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views.Base;

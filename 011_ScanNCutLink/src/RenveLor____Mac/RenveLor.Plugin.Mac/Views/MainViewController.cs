@@ -6,15 +6,11 @@ using RenveLor.Mac.Utils;
 using RenveLor.Mac.Views.Base;
 using RenveLor.Mac.Views.Cell;
 using RenveLor.Core.ViewModels;
-using RenveLor.Mac.Views.Layout;
 using ScanCanvas;
-using RenveLor.Core.ViewModels.Color;
 using RenveLor.Core.Utils;
 using RenveLor.Core.DisplayObjects;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
-using RenveLor.Core.Models.Text;
-using ScanCanvas.Entities;
 using MvvmCross.Platform;
 using RenveLor.Mac.Views.Windows;
 

@@ -157,6 +157,7 @@ namespace RenveLor.Core.Models
             this.error_message_map.Add(ErrorCode.N10004, Resources.MESSAGE_BODY_N10004);
             this.error_message_map.Add(ErrorCode.N10005, Resources.MESSAGE_BODY_N10005);
             this.error_message_map.Add(ErrorCode.N10006, Resources.MESSAGE_BODY_N10006);
+            this.error_message_map.Add(ErrorCode.N10011, Resources.MESSAGE_BODY_N10011);
             this.error_message_map.Add(ErrorCode.N10013, Resources.MESSAGE_BODY_N10013);
             this.error_message_map.Add(ErrorCode.N10100, Resources.MESSAGE_BODY_N10100);
             this.error_message_map.Add(ErrorCode.N11001, Resources.MESSAGE_BODY_N11001);

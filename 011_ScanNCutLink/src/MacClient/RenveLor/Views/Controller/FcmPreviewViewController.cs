@@ -10,6 +10,7 @@ using RenveLor.Mac.Views.Base;
 
 namespace RenveLor.Plugin.Mac.Views
 {
+    using Resources = RenveLor.Resources.Strings.Resources;
     [Register("FcmPreviewtView")]
     public class FcmPreviewView : ViewBase
     {

@@ -21,6 +21,8 @@ namespace RenveLor.Mac.Utils
             return IsSpecifiedKeyCode(arg.Key);
         }
 
+        public static bool IsSpecifiedKeyCode(ushort keyCode) => IsSpecifiedKeyCode(KeyCodeConverter.ToSCKey(keyCode));
+
         private static bool IsSpecifiedKeyCode(SCKey key)
         {
             return key == SCKey.LeftArrow ||
