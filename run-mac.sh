@@ -16,6 +16,8 @@ if [ "${1:-}" = --plugin ]; then
   shift
   program="$root/011_ScanNCutLink/Mac/bin/Debug/net10.0/RenveLor.Plugin.Mac.dll"
 fi
+# the programs read the user's language from the culture: a language_COUNTRY one (English unless set)
+case "${LANG:-}" in [a-z][a-z]_*) ;; *) export LANG=en_US.UTF-8 ;; esac
 mkdir -p "$root/run"
 cd "$root/run"
-LANG="${LANG:-en_US.UTF-8}" RENVELOR_SERVER_URL="$url" dotnet "$program" "$@"
+RENVELOR_SERVER_URL="$url" dotnet "$program" "$@"

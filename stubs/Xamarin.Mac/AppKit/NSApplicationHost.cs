@@ -250,7 +250,7 @@ namespace AppKit
             get
             {
                 var app = NSApplication.SharedApplication;
-                return app.ModalWindow ?? app.KeyWindow ?? app.MainWindow ?? app.Windows.LastOrDefault(w => w.IsVisible);
+                return new[] { app.ModalWindow, app.KeyWindow, app.MainWindow }.FirstOrDefault(w => w != null && w.IsVisible) ?? app.Windows.LastOrDefault(w => w.IsVisible);
             }
         }
 
@@ -625,7 +625,7 @@ namespace AppKit
 
             public static void WindowClosed(NSWindow window, bool closed)
             {
-                if (IsRunning)
+                if (IsRunning && window.IsVisible)
                 {
                     Console.Out.WriteLine("[window " + (closed ? "close" : "hide") + "] " + Title(window));
                 }

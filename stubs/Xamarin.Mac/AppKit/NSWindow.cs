@@ -425,8 +425,8 @@ namespace AppKit
         {
             if (visible)
             {
-                visible = false;
                 NSApplication.SharedApplication.WindowHidden(this);
+                visible = false;
             }
         }
 
@@ -486,8 +486,8 @@ namespace AppKit
                     child.Close();
                 }
                 ParentWindow?.RemoveChildWindow(this);
-                visible = false;
                 NSApplication.SharedApplication.WindowClosed(this);
+                visible = false;
                 contentViewController?.ViewDidDisappear();
             }
             finally
@@ -541,6 +541,8 @@ namespace AppKit
         public NSPanel(NSCoder coder) : base(coder)
         {
         }
+
+        public override bool CanBecomeMainWindow => false;
 
         public bool FloatingPanel { get; set; }
 
