@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using MvvmCross.Platform;
 using RenveLor.Core.Services;
 using RenveLor.Core.Utils;
@@ -125,7 +126,7 @@ namespace RenveLor.Core.Models
             var recentFiles = ApplicationSettingManager.Instance.Setting.RecentFiles;
             recentFiles.Add(path);
             recentFiles.Refresh();
-            ApplicationSettingManager.Instance.SaveSettingAsync().Wait();
+            Task.Run(async () => await ApplicationSettingManager.Instance.SaveSettingAsync());
         }
     }
 }
