@@ -128,13 +128,15 @@ namespace ScanCanvas.Tests
         public void SelectByRectangle()
         {
             var manager = EngineHost.Create();
-            var inside = EngineHost.AddRect(manager, 0, 0, 100, 100);
-            var outside = EngineHost.AddRect(manager, 500, 500, 100, 100);
+            var inside = EngineHost.AddRect(manager, 0, 0, 1000, 1000);
+            var outside = EngineHost.AddRect(manager, 5000, 5000, 1000, 1000);
             manager.SelectionManager.Clear();
 
-            var selector = new NormalSelector(manager.CanvasManager.CanvasSelect);
-            selector.Start(new DoublePoint(-10, -10));
-            selector.Update(new DoublePoint(150, 150));
+            // the selector takes points on the selection canvas, which the mat's margin moves off the canvas view
+            var select = manager.CanvasManager.CanvasSelect;
+            var selector = new NormalSelector(select);
+            selector.Start(manager.CanvasManager.CanvasView.ConvertPointTo(new DoublePoint(-100, -100), select));
+            selector.Update(manager.CanvasManager.CanvasView.ConvertPointTo(new DoublePoint(1500, 1500), select));
             selector.End();
 
             // the selector hands the result to the UI thread later

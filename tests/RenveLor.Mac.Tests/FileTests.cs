@@ -1,0 +1,28 @@
+using System.IO;
+using Xunit;
+
+namespace RenveLor.Mac.Tests
+{
+    public class FileTests
+    {
+        [Fact]
+        public void ImportsAnSvgOntoTheMatThenSavesTheProjectAndExportsAnFcmFile()
+        {
+            using (var program = new MacProgram())
+            {
+                var svg = Path.Combine(program.Folder, "square.svg");
+                File.WriteAllText(svg, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><rect x=\"10\" y=\"10\" width=\"50\" height=\"50\"/></svg>");
+                var project = Path.Combine(program.Folder, "square.cwprj");
+                var fcm = Path.Combine(program.Folder, "square.fcm");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + svg, "menu File_Import", "file " + project, "menu File_SaveAs",
+                    "menu File_ExportFCM", "file " + fcm, "click buttonExport", "show");
+
+                Assert.Contains("[window] \"square - ScanNCut Canvas\" MainWindow", output);
+                Assert.Contains("<PieceCount>1</PieceCount>", File.ReadAllText(project));
+                Assert.True(new FileInfo(fcm).Length > 0);
+            }
+        }
+    }
+}
