@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using RenveLor.Core.MvxMessages;
 using RenveLor.Resources.Strings;
 using RenveLor.Resources.Controls;
@@ -439,7 +440,7 @@ namespace RenveLor.Core.ViewModels
         private List<OffsetDirectionDisplayInformation> GetOffsetDirectionList()
         {
             var directionInfos = new List<OffsetDirectionDisplayInformation>();
-            foreach (OffsetDirection type in Enum.GetValues(typeof(OffsetDirection)))
+            foreach (OffsetDirection type in Enum.GetValues(typeof(OffsetDirection)).Cast<OffsetDirection>().Distinct())
             {
                 directionInfos.Add(GetOffsetDirectionDisplayInformation(type));
             }
@@ -466,7 +467,7 @@ namespace RenveLor.Core.ViewModels
         public List<OffsetCornerTypeDisplayInformation> GetOffsetCornerTypeList()
         {
             var CornerTypeInfos = new List<OffsetCornerTypeDisplayInformation>();
-            foreach (OffsetCornerType type in Enum.GetValues(typeof(OffsetCornerType)))
+            foreach (OffsetCornerType type in Enum.GetValues(typeof(OffsetCornerType)).Cast<OffsetCornerType>().Distinct())
             {
                 CornerTypeInfos.Add(GetOffsetCornerTypeDisplayInformation(type));
             }
@@ -492,7 +493,7 @@ namespace RenveLor.Core.ViewModels
         public List<OriginalLineHandlingDisplayInformation> GetOriginalLineHandlingList()
         {
             var OriginalLineInfos = new List<OriginalLineHandlingDisplayInformation>();
-            foreach (OffsetSelectedOriginalLine handling in Enum.GetValues(typeof(OffsetSelectedOriginalLine)))
+            foreach (OffsetSelectedOriginalLine handling in Enum.GetValues(typeof(OffsetSelectedOriginalLine)).Cast<OffsetSelectedOriginalLine>().Distinct())
             {
                 OriginalLineInfos.Add(GetOriginalLineHandlingDisplayInformation(handling));
             }
