@@ -116,6 +116,16 @@ namespace RenveLor.Mac.Tests
             }
         }
 
+        /// <summary>
+        /// A 50 mm square in an SVG file of the program's folder, for the import.
+        /// </summary>
+        public string WriteSquareSvg()
+        {
+            var svg = Path.Combine(Folder, "square.svg");
+            File.WriteAllText(svg, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><rect x=\"10\" y=\"10\" width=\"50\" height=\"50\"/></svg>");
+            return svg;
+        }
+
         public void Dispose()
         {
             server.Kill();

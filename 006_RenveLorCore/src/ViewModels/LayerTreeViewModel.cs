@@ -223,7 +223,8 @@ namespace RenveLor.Core.ViewModels
 				msg.Op == ChangePropOperation.MoveObjectEnd ||
 				msg.Op == ChangePropOperation.RotateEditmodeEnd ||
 				msg.Op == ChangePropOperation.RotateObjectEnd ||
-				msg.Op == ChangePropOperation.ResizeObjectEnd)
+				msg.Op == ChangePropOperation.ResizeObjectEnd ||
+				msg.Op == ChangePropOperation.Select || msg.Op == ChangePropOperation.Deselect)
 			{
 				var layerDisplayObject = TreeViewRouteList.GetLayerObject(msg.Param.SCObject);
 				this.UpdateLayerDisplayObject(layerDisplayObject);
@@ -236,7 +237,8 @@ namespace RenveLor.Core.ViewModels
 				msgs.Op == ChangePropOperation.MoveObjectEnd ||
 				msgs.Op == ChangePropOperation.RotateEditmodeEnd ||
 				msgs.Op == ChangePropOperation.RotateObjectEnd ||
-				msgs.Op == ChangePropOperation.ResizeObjectEnd)
+				msgs.Op == ChangePropOperation.ResizeObjectEnd ||
+				msgs.Op == ChangePropOperation.Select || msgs.Op == ChangePropOperation.Deselect)
 			{
 				var hintList =
 					TreeViewRouteList.GetLayerObject(msgs.Param[0].Param.SCObject).Parent?.Children ??
