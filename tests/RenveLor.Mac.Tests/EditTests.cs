@@ -23,6 +23,23 @@ namespace RenveLor.Mac.Tests
         }
 
         [Fact]
+        public void TheTextToolWritesTextInTheProgramsOwnFont()
+        {
+            using (var program = new MacProgram())
+            {
+                var project = Path.Combine(program.Folder, "text.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "pick objectModeCollection 1", "mouse down 100 200", "mouse up 100 200", "type Hi", "file " + project, "menu File_SaveAs");
+
+                Assert.DoesNotContain("\"Error\" MessageDialog", output);
+                var saved = File.ReadAllText(project);
+                Assert.Contains("<Text>Hi</Text>", saved);
+                Assert.Contains("<MacFontName>Antique Oakland</MacFontName>", saved);
+            }
+        }
+
+        [Fact]
         public void AlignsAndGroupsAllShapesOnceTheyAreSelected()
         {
             using (var program = new MacProgram())

@@ -50,8 +50,17 @@ namespace AppKit
             public override SynchronizationContext CreateCopy() => this;
         }
 
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int setenv(string name, string value, int overwrite);
+
         internal static void Run(string[] args)
         {
+            // the fonts the program carries in its Fonts folder (the bundle's ATSApplicationFontsPath) join the machine's
+            var fonts = System.IO.Path.Combine(AppContext.BaseDirectory, "Fonts", "fonts.conf");
+            if (System.IO.File.Exists(fonts))
+            {
+                setenv("FONTCONFIG_FILE", fonts, 1);
+            }
             IsRunning = true;
             MainThread.Attach();
             SynchronizationContext.SetSynchronizationContext(new MainLoopContext());
@@ -281,6 +290,19 @@ namespace AppKit
                 case "mouse":
                     Mouse(rest);
                     break;
+                case "type":
+                    {
+                        // into the field that has the focus (one the program made, with no name), then ends its editing
+                        var field = FrontWindow?.FirstResponder as NSTextField;
+                        if (field == null)
+                        {
+                            Console.Out.WriteLine("[no field] " + line);
+                            break;
+                        }
+                        field.Type(rest);
+                        field.Window?.MakeFirstResponder(field.Window);
+                    }
+                    break;
                 case "key":
                     Key(rest);
                     break;
@@ -485,10 +507,15 @@ namespace AppKit
         }
 
         // the canvas of the front window: its flipped drawing view
+        // the canvas: the engine's view that a scroll view shows (else its outermost view) in the front window
         private static NSView Canvas()
         {
-            return AllViews(FrontWindow?.ContentView).LastOrDefault(v => IsCanvas(v.GetType()) && !v.IsHiddenOrHasHiddenAncestor);
+            var canvases = AllViews(FrontWindow?.ContentView).Where(v => IsCanvas(v.GetType()) && !v.IsHiddenOrHasHiddenAncestor).ToList();
+            return canvases.FirstOrDefault(v => v.Superview is NSClipView) ?? canvases.FirstOrDefault();
         }
+
+        // the view a mouse down went to: its drags and its up go there too, as in AppKit
+        private static NSView mouseTarget;
 
         private static bool IsCanvas(Type type)
         {
@@ -521,30 +548,35 @@ namespace AppKit
             var theEvent = new NSEvent { Type = mouseTypes[parts[0]], LocationInWindow = canvas.ConvertPointToView(point, null), Window = canvas.Window, ModifierFlags = NSEvent.CurrentModifierFlags };
             NSApplication.SharedApplication.CurrentEvent = theEvent;
             NSEvent.CurrentMouseLocation = theEvent.LocationInWindow;
+            var hit = canvas.HitTest(canvas.ConvertPointToView(point, canvas.Superview)) ?? canvas;
             switch (theEvent.Type)
             {
                 case NSEventType.LeftMouseDown:
                     NSEvent.CurrentPressedMouseButtons = 1;
-                    canvas.Window?.MakeFirstResponder(canvas);
-                    canvas.MouseDown(theEvent);
+                    mouseTarget = hit;
+                    canvas.Window?.MakeFirstResponder(hit);
+                    hit.MouseDown(theEvent);
                     break;
                 case NSEventType.LeftMouseDragged:
-                    canvas.MouseDragged(theEvent);
+                    (mouseTarget ?? hit).MouseDragged(theEvent);
                     break;
                 case NSEventType.LeftMouseUp:
                     NSEvent.CurrentPressedMouseButtons = 0;
-                    canvas.MouseUp(theEvent);
+                    (mouseTarget ?? hit).MouseUp(theEvent);
+                    mouseTarget = null;
                     break;
                 case NSEventType.MouseMoved:
-                    canvas.MouseMoved(theEvent);
+                    hit.MouseMoved(theEvent);
                     break;
                 case NSEventType.RightMouseDown:
                     NSEvent.CurrentPressedMouseButtons = 2;
-                    canvas.RightMouseDown(theEvent);
+                    mouseTarget = hit;
+                    hit.RightMouseDown(theEvent);
                     break;
                 case NSEventType.RightMouseUp:
                     NSEvent.CurrentPressedMouseButtons = 0;
-                    canvas.RightMouseUp(theEvent);
+                    (mouseTarget ?? hit).RightMouseUp(theEvent);
+                    mouseTarget = null;
                     break;
             }
         }
