@@ -26,7 +26,17 @@ namespace RenveLor.Mac.Tests
             listener.Start();
             ServerUrl = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            server = Start(Path.Combine(Root, "stubs/server/bin/Debug/net10.0/RenveLor.Server.dll"), "--urls " + ServerUrl);
+            // the server's folder: the test's own copy of the sample data, without the news that would open the News dialog at every start
+            foreach (var file in Directory.GetFiles(Path.Combine(Root, "stubs/server/data"), "*", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(DataFolder, Path.GetRelativePath(Path.Combine(Root, "stubs/server/data"), file));
+                if (!copy.StartsWith(Path.Combine(DataFolder, "news")))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy);
+                }
+            }
+            server = Start(Path.Combine(Root, "stubs/server/bin/Debug/net10.0/RenveLor.Server.dll"), "--urls " + ServerUrl + " --data \"" + DataFolder + "\"");
             using (var client = new System.Net.Http.HttpClient())
             {
                 for (var i = 0; i < 100; i++)
@@ -47,6 +57,8 @@ namespace RenveLor.Mac.Tests
         public string Folder { get; }
 
         public string ServerUrl { get; }
+
+        public string DataFolder => Path.Combine(Folder, "data");
 
         private static string Root
         {

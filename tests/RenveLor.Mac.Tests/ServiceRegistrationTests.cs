@@ -18,7 +18,7 @@ namespace RenveLor.Mac.Tests
 
             new AppDelegate().AwakeFromNib();
 
-            Assert.IsType<RenveLor.Plugin.Mac.Services.LoginService>(CDI.Resolve<ILoginService>());
+            Assert.IsType<RenveLor.Mac.Services.LoginService>(CDI.Resolve<ILoginService>());
             Assert.IsType<RenveLor.Mac.Services.FileService>(CDI.Resolve<IFileService>());
             Assert.IsType<RenveLor.Mac.Services.MessageDialogService>(CDI.Resolve<IMessageDialogService>());
             Assert.IsType<RenveLor.Mac.Services.BaseDialogService>(CDI.Resolve<IBaseDialogService>());
