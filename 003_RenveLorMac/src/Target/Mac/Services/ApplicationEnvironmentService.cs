@@ -76,19 +76,7 @@ namespace RenveLor.Mac.Services
 
         public void LaunchInstaller(string path)
         {
-            Process prc = null;
-            try
-            {
-                prc = Process.Start(path);
-            }
-            finally
-            {
-                // 特にエラーの時は必要ないと思うが、念のため
-                if (prc != null)
-                {
-                    prc.Close();
-                }
-            }
+            AppKit.NSWorkspace.SharedWorkspace.OpenFile(path);
         }
 
         public string GetDefaultExportPath()
@@ -117,7 +105,7 @@ namespace RenveLor.Mac.Services
         {
             try
             {
-                Process.Start(url);
+                AppKit.NSWorkspace.SharedWorkspace.OpenUrl(new Foundation.NSUrl(url));
             }
             catch
             {

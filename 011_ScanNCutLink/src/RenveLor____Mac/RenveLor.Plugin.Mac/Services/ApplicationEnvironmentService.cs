@@ -75,18 +75,7 @@ namespace RenveLor.Plugin.Mac.Services
 
         public void LaunchInstaller(string path)
         {
-            Process process = null;
-            try
-            {
-                process = Process.Start(path);
-            }
-            finally
-            {
-                if (process != null)
-                {
-                    process.Close();
-                }
-            }
+            AppKit.NSWorkspace.SharedWorkspace.OpenFile(path);
         }
 
         public void RemoveFileIfExists(string filePath)
@@ -99,7 +88,7 @@ namespace RenveLor.Plugin.Mac.Services
 
         public void ShowURL(string url)
         {
-            Process.Start(url);
+            AppKit.NSWorkspace.SharedWorkspace.OpenUrl(new NSUrl(url));
         }
 
         public void SetAppCultureInfo(CultureInfo cultureInfo)
