@@ -29,6 +29,18 @@ namespace RenveLor.Mac.Views
 			get { return Strings.TITLE_ACCOUNT; }
 		}
 
+		public override void ViewDidLoad()
+		{
+			base.ViewDidLoad();
+
+			NSUrlRequest req = new NSUrlRequest(new NSUrl(ViewModel.AccountManagementUrl));
+
+			this.WebView.UIDelegate = new WebViewUIDelegate();
+			this.WebView.CustomUserAgent = ViewModel.UserAgentValue;
+
+			WebView.LoadRequest(req);
+		}
+
 		#endregion
 
 		#region Designer Properties

@@ -31,6 +31,20 @@ namespace RenveLor.Mac.Views
 			get { return Strings.TITLE_CONTENTS; }
 		}
 
+		public override void ViewDidLoad()
+		{
+			base.ViewDidLoad();
+
+			UrlChanged += ViewModel.LoadedCommand.Execute;
+
+			NSUrlRequest req = new NSUrlRequest(new NSUrl(ViewModel.ContentsListUrl));
+
+			this.WebView.UIDelegate = new WebViewUIDelegate();
+			this.WebView.CustomUserAgent = ViewModel.UserAgentValue;
+
+			WebView.LoadRequest(req);
+		}
+
 		#endregion
 
 		#region Designer Properties

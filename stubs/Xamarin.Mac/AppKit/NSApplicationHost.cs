@@ -222,6 +222,8 @@ namespace AppKit
                     return FindView(name) != null;
                 case "mouse":
                     return Canvas() != null;
+                case "link":
+                    return WebView() != null;
                 case "close":
                 case "show":
                     return FrontWindow != null || words[0] == "show";
@@ -305,6 +307,14 @@ namespace AppKit
                     break;
                 case "key":
                     Key(rest);
+                    break;
+                case "link":
+                    if (WebView() == null)
+                    {
+                        Console.Out.WriteLine("[no web view] " + rest);
+                        break;
+                    }
+                    WebView().FollowLink(rest);
                     break;
                 case "file":
                     panelAnswers.Enqueue(rest == "-" ? null : System.IO.Path.GetFullPath(rest));
@@ -513,6 +523,10 @@ namespace AppKit
             var canvases = AllViews(FrontWindow?.ContentView).Where(v => IsCanvas(v.GetType()) && !v.IsHiddenOrHasHiddenAncestor).ToList();
             return canvases.FirstOrDefault(v => v.Superview is NSClipView) ?? canvases.FirstOrDefault();
         }
+
+        // the web view of the front window, or of a window it holds above itself (a float dialog), the topmost first
+        private static WKWebView WebView() => (FrontWindow?.ChildWindows.Where(w => w.IsVisible).Reverse().Append(FrontWindow) ?? new NSWindow[0])
+            .SelectMany(w => AllViews(w.ContentView)).OfType<WKWebView>().FirstOrDefault(v => !v.IsHiddenOrHasHiddenAncestor);
 
         // the view a mouse down went to: its drags and its up go there too, as in AppKit
         private static NSView mouseTarget;

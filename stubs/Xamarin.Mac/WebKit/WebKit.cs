@@ -1,5 +1,6 @@
 // Plain stand-in for Xamarin.Mac's WebKit (macOS only): a web view keeps the request it was asked to load, asks
-// its navigation delegate as WebKit does, fetches the page over HTTP for the response's type, and renders nothing.
+// its navigation delegate as WebKit does, fetches the page over HTTP for the response's type, and renders nothing;
+// the host's "link" follows a link of the page as a click does.
 using System;
 using System.Linq;
 using System.Net.Http;
@@ -197,8 +198,8 @@ namespace WebKit
                 return navigation;
             }
             Request = request;
-            Url = request.Url;
             NSApplicationHost.Report.Opened("page", request.Url?.AbsoluteString);
+            Url = request.Url;
             IsLoading = true;
             navigationDelegate?.DidStartProvisionalNavigation(this, navigation);
             NSHttpUrlResponse response;
@@ -254,6 +255,12 @@ namespace WebKit
                     };
                 }
             }
+        }
+
+        // a click on a link of the page (the host's "link"): the web view goes to its address, taken relative to the page's
+        internal WKNavigation FollowLink(string href)
+        {
+            return LoadRequest(new NSUrlRequest(new NSUrl(url == null ? href : new Uri(new Uri(url.AbsoluteString), href).ToString())));
         }
 
         public WKNavigation Reload()
