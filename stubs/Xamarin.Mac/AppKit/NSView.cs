@@ -74,6 +74,9 @@ namespace AppKit
         // the window whose content view this is
         internal NSWindow HostWindow { get; set; }
 
+        // the view controller whose view this is
+        internal NSViewController ViewController { get; set; }
+
         public virtual CGRect Frame
         {
             get { return frame; }
@@ -184,6 +187,11 @@ namespace AppKit
         public virtual void AddSubview(NSView aView)
         {
             aView.RemoveFromSuperview();
+            var shown = Window?.IsVisible == true;
+            if (shown)
+            {
+                NSViewController.Tell(aView, c => c.ViewWillAppear());
+            }
             subviews.Add(aView);
             aView.Superview = this;
             aView.ChainTo(this);
@@ -191,6 +199,10 @@ namespace AppKit
             if (Window != null)
             {
                 aView.MovedToWindow();
+            }
+            if (shown)
+            {
+                NSViewController.Tell(aView, c => c.ViewDidAppear());
             }
         }
 
@@ -203,9 +215,18 @@ namespace AppKit
         {
             if (Superview != null)
             {
+                var shown = Window?.IsVisible == true;
+                if (shown)
+                {
+                    NSViewController.Tell(this, c => c.ViewWillDisappear());
+                }
                 Superview.subviews.Remove(this);
                 Superview = null;
                 NextResponder = null;
+                if (shown)
+                {
+                    NSViewController.Tell(this, c => c.ViewDidDisappear());
+                }
             }
         }
 

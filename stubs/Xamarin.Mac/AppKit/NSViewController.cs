@@ -50,6 +50,7 @@ namespace AppKit
                     if (view != null)
                     {
                         view.NextResponder = this;
+                        view.ViewController = this;
                     }
                     ViewDidLoad();
                 }
@@ -61,6 +62,7 @@ namespace AppKit
                 if (value != null)
                 {
                     value.NextResponder = this;
+                    value.ViewController = this;
                 }
             }
         }
@@ -89,6 +91,23 @@ namespace AppKit
 
         public virtual void ViewDidDisappear()
         {
+        }
+
+        // AppKit tells the controller of each view that comes onto or leaves a window on screen, outer views first
+        internal static void Tell(NSView view, Action<NSViewController> appearance)
+        {
+            if (view == null)
+            {
+                return;
+            }
+            if (view.ViewController != null)
+            {
+                appearance(view.ViewController);
+            }
+            foreach (var sub in view.Subviews)
+            {
+                Tell(sub, appearance);
+            }
         }
 
         public virtual void ViewWillLayout()

@@ -446,10 +446,10 @@ namespace AppKit
         {
             if (!visible)
             {
-                contentViewController?.ViewWillAppear();
+                NSViewController.Tell(ContentView, c => c.ViewWillAppear());
                 visible = true;
                 NSApplication.SharedApplication.WindowShown(this);
-                contentViewController?.ViewDidAppear();
+                NSViewController.Tell(ContentView, c => c.ViewDidAppear());
             }
         }
 
@@ -476,9 +476,13 @@ namespace AppKit
                 return;
             }
             closing = true;
+            var shown = visible;
             try
             {
-                contentViewController?.ViewWillDisappear();
+                if (shown)
+                {
+                    NSViewController.Tell(ContentView, c => c.ViewWillDisappear());
+                }
                 WillClose?.Invoke(this, new NSNotificationEventArgs(new NSNotification("NSWindowWillCloseNotification", this)));
                 (Delegate as NSWindowDelegate)?.WillClose(new NSNotification("NSWindowWillCloseNotification", this));
                 foreach (var child in childWindows.ToArray())
@@ -488,7 +492,10 @@ namespace AppKit
                 ParentWindow?.RemoveChildWindow(this);
                 NSApplication.SharedApplication.WindowClosed(this);
                 visible = false;
-                contentViewController?.ViewDidDisappear();
+                if (shown)
+                {
+                    NSViewController.Tell(ContentView, c => c.ViewDidDisappear());
+                }
             }
             finally
             {
