@@ -295,7 +295,10 @@ namespace AppKit
             }
         }
 
-        public NSCollectionViewItem[] VisibleItems() => items.ToArray();
+        public NSCollectionViewItem[] VisibleItems() => items.Where(i => i != null).ToArray();
+
+        // the places of the items, the data source's indexes
+        internal int ItemCount => items.Count;
 
         public NSIndexSet SelectionIndexes
         {
@@ -305,7 +308,10 @@ namespace AppKit
                 selectionIndexes = value ?? new NSIndexSet();
                 for (var i = 0; i < items.Count; i++)
                 {
-                    items[i].Selected = selectionIndexes.Contains(i);
+                    if (items[i] != null)
+                    {
+                        items[i].Selected = selectionIndexes.Contains(i);
+                    }
                 }
             }
         }
@@ -369,9 +375,21 @@ namespace AppKit
             return made as NSView ?? (made as NSViewController)?.View;
         }
 
+        // the items load when the view comes into a window, as AppKit loads them at its first layout
+        public override void ViewDidMoveToWindow()
+        {
+            base.ViewDidMoveToWindow();
+            if (!loaded)
+            {
+                ReloadData();
+            }
+        }
+
+        private bool loaded;
+
         public virtual void ReloadData()
         {
-            foreach (var item in items)
+            foreach (var item in items.Where(i => i != null))
             {
                 item.View.RemoveFromSuperview();
             }
@@ -386,6 +404,7 @@ namespace AppKit
             {
                 return;
             }
+            loaded = true;
             foreach (var attributes in CollectionViewLayout.GetLayoutAttributesForElements(Bounds))
             {
                 if (attributes.RepresentedElementKind != null)
@@ -399,9 +418,11 @@ namespace AppKit
                     }
                     continue;
                 }
+                // an item the data source does not give keeps its place: the items stay at the data source's indexes
                 var item = source.GetItem(this, attributes.IndexPath);
                 if (item == null)
                 {
+                    items.Add(null);
                     continue;
                 }
                 item.CollectionView = this;
@@ -437,7 +458,7 @@ namespace AppKit
         // the host's "pick": what a click on an item does
         public void Pick(nint index)
         {
-            if (!Selectable || index < 0 || index >= items.Count)
+            if (!Selectable || ItemAtIndex(index) == null || items[(int)index].View.Hidden)
             {
                 return;
             }
