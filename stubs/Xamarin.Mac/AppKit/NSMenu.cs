@@ -221,7 +221,18 @@ namespace AppKit
 
         public virtual string Title { get; set; } = string.Empty;
 
-        public NSAttributedString AttributedTitle { get; set; }
+        private NSAttributedString attributedTitle;
+
+        // the title is the attributed title's text, as AppKit keeps them together
+        public NSAttributedString AttributedTitle
+        {
+            get { return attributedTitle; }
+            set
+            {
+                attributedTitle = value;
+                Title = value?.Value ?? string.Empty;
+            }
+        }
 
         public bool IsSeparatorItem { get; private set; }
 

@@ -18,7 +18,7 @@ namespace Foundation
 
         public static implicit operator string(NSString str)
         {
-            return str?.value;
+            return str?.ToString();
         }
 
         public static explicit operator NSString(string str)
