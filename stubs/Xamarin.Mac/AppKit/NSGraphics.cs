@@ -744,6 +744,7 @@ namespace AppKit
 
         public NSBitmapImageRep(NSData data) : this(NSImage.Decode(data) ?? new SKBitmap(1, 1))
         {
+            Size = NSImage.PointSize(data, Bitmap);
         }
 
         public NSBitmapImageRep(IntPtr planes, nint width, nint height, nint bps, nint spp, bool alpha, bool isPlanar, string colorSpaceName, nint rBytes, nint pBits)
@@ -799,8 +800,8 @@ namespace AppKit
             var bitmap = Decode(data);
             if (bitmap != null)
             {
-                AddRepresentation(new NSBitmapImageRep(bitmap));
-                Size = new CGSize(bitmap.Width, bitmap.Height);
+                Size = PointSize(data, bitmap);
+                AddRepresentation(new NSBitmapImageRep(bitmap) { Size = Size });
             }
         }
 
@@ -923,6 +924,54 @@ namespace AppKit
                 canvas.DrawImage(image, src, NSBezierPath.ToSK(dstRect), new SKSamplingOptions(SKFilterMode.Linear), paint);
             }
             canvas.Restore();
+        }
+
+        // an image file's size in points: its pixels at the resolution the file gives (PNG pHYs, JPEG JFIF, BMP), else 72 dpi
+        internal static CGSize PointSize(NSData data, SKBitmap bitmap)
+        {
+            var b = data?.ToArray() ?? new byte[0];
+            double x = 0, y = 0;
+            if (b.Length > 8 && b[0] == 0x89 && b[1] == 'P')
+            {
+                for (var i = 8; i + 17 <= b.Length; i += 12 + BigEndian(b, i, 4))
+                {
+                    if (b[i + 4] == 'p' && b[i + 5] == 'H' && b[i + 6] == 'Y' && b[i + 7] == 's' && b[i + 16] == 1)
+                    {
+                        x = BigEndian(b, i + 8, 4) * 0.0254;
+                        y = BigEndian(b, i + 12, 4) * 0.0254;
+                        break;
+                    }
+                }
+            }
+            else if (b.Length > 4 && b[0] == 0xFF && b[1] == 0xD8)
+            {
+                for (var i = 2; i + 16 <= b.Length && b[i] == 0xFF; i += 2 + BigEndian(b, i + 2, 2))
+                {
+                    if (b[i + 1] == 0xE0 && b[i + 4] == 'J' && b[i + 5] == 'F' && b[i + 6] == 'I' && b[i + 7] == 'F' && b[i + 11] != 0)
+                    {
+                        var perInch = b[i + 11] == 2 ? 2.54 : 1;
+                        x = BigEndian(b, i + 12, 2) * perInch;
+                        y = BigEndian(b, i + 14, 2) * perInch;
+                        break;
+                    }
+                }
+            }
+            else if (b.Length > 46 && b[0] == 'B' && b[1] == 'M')
+            {
+                x = BitConverter.ToInt32(b, 38) * 0.0254;
+                y = BitConverter.ToInt32(b, 42) * 0.0254;
+            }
+            return new CGSize(bitmap.Width * 72 / (x > 0 ? x : 72), bitmap.Height * 72 / (y > 0 ? y : 72));
+        }
+
+        private static int BigEndian(byte[] b, int i, int count)
+        {
+            var value = 0;
+            for (var k = 0; k < count; k++)
+            {
+                value = value << 8 | b[i + k];
+            }
+            return value & int.MaxValue;
         }
 
         internal static SKBitmap Decode(NSData data)
