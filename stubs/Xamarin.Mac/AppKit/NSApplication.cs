@@ -297,14 +297,18 @@ namespace AppKit
             }
         }
 
+        // the class's own methods first, then its base classes' (their private actions too)
         internal static MethodInfo FindAction(Type type, string selector)
         {
-            foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            for (; type != null; type = type.BaseType)
             {
-                var export = method.GetCustomAttribute<ExportAttribute>();
-                if (export != null && (export.Selector == selector || export.Selector + ":" == selector || export.Selector == selector + ":"))
+                foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
-                    return method;
+                    var export = method.GetCustomAttribute<ExportAttribute>();
+                    if (export != null && (export.Selector == selector || export.Selector + ":" == selector || export.Selector == selector + ":"))
+                    {
+                        return method;
+                    }
                 }
             }
             return null;
