@@ -388,13 +388,13 @@ namespace AppKit
             item.Menu?.Choose(item);
         }
 
-        // the named views of a window (nib outlets), deepest windows first
-        private static NSView FindView(string name)
+        // the named views of a window (nib outlets), deepest windows first; of views that share a name, the nth as "show" lists them
+        private static NSView FindView(string name, int nth = 1)
         {
             var window = FrontWindow;
             var views = window == null ? new NSView[0] : AllViews(window.ContentView).ToArray();
             // a button the code made, without a name of its own: by its title
-            return views.FirstOrDefault(v => v.Identifier == name) ?? views.OfType<NSButton>().FirstOrDefault(b => b.Identifier == null && b.Title == name);
+            return views.Where(v => v.Identifier == name).ElementAtOrDefault(nth - 1) ?? views.OfType<NSButton>().Where(b => b.Identifier == null && b.Title == name).ElementAtOrDefault(nth - 1);
         }
 
         internal static IEnumerable<NSView> AllViews(NSView root)
@@ -415,7 +415,14 @@ namespace AppKit
 
         private static void Click(string name)
         {
+            // "NAME N": the N-th view of that name
+            var space = name.LastIndexOf(' ');
+            int nth;
             var view = FindView(name);
+            if (view == null && space > 0 && int.TryParse(name.Substring(space + 1), NumberStyles.Integer, CultureInfo.InvariantCulture, out nth))
+            {
+                view = FindView(name.Substring(0, space), nth);
+            }
             if (view == null)
             {
                 Console.Out.WriteLine("[no view] " + name);
@@ -426,6 +433,8 @@ namespace AppKit
                 Console.Out.WriteLine("[hidden] " + name);
                 return;
             }
+            var center = new CGPoint(view.Bounds.GetMidX(), view.Bounds.GetMidY());
+            var location = view.ConvertPointToView(center, null);
             var control = view as NSControl;
             if (control != null)
             {
@@ -435,14 +444,14 @@ namespace AppKit
                     return;
                 }
                 view.Window?.MakeFirstResponder(control);
+                // a control acts on the mouse up of the click, the application's current event
+                NSApplication.SharedApplication.CurrentEvent = new NSEvent { Type = NSEventType.LeftMouseUp, LocationInWindow = location, Window = view.Window };
                 control.PerformClick(null);
                 return;
             }
             // a custom view: what a mouse click on it does
-            var center = new CGPoint(view.Bounds.GetMidX(), view.Bounds.GetMidY());
-            var location = view.ConvertPointToView(center, null);
-            view.MouseDown(new NSEvent { Type = NSEventType.LeftMouseDown, LocationInWindow = location, Window = view.Window });
-            view.MouseUp(new NSEvent { Type = NSEventType.LeftMouseUp, LocationInWindow = location, Window = view.Window });
+            view.MouseDown(NSApplication.SharedApplication.CurrentEvent = new NSEvent { Type = NSEventType.LeftMouseDown, LocationInWindow = location, Window = view.Window });
+            view.MouseUp(NSApplication.SharedApplication.CurrentEvent = new NSEvent { Type = NSEventType.LeftMouseUp, LocationInWindow = location, Window = view.Window });
         }
 
         private static void SetText(string name, string text)
@@ -490,7 +499,13 @@ namespace AppKit
                     table.Pick(IndexIn(item, Enumerable.Range(0, (int)table.RowCount).Select(r => Report.RowText(table, r)).ToList()));
                     break;
                 case NSCollectionView collection:
-                    collection.Pick(IndexIn(item, collection.VisibleItems().Select(i => Report.ItemText(i)).ToList()));
+                    var index = IndexIn(item, Enumerable.Range(0, collection.ItemCount).Select(i => Report.ItemText(collection.ItemAtIndex(i))).ToList());
+                    if (index >= 0 && index < collection.ItemCount && (collection.ItemAtIndex(index)?.View.Hidden ?? true))
+                    {
+                        Console.Out.WriteLine("[hidden] " + name + " " + item);
+                        break;
+                    }
+                    collection.Pick(index);
                     break;
                 default:
                     var menuItem = AllItems(view?.Menu).FirstOrDefault(i => i.Title == item);
@@ -719,6 +734,10 @@ namespace AppKit
 
             internal static string ItemText(NSCollectionViewItem item)
             {
+                if (item == null || item.View.Hidden)
+                {
+                    return "(hidden)";
+                }
                 var texts = AllViews(item.View).Select(v => v is NSTextField f ? f.StringValue : v is NSButton b ? b.Title : null).Where(s => !string.IsNullOrEmpty(s));
                 return string.Join(" | ", texts);
             }
@@ -738,7 +757,7 @@ namespace AppKit
                         var table = (NSTableView)view;
                         return "rows: " + string.Join("; ", Enumerable.Range(0, (int)table.RowCount).Select(r => (table.IsRowSelected(r) ? "*" : string.Empty) + RowText(table, r)));
                     case NSCollectionView collection:
-                        return "items: " + string.Join("; ", collection.VisibleItems().Select((i, n) => (collection.SelectionIndexes.Contains(n) ? "*" : string.Empty) + ItemText(i)));
+                        return "items: " + string.Join("; ", Enumerable.Range(0, collection.ItemCount).Select(n => (collection.SelectionIndexes.Contains(n) ? "*" : string.Empty) + ItemText(collection.ItemAtIndex(n))));
                     case NSText text:
                         return "\"" + (text.Value.Length > 60 ? text.Value.Substring(0, 60) + "..." : text.Value).Replace("\n", " ") + "\"";
                     case WKWebView web:
