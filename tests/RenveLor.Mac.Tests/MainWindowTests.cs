@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace RenveLor.Mac.Tests
+{
+    public class MainWindowTests
+    {
+        [Fact]
+        public void ControlPanelTabsShowTheirPanelsAndTheGatedTabStaysHidden()
+        {
+            using (var program = new MacProgram())
+            {
+                var project = Path.Combine(program.Folder, "mat.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "pick controlModeCollection 2", "pick controlModeCollection 4", "show", "click checkBoxShowMat", "file " + project, "menu File_SaveAs");
+
+                // the Rhinestone tab keeps its place, hidden behind its gate; the canvas-area tab shows the mat sizes
+                Assert.Contains("[hidden] controlModeCollection 2", output);
+                Assert.Contains("popupButtonArtboardSize: NSPopUpButton [305 x 305 mm", output);
+                Assert.Contains("<MatVisible>true</MatVisible>", File.ReadAllText(project));
+            }
+        }
+
+        [Fact]
+        public void ClicksReachTheToolbarTheShapeLibraryAndTheAccountWindowsClose()
+        {
+            using (var program = new MacProgram())
+            {
+                var project = Path.Combine(program.Folder, "shape.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "click ZoomCommand", "click buttonShape 2", "menu Help_AccountSetting", "click CloseWindow", "file " + project, "menu File_SaveAs");
+
+                Assert.DoesNotContain("[error]", output);
+                Assert.Contains("[window close] \"Account\"", output);
+                Assert.Contains("<PieceCount>1</PieceCount>", File.ReadAllText(project));
+            }
+        }
+
+        [Fact]
+        public void ImageTraceMeasuresTheImageAtItsResolutionAndListsItsMethods()
+        {
+            using (var program = new MacProgram())
+            {
+                // 96 x 48 pixels at 96 dpi
+                var image = Path.Combine(program.Folder, "square.png");
+                File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAGAAAAAwCAAAAADLfSATAAAACXBIWXMAAA7EAAAOxAGVKw4bAAAANElEQVR42u3WsQ0AMAgEsd9/aTIDQqRAvgXcXmq5AAAAwABIMwAAAAAAAICrgHUEAAAfgQd44HNEmTj6kAAAAABJRU5ErkJggg=="));
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "pick objectModeCollection 3", "file " + image, "click buttonSelect");
+
+                Assert.Contains("labelWidthValue: NSTextField \"25.4 mm\"", output);
+                Assert.Contains("labelHeightValue: NSTextField \"12.7 mm\"", output);
+                Assert.Contains("popupOption: NSPopUpButton [*Outline", output);
+            }
+        }
+    }
+}
