@@ -21,6 +21,8 @@ namespace ScanCanvas
 
         public void DeviceDependentConfig(IManager manager)
         {
+            // 機器の標準の用紙（12インチのマット）。用途ごとの用紙は各画面が設定し直す
+            manager.SetCanvasType(CanvasMatType.Inch12P);
         }
     }
 
