@@ -121,7 +121,10 @@ namespace RenveLor.Plugin.Wpf
             }
             else if (CommandUtil.CommandType == CommandType.Open ||
                 CommandUtil.CommandType == CommandType.FcmPreview ||
-                CommandUtil.CommandType == CommandType.CutWithError)
+                CommandUtil.CommandType == CommandType.CutWithError ||
+                CommandUtil.CommandType == CommandType.Export ||
+                CommandUtil.CommandType == CommandType.Transfer ||
+                CommandUtil.CommandType == CommandType.Transferusb)
             {
                 if (!CanvasAccessUtil.ActivatedScanNCutLink)
                 {
@@ -161,6 +164,9 @@ namespace RenveLor.Plugin.Wpf
                 case CommandType.Open:
                 case CommandType.FcmPreview:
                 case CommandType.CutWithError:
+                case CommandType.Export:
+                case CommandType.Transfer:
+                case CommandType.Transferusb:
                     FileStateManager.Instance.SetFileState(false, CommandUtil.InputFilePath);
                     var baseDialogService = Mvx.Resolve<IBaseDialogService>() as RenveLor.Plugin.Wpf.Services.BaseDialogService;
                     mainViewModel.Manager.UIContext.BeginInvoke(() =>
