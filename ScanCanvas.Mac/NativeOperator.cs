@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 using AppKit;
@@ -72,14 +73,25 @@ namespace ScanCanvas
             }
         }
 
+        // .fcmx は AES-256-CBC/PKCS7 で暗号化する（鍵と IV は ThumbnailProvider の keyString / ivString：すべて 0）
+        private static readonly byte[] FileKey = new byte[32], FileIV = new byte[16];
+
         public void SaveStringToFile(string filename, string body)
         {
-            File.WriteAllText(filename, body, new UTF8Encoding(false));
+            using (var aes = Aes.Create())
+            {
+                aes.Key = FileKey;
+                File.WriteAllBytes(filename, aes.EncryptCbc(Encoding.UTF8.GetBytes(body), FileIV));
+            }
         }
 
         public string LoadStringFromFile(string filename)
         {
-            return File.ReadAllText(filename, Encoding.UTF8);
+            using (var aes = Aes.Create())
+            {
+                aes.Key = FileKey;
+                return Encoding.UTF8.GetString(aes.DecryptCbc(File.ReadAllBytes(filename), FileIV));
+            }
         }
 
         public void CaptureMouse(ICanvasContainer canvas)

@@ -25,6 +25,9 @@ namespace ScanCanvas.Fcmx
             var canvas = Manager.CanvasManager;
             var root = ((PanelWrapper)canvas.CanvasRoot).View;
             var select = canvas.CanvasSelect;
+            var original = canvas.Scale;
+            // 縮小後の大きさで描く（設定の倍率 1 のままではキャンバスの SC と同じ画素数の絵になる）
+            canvas.Scale = Math.Min(setting.MaxWidth / rect.Width, setting.MaxHeight / rect.Height);
             var scale = canvas.Scale;
             var area = new CGRect(rect.Left * scale, rect.Top * scale, rect.Width * scale, rect.Height * scale);
             select.Hide();
@@ -47,6 +50,7 @@ namespace ScanCanvas.Fcmx
             finally
             {
                 select.Show();
+                canvas.Scale = original;
             }
         }
 

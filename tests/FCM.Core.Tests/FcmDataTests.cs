@@ -34,6 +34,7 @@ namespace FCM.Core.Tests
             byte[] data;
             using (var stream = new MemoryStream())
             {
+                stream.Write(new byte[] { (byte)'#', (byte)'F', (byte)'C', (byte)'M' }, 0, 4);
                 Serializer.Serialize(stream, save);
                 data = stream.ToArray();
             }

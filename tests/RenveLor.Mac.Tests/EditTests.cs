@@ -18,7 +18,7 @@ namespace RenveLor.Mac.Tests
                     "set numericUpDownSpacing 5", "click buttonOK", "file " + project, "menu File_SaveAs");
 
                 Assert.Contains("popupButtonDirection: NSPopUpButton [*Outward, Inward]", output);
-                Assert.Contains("<PieceCount>2</PieceCount>", File.ReadAllText(project));
+                Assert.Contains("<PieceCount>2</PieceCount>", MacProgram.ReadProject(project));
             }
         }
 
@@ -33,7 +33,7 @@ namespace RenveLor.Mac.Tests
                     "pick objectModeCollection 1", "mouse down 100 200", "mouse up 100 200", "type Hi", "file " + project, "menu File_SaveAs");
 
                 Assert.DoesNotContain("\"Error\" MessageDialog", output);
-                var saved = File.ReadAllText(project);
+                var saved = MacProgram.ReadProject(project);
                 Assert.Contains("<Text>Hi</Text>", saved);
                 Assert.Contains("<MacFontName>Antique Oakland</MacFontName>", saved);
             }
@@ -51,7 +51,7 @@ namespace RenveLor.Mac.Tests
                     "menu Edit_SelectAll", "menu Edit_Align_Left", "menu Layer_Group", "file " + project, "menu File_SaveAs");
 
                 Assert.DoesNotContain("[menu item disabled]", output);
-                var groups = Regex.Matches(File.ReadAllText(project), "<GroupId>([1-9][0-9]*)</GroupId>");
+                var groups = Regex.Matches(MacProgram.ReadProject(project), "<GroupId>([1-9][0-9]*)</GroupId>");
                 Assert.True(groups.Count >= 2);
             }
         }

@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 
 // the programs refuse a second running copy of themselves: one at a time
@@ -124,6 +126,18 @@ namespace RenveLor.Mac.Tests
             var svg = Path.Combine(Folder, "square.svg");
             File.WriteAllText(svg, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><rect x=\"10\" y=\"10\" width=\"50\" height=\"50\"/></svg>");
             return svg;
+        }
+
+        /// <summary>
+        /// The text of a project file the program saved: its XML under AES-CBC with the key and IV of 007's ThumbnailProvider (all zero).
+        /// </summary>
+        public static string ReadProject(string path)
+        {
+            using (var aes = Aes.Create())
+            {
+                aes.Key = new byte[32];
+                return Encoding.UTF8.GetString(aes.DecryptCbc(File.ReadAllBytes(path), new byte[16]));
+            }
         }
 
         public void Dispose()

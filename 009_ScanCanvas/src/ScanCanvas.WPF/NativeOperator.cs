@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -64,14 +66,25 @@ namespace ScanCanvas
             return flags;
         }
 
+        // .fcmx は AES-256-CBC/PKCS7 で暗号化する(鍵とIVは ThumbnailProvider の keyString / ivString:すべて0)
+        private static readonly byte[] FileKey = new byte[32], FileIV = new byte[16];
+
         public void SaveStringToFile(string filename, string body)
         {
-            File.WriteAllText(filename, body);
+            using (var aes = Aes.Create())
+            {
+                aes.Key = FileKey;
+                File.WriteAllBytes(filename, aes.EncryptCbc(Encoding.UTF8.GetBytes(body), FileIV));
+            }
         }
 
         public string LoadStringFromFile(string filename)
         {
-            return File.ReadAllText(filename);
+            using (var aes = Aes.Create())
+            {
+                aes.Key = FileKey;
+                return Encoding.UTF8.GetString(aes.DecryptCbc(File.ReadAllBytes(filename), FileIV));
+            }
         }
 
         public void CaptureMouse(ICanvasContainer canvas)

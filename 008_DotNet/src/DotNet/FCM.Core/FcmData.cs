@@ -18,6 +18,8 @@ namespace FCM.Core
         {
             using (var stream = new MemoryStream(data))
             {
+                // past the identifier (#FCM)
+                stream.Position = 4;
                 return Serializer.Deserialize<LoadFcmData>(stream);
             }
         }

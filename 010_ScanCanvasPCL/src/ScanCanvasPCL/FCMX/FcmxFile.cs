@@ -157,6 +157,8 @@ namespace ScanCanvas.Fcmx
                 };
                 using (var stream = new MemoryStream())
                 {
+                    // 識別子 #FCM の後に本体
+                    stream.Write(System.Text.Encoding.ASCII.GetBytes("#FCM"), 0, 4);
                     Serializer.Serialize(stream, fcm);
                     data = stream.ToArray();
                 }

@@ -31,6 +31,7 @@ namespace ScanCanvas.UIOperationImplementer
                 f.FileHeaderSection.DesignName = designName;
                 f.FileHeaderSection.AuthorName = autherName;
                 f.FileHeaderSection.CopyrightNotice = copyright;
+                f.FileHeaderSection.ThumbnailImage = manager.ThumbnailCreator.CreateFCMXThumbnail(new ThumbnailSetting() { NeedCancelHistory = false });
 
                 var xroot = f.ToXml();
                 if (xroot == null)
