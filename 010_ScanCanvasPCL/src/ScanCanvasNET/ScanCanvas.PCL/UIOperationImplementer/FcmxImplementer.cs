@@ -31,7 +31,10 @@ namespace ScanCanvas.UIOperationImplementer
                 f.FileHeaderSection.DesignName = designName;
                 f.FileHeaderSection.AuthorName = autherName;
                 f.FileHeaderSection.CopyrightNotice = copyright;
+                // サムネイルの描画は履歴に残さない
+                manager.HistoryManager.Prohibit(false);
                 f.FileHeaderSection.ThumbnailImage = manager.ThumbnailCreator.CreateFCMXThumbnail(new ThumbnailSetting() { NeedCancelHistory = false });
+                manager.HistoryManager.Unprohibit(false);
 
                 var xroot = f.ToXml();
                 if (xroot == null)
