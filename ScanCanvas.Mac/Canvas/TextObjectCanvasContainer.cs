@@ -113,7 +113,7 @@ namespace ScanCanvas.Canvas
         {
             HideTextBox();
             mTextBoxPosition = new DoublePoint(x, y);
-            var size = UnitConverter.SCToPixel(UnitConverter.ToSC(TextBoxProperty.FontSize / 72.0, UnitConverter.Unit.inch)) * Owner.ScalePercent / 100;
+            var size = UnitConverter.SCToPixel(TextBoxProperty.FontSize) * Owner.ScalePercent / 100;
             mTextBox = new NSTextField(new CGRect(0, 0, 200, size * 1.5))
             {
                 StringValue = text,

@@ -50,9 +50,8 @@ namespace ScanCanvas.Text
             }
             var typeface = FindTypeface(textPath, sysFontName);
             GeometryFontName = typeface.FamilyName;
-            // ポイント → SC（1pt = 1/72 inch）
-            var size = UnitConverter.ToSC(textPath.FontSize / 72.0, UnitConverter.Unit.inch);
-            using (var font = new SKFont(typeface, (float)size))
+            // 文字の大きさはエンジンの単位（SC）
+            using (var font = new SKFont(typeface, (float)textPath.FontSize))
             {
                 var baseLine = -font.Metrics.Ascent;
                 return new GlyphCollection(Glyphs(font, textPath.Text, baseLine), baseLine, textPath);

@@ -14,11 +14,6 @@ namespace ScanCanvas.Text
     public class TextGeometryCreator : ITextGeometryCreator
     {
         /// <summary>
-        /// 1ポイントの長さ(sc)
-        /// </summary>
-        public const double PointToSC = 2540.0 / 72.0;
-
-        /// <summary>
         /// 最後に輪郭を作ったフォント名(指定のフォントが無ければ代わりのフォント)
         /// </summary>
         public string GeometryFontName { get; private set; }
@@ -38,7 +33,7 @@ namespace ScanCanvas.Text
                 typeface = GetTypeface(textPath, sysFontName);
                 GeometryFontName = sysFontName;
             }
-            var emSize = textPath.FontSize * PointToSC;
+            var emSize = textPath.FontSize;
             var glyphs = text.Select(c =>
             {
                 var formatted = CreateFormattedText(c.ToString(), typeface, emSize);
@@ -52,7 +47,7 @@ namespace ScanCanvas.Text
         /// </summary>
         public static FormattedText CreateFormattedText(TextPath textPath, double scale)
         {
-            return CreateFormattedText(textPath.Text ?? "", GetTypeface(textPath, textPath.FontName), textPath.FontSize * PointToSC * scale);
+            return CreateFormattedText(textPath.Text ?? "", GetTypeface(textPath, textPath.FontName), textPath.FontSize * scale);
         }
 
         private static FormattedText CreateFormattedText(string text, Typeface typeface, double emSize)

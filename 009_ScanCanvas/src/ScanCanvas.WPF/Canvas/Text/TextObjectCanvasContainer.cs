@@ -145,7 +145,7 @@ namespace ScanCanvas.Canvas
             }
             var scale = Owner.CanvasView.Scale;
             textBox.FontFamily = FontFamilyManager.GetFontFamily(TextBoxProperty.FontName ?? "");
-            textBox.FontSize = Math.Max(1, TextBoxProperty.FontSize * TextGeometryCreator.PointToSC * scale);
+            textBox.FontSize = Math.Max(1, TextBoxProperty.FontSize * scale);
             textBox.RenderTransform = new ScaleTransform(ScaleX, ScaleY);
             var position = Owner.CanvasView.ConvertPointTo(origin, this);
             MoveShape(textBox, position.X, position.Y);
