@@ -435,6 +435,8 @@ namespace AppKit
                     return;
                 }
                 view.Window?.MakeFirstResponder(control);
+                // a button acts on the mouse up of one click, the event its action finds
+                NSApplication.SharedApplication.CurrentEvent = new NSEvent { Type = NSEventType.LeftMouseUp, Window = view.Window };
                 control.PerformClick(null);
                 return;
             }
