@@ -25,7 +25,7 @@ namespace RenveLor.Mac.Utils
         {
             if (keyCode == (int)KeyCode.BackSpace)
             {
-                return SCKey.Back;
+                return SCKey.Delete;
             }
             SCKey key;
             return Enum.IsDefined(typeof(KeyCode), keyCode) && Enum.TryParse(((KeyCode)keyCode).ToString(), out key) ? key : SCKey.None;
