@@ -213,7 +213,7 @@ namespace RenveLor.Core.Models
 
         public void ZoomToSelectedShapes(IManager manager)
         {
-            manager.CanvasManager.ZoomToCurrent();
+            manager.SelectionManager.Zoom();
             SetRulerScale(manager);
         }
 
