@@ -86,11 +86,11 @@ namespace RenveLor.Core.Models
         }
 
         /// <summary>
-        /// マットのある（定型の）キャンバスか
+        /// マットの代わりに作業領域だけのキャンバス（フリーサイズ、ロールフィーダー）か。その時マットの表示は切り替えられない
         /// </summary>
         public bool HasCanvasMat(IManager manager)
         {
-            return IsFixedSize(manager) && manager.CanvasManager.Type != CanvasMatType.None;
+            return !IsFixedSize(manager) || manager.CanvasManager.Type == CanvasMatType.None;
         }
 
         public bool GetPrintMarkVisible(IManager manager)
