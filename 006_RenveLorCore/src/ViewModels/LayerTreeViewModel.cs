@@ -712,7 +712,7 @@ namespace RenveLor.Core.ViewModels
 						var bounds = Manager.SelectionManager.Items.Select(obj => obj.ObjFrame.RotatedBounds).ToList();
 						double left = bounds.Min(b => b.Left), top = bounds.Min(b => b.Top);
 						double width = bounds.Max(b => b.Right) - left, height = bounds.Max(b => b.Bottom) - top;
-						var area = Manager.CanvasManager.CanvasArea;
+						var area = Manager.CanvasManager.WorkArea;
 						if (width <= 0 || height <= 0)
 							return;
 
