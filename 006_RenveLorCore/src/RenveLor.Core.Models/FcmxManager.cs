@@ -61,8 +61,8 @@ namespace RenveLor.Core.Models
                 return false;
             }
 
-            FileStateManager.Instance.SetFileState(false, path);
             AddRecentFile(path);
+            FileStateManager.Instance.SetFileState(false, path);
             return true;
         }
 
@@ -102,8 +102,8 @@ namespace RenveLor.Core.Models
                 return FileLoadError.PerforatingNotActivated;
             }
 
-            FileStateManager.Instance.SetFileState(false, path);
             AddRecentFile(path);
+            FileStateManager.Instance.SetFileState(false, path);
             return FileLoadError.Success;
         }
 
