@@ -57,11 +57,14 @@ namespace RenveLor.Core.Models
             }
             else if (fileService.IsImageFile(path))
             {
-                manager.AddImageElement(path, UnitManager.Instance.BaseUnit);
+                if (manager.AddImageElement(path, UnitManager.Instance.BaseUnit) == null)
+                {
+                    CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E12002);
+                }
             }
             else
             {
-                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E00003);
+                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E11008);
             }
         }
 
@@ -70,7 +73,7 @@ namespace RenveLor.Core.Models
             var result = FreeFormBuilder.BuildFromSvg(manager, svg);
             if (result.FreeForms.Length == 0)
             {
-                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E00003);
+                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E11008);
                 return;
             }
             manager.AddSVGToCanvasWorkarea(result.FreeForms);
