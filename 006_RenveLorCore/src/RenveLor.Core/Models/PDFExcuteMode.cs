@@ -7,6 +7,6 @@ namespace RenveLor.Core.Models
         All,
         /// <summary>Only image layers of type raster are exported</summary>
         ImageOnly,
-        N4OrOver,
+        N4OrOver = ImageOnly,
     }
 }
