@@ -92,7 +92,7 @@ namespace ScanCanvas.Fcmx
         public enum WarningCode
         {
             WarS01, WarS02, WarS03, WarS04, WarS05, WarS06,
-            W00001, W01001, W01002, W01003, W01004, W01005, W10008, Unknown
+            W00001 = WarS01, W01001 = WarS02, W01002 = WarS03, W01003 = WarS04, W01004 = WarS05, W01005 = WarS06, W10008, Unknown
             /*
             숨김 패스 제외 WarS01
             잠금 패스 제외 WarS02
