@@ -164,6 +164,35 @@ namespace RenveLor.Core.Models
             this.error_message_map.Add(ErrorCode.N11002, Resources.MESSAGE_BODY_N11002);
             this.error_message_map.Add(ErrorCode.N12001, Resources.MESSAGE_BODY_N12001);
             this.error_message_map.Add(ErrorCode.N93001, Resources.MESSAGE_BODY_N93001);
+            this.error_message_map.Add(ErrorCode.F1024, Resources.MESSAGE_BODY_F1024);
+            this.error_message_map.Add(ErrorCode.F1025, Resources.MESSAGE_BODY_F1025);
+            this.error_message_map.Add(ErrorCode.F1026, Resources.MESSAGE_BODY_F1026);
+            this.error_message_map.Add(ErrorCode.F1027, Resources.MESSAGE_BODY_F1027);
+            this.error_message_map.Add(ErrorCode.F1028, Resources.MESSAGE_BODY_F1028);
+            this.error_message_map.Add(ErrorCode.F1029, Resources.MESSAGE_BODY_F1029);
+            this.error_message_map.Add(ErrorCode.F1030, Resources.MESSAGE_BODY_F1030);
+            this.error_message_map.Add(ErrorCode.F1031, Resources.MESSAGE_BODY_F1031);
+            this.error_message_map.Add(ErrorCode.F1032, Resources.MESSAGE_BODY_F1032);
+            this.error_message_map.Add(ErrorCode.F1033, Resources.MESSAGE_BODY_F1033);
+            this.error_message_map.Add(ErrorCode.F1034, Resources.MESSAGE_BODY_F1034);
+            this.error_message_map.Add(ErrorCode.F1035, Resources.MESSAGE_BODY_F1035);
+            this.error_message_map.Add(ErrorCode.FileUnknownError, Resources.MESSAGE_BODY_FileUnknownError);
+            this.error_message_map.Add(ErrorCode.FileWriteError, Resources.MESSAGE_BODY_FileWriteError);
+            this.error_message_map.Add(ErrorCode.NetworkError, Resources.MESSAGE_BODY_NetworkError);
+            this.error_message_map.Add(ErrorCode.Canvas_ServerError, Resources.MESSAGE_BODY_Canvas_ServerError);
+            this.error_message_map.Add(ErrorCode.Error_InternetConnection, Resources.MESSAGE_BODY_Error_InternetConnection);
+            this.error_message_map.Add(ErrorCode.Error_NetworkError, Resources.MESSAGE_BODY_Error_NetworkError);
+            this.error_message_map.Add(ErrorCode.FactoryValueSaveFailedByNoAuth, Resources.MESSAGE_BODY_FactoryValueSaveFailedByNoAuth);
+            this.error_message_map.Add(ErrorCode.ProxyNeedInput, Resources.MESSAGE_BODY_ProxyNeedInput);
+            this.error_message_map.Add(ErrorCode.ProxyOutOfRange, Resources.MESSAGE_BODY_ProxyOutOfRange);
+            this.error_message_map.Add(ErrorCode.PC_INVALID_NETWORK_SETTING, Resources.MESSAGE_BODY_PC_INVALID_NETWORK_SETTING);
+            this.error_message_map.Add(ErrorCode.PC_INVALID_NETWORK_SETTING_PORT, Resources.MESSAGE_BODY_PC_INVALID_NETWORK_SETTING_PORT);
+            this.error_message_map.Add(ErrorCode.N10064, Resources.MESSAGE_BODY_N10064);
+            this.error_message_map.Add(ErrorCode.N10065, Resources.MESSAGE_BODY_N10065);
+            this.error_message_map.Add(ErrorCode.N10066, Resources.MESSAGE_BODY_N10066);
+            this.error_message_map.Add(ErrorCode.ERR_AlreadyBooted, Resources.MESSAGE_BODY_ERR_AlreadyBooted);
+            this.error_message_map.Add(ErrorCode.ERR_OutOfMemory, Resources.MESSAGE_BODY_ERR_OutOfMemory);
+            this.error_message_map.Add(ErrorCode.ERR_UnexpectedProblem, Resources.MESSAGE_BODY_ERR_UnexpectedProblem);
             this.error_message_map.Add(ErrorCode.Unknown, "");
         }
 
