@@ -7,7 +7,8 @@ using RenveLor.Core.ViewModels;
 namespace RenveLor.Mac.Views.Windows
 {
 	/// <summary>
-	/// The progress window (one for the program): the message of its view model and a turning indicator.
+	/// The progress window: the message of its view model and a turning indicator. One on screen stays its caller's
+	/// (that caller's Dismiss closes it), so the next caller to show one gets a window of its own.
 	/// </summary>
 	[Register("IndicatorWindowController")]
 	public class IndicatorWindowController : NSWindowController
@@ -30,7 +31,7 @@ namespace RenveLor.Mac.Views.Windows
 
 		public static IndicatorWindowController Instance
 		{
-			get { return instance ?? (instance = new IndicatorWindowController()); }
+			get { return instance != null && !instance.Window.IsVisible ? instance : (instance = new IndicatorWindowController()); }
 		}
 
 		public IndicatorDialogViewModel ViewModel
