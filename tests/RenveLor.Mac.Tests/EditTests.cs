@@ -36,6 +36,27 @@ namespace RenveLor.Mac.Tests
                 var saved = File.ReadAllText(project);
                 Assert.Contains("<Text>Hi</Text>", saved);
                 Assert.Contains("<MacFontName>Antique Oakland</MacFontName>", saved);
+                // the default size is a 25.4 mm em (2540 in the engine's 1/100 mm): "Hi" is about 19 mm tall
+                var height = double.Parse(Regex.Match(saved, "<Height>([0-9.]+)</Height>").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+                Assert.InRange(height, 1500, 2540);
+            }
+        }
+
+        [Fact]
+        public void FillPageStaysInTheCuttingAreaAndTheDeleteKeyDeletesTheSelection()
+        {
+            using (var program = new MacProgram())
+            {
+                var filled = Path.Combine(program.Folder, "filled.cwprj");
+                var deleted = Path.Combine(program.Folder, "deleted.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + program.WriteSquareSvg(), "menu File_Import", "menu Edit_SelectAll", "menu Edit_FillPage", "menu File_ExportFCM", "close",
+                    "file " + filled, "menu File_SaveAs", "menu Edit_SelectAll", "key Delete", "file " + deleted, "menu File_SaveAs");
+
+                Assert.DoesNotContain("\"Warning\" MessageDialog", output);
+                Assert.Contains("<PieceCount>25</PieceCount>", File.ReadAllText(filled));
+                Assert.Contains("<PieceCount>0</PieceCount>", File.ReadAllText(deleted));
             }
         }
 

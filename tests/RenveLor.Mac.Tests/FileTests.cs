@@ -22,5 +22,60 @@ namespace RenveLor.Mac.Tests
                 Assert.True(new FileInfo(fcm).Length > 0);
             }
         }
+
+        [Fact]
+        public void TheSavedFileIsARecentFileAndImportErrorsSayWhatWentWrong()
+        {
+            using (var program = new MacProgram())
+            {
+                var badSvg = Path.Combine(program.Folder, "bad.svg");
+                var badPng = Path.Combine(program.Folder, "bad.png");
+                File.WriteAllText(badSvg, "not svg");
+                File.WriteAllText(badPng, "not png");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + program.WriteSquareSvg(), "menu File_Import", "file " + Path.Combine(program.Folder, "recent.cwprj"), "menu File_SaveAs", "menu recent.cwprj",
+                    "file " + badSvg, "menu File_Import", "close", "file " + badPng, "menu File_Import", "close");
+
+                Assert.DoesNotContain("[no menu item]", output);
+                Assert.Contains("textMessage: NSTextField \"Could not open the file. (E11008)\"", output);
+                Assert.Contains("(E12002)\"", output);
+            }
+        }
+
+        [Fact]
+        public void TheExportWarningAndTheProxyErrorsSayWhatIsWrong()
+        {
+            using (var program = new MacProgram())
+            {
+                var wide = Path.Combine(program.Folder, "wide.svg");
+                File.WriteAllText(wide, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"400mm\" height=\"100mm\" viewBox=\"0 0 400 100\"><rect x=\"10\" y=\"10\" width=\"50\" height=\"50\"/><rect x=\"330\" y=\"10\" width=\"50\" height=\"50\"/></svg>");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + wide, "menu File_Import", "menu File_ExportFCM", "close", "close",
+                    "menu Help_Proxy", "click IsManualProxy", "click ButtonOK", "close", "set TextFieldAddress proxy", "set TextFieldPort abc", "click ButtonOK", "close");
+
+                Assert.Contains("\"Patterns outside the cutting area were left out of the data. (N10005)\"", output);
+                Assert.Contains("\"Enter the proxy address and port.\"", output);
+                Assert.Contains("\"Enter a port number from 0 to 65535.\"", output);
+            }
+        }
+
+        [Fact]
+        public void TracesTheMachinesScanDataOntoTheCanvas()
+        {
+            using (var program = new MacProgram())
+            {
+                var project = Path.Combine(program.Folder, "trace.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "pick objectModeCollection 3", "click buttonScan", "click buttonOK", "file " + project, "menu File_SaveAs");
+
+                Assert.DoesNotContain("[error]", output);
+                var saved = File.ReadAllText(project);
+                Assert.Contains("<PieceCount>2</PieceCount>", saved);
+                Assert.Contains("<CutDraw>Cut</CutDraw>", saved);
+            }
+        }
     }
 }
