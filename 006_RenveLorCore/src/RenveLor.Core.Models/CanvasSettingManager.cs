@@ -86,11 +86,11 @@ namespace RenveLor.Core.Models
         }
 
         /// <summary>
-        /// マットのある（定型の）キャンバスか
+        /// マットの代わりに作業領域だけのキャンバス（フリーサイズ、ロールフィーダー）か。その時マットの表示は切り替えられない
         /// </summary>
         public bool HasCanvasMat(IManager manager)
         {
-            return IsFixedSize(manager) && manager.CanvasManager.Type != CanvasMatType.None;
+            return !IsFixedSize(manager) || manager.CanvasManager.Type == CanvasMatType.None;
         }
 
         public bool GetPrintMarkVisible(IManager manager)
@@ -213,7 +213,7 @@ namespace RenveLor.Core.Models
 
         public void ZoomToSelectedShapes(IManager manager)
         {
-            manager.CanvasManager.ZoomToCurrent();
+            manager.SelectionManager.Zoom();
             SetRulerScale(manager);
         }
 
