@@ -448,6 +448,15 @@ namespace AppKit
         private static void SetText(string name, string text)
         {
             var view = FindView(name);
+            if (view is NSColorWell well)
+            {
+                // a colour well takes #RRGGBB or #RRGGBBAA, as picked in the colour panel
+                var hex = text.TrimStart('#');
+                var rgba = uint.Parse(hex.Length == 6 ? hex + "FF" : hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                well.Color = NSColor.FromRgba((int)(rgba >> 24), (int)(rgba >> 16 & 255), (int)(rgba >> 8 & 255), (int)(rgba & 255));
+                well.PerformClick(null);
+                return;
+            }
             var field = view as NSTextField ?? AllViews(view).OfType<NSTextField>().FirstOrDefault(f => f.Editable);
             if (field == null)
             {
@@ -733,6 +742,9 @@ namespace AppKit
                         return "\"" + button.Title + "\"" + (button.ButtonType == NSButtonType.Switch || button.ButtonType == NSButtonType.Radio ? (button.State == NSCellStateValue.On ? " (on)" : " (off)") : string.Empty);
                     case NSTextField field:
                         return "\"" + field.StringValue + "\"";
+                    case NSColorWell well:
+                        var c = well.Color?.ToSKColor();
+                        return c == null ? string.Empty : "#" + c.Value.Red.ToString("X2") + c.Value.Green.ToString("X2") + c.Value.Blue.ToString("X2") + (c.Value.Alpha < 255 ? c.Value.Alpha.ToString("X2") : string.Empty);
                     case NSOutlineView outline:
                     case NSTableView _:
                         var table = (NSTableView)view;

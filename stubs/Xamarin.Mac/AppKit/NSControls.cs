@@ -903,6 +903,24 @@ namespace AppKit
         public double MaxValue { get; set; } = 1;
     }
 
+    // a colour well: its colour, sent on with the action when the user picks one (the host's "set")
+    public class NSColorWell : NSControl
+    {
+        public NSColorWell()
+        {
+        }
+
+        public NSColorWell(IntPtr handle) : base(handle)
+        {
+        }
+
+        public NSColorWell(NSCoder coder) : base(coder)
+        {
+        }
+
+        public NSColor Color { get; set; } = NSColor.White;
+    }
+
     public class NSProgressIndicator : NSView
     {
         public NSProgressIndicator()

@@ -164,7 +164,7 @@ namespace AppKit
             { "tabView", typeof(NSTabView) }, { "box", typeof(NSBox) }, { "slider", typeof(NSSlider) }, { "progressIndicator", typeof(NSProgressIndicator) },
             { "menu", typeof(NSMenu) }, { "menuItem", typeof(NSMenuItem) }, { "tableCellView", typeof(NSTableCellView) }, { "tableRowView", typeof(NSTableRowView) },
             { "viewController", typeof(NSViewController) }, { "collectionViewItem", typeof(NSCollectionViewItem) }, { "arrayController", typeof(NSArrayController) },
-            { "popover", typeof(NSPopover) },
+            { "popover", typeof(NSPopover) }, { "colorWell", typeof(NSColorWell) },
         };
 
         public static NSObject Load(string nibName, NSObject owner, List<NSObject> created)
@@ -466,6 +466,9 @@ namespace AppKit
                 case NSPopUpButton popup when binding == "selectedIndex":
                     popup.Activated += (s, e) => model.SetValueForKey(new NSNumber(popup.IndexOfSelectedItem), new NSString(key));
                     break;
+                case NSColorWell well when binding == "value":
+                    well.Activated += (s, e) => model.SetValueForKey(well.Color, new NSString(key));
+                    break;
                 case NSButton button when binding == "value":
                     button.Activated += (s, e) => model.SetValueForKey(new NSNumber(button.State == NSCellStateValue.On), new NSString(key));
                     break;
@@ -490,6 +493,9 @@ namespace AppKit
             {
                 case "value" when view is NSButton button:
                     button.State = flag ? NSCellStateValue.On : NSCellStateValue.Off;
+                    break;
+                case "value" when view is NSColorWell well:
+                    well.Color = value as NSColor;
                     break;
                 case "value" when view is NSControl control:
                     control.StringValue = text;
