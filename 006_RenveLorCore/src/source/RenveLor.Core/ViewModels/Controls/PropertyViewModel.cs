@@ -11,6 +11,7 @@ namespace RenveLor.Core.ViewModels
         {
             this.CanvasViewModel = canvasViewModel;
             this.PropertyViewModelBase = propertyViewModelBase;
+            this.PropertyViewModelBase.OnPropertiesChanged += this.RaiseAllPropertiesChanged;
         }
 
         public CanvasViewModel CanvasViewModel { get; private set; }
