@@ -202,7 +202,7 @@ namespace AppKit
     public class NSTableView : NSControl
     {
         private readonly List<NSTableColumn> columns = new List<NSTableColumn>();
-        private readonly Dictionary<string, Type> cellClasses = new Dictionary<string, Type>();
+        private readonly Dictionary<string, Func<NSView>> prototypes = new Dictionary<string, Func<NSView>>();
         protected readonly List<NSTableRowView> rowViews = new List<NSTableRowView>();
         private readonly SortedSet<nint> selected = new SortedSet<nint>();
 
@@ -270,20 +270,25 @@ namespace AppKit
 
         public NSIndexSet SelectedColumns => new NSIndexSet();
 
-        // nib prototypes: the class made for a view identifier
-        public void RegisterViewClass(string identifier, Type type)
+        // nib prototypes: what makes a new view for a view identifier (its objects, awoken)
+        public void RegisterPrototype(string identifier, Func<NSView> make)
         {
-            cellClasses[identifier] = type;
+            prototypes[identifier] = make;
         }
 
         public virtual NSView MakeView(string identifier, NSObject owner)
         {
-            Type type;
-            if (!cellClasses.TryGetValue(identifier ?? string.Empty, out type))
+            Func<NSView> make;
+            NSView view;
+            if (prototypes.TryGetValue(identifier ?? string.Empty, out make))
             {
-                type = NibLoader.FindType(identifier ?? string.Empty);
+                view = make();
             }
-            var view = (NSView)NibLoader.Create(type != null && typeof(NSView).IsAssignableFrom(type) ? type : typeof(NSTableCellView));
+            else
+            {
+                var type = NibLoader.FindType(identifier ?? string.Empty);
+                view = (NSView)NibLoader.Create(type != null && typeof(NSView).IsAssignableFrom(type) ? type : typeof(NSTableCellView));
+            }
             view.Identifier = identifier;
             var cell = view as NSTableCellView;
             if (cell != null && cell.TextField == null)
@@ -291,7 +296,10 @@ namespace AppKit
                 cell.TextField = new NSTextField { Editable = false };
                 cell.AddSubview(cell.TextField);
             }
-            view.AwakeFromNib();
+            if (make == null)
+            {
+                view.AwakeFromNib();
+            }
             return view;
         }
 
@@ -317,18 +325,20 @@ namespace AppKit
             {
                 view = source.GetViewForItem(this, column, row);
             }
-            if (view == null)
+            return view ?? CellFor(column, (DataSource as NSTableViewDataSource)?.GetObjectValue(this, column, row) ?? (DataSource as NSTableViewSource)?.GetObjectValue(this, column, row));
+        }
+
+        // a row with no delegate's view: the column's cell showing the data source's object value
+        protected NSView CellFor(NSTableColumn column, NSObject value)
+        {
+            if (value == null)
             {
-                var value = (DataSource as NSTableViewDataSource)?.GetObjectValue(this, column, row) ?? (DataSource as NSTableViewSource)?.GetObjectValue(this, column, row);
-                if (value != null)
-                {
-                    var cell = (NSTableCellView)MakeView(column.Identifier, this);
-                    cell.ObjectValue = value;
-                    cell.TextField.StringValue = value.ToString();
-                    view = cell;
-                }
+                return null;
             }
-            return view;
+            var cell = (NSTableCellView)MakeView(column.Identifier, this);
+            cell.ObjectValue = value;
+            cell.TextField.StringValue = value.ToString();
+            return cell;
         }
 
         protected virtual NSTableRowView RowViewFor(nint row) => (Delegate as NSTableViewDelegate)?.CoreGetRowView(this, row);
@@ -627,7 +637,7 @@ namespace AppKit
         protected override NSView ViewForRow(NSTableColumn column, nint row)
         {
             var item = ItemAtRow(row);
-            return OutlineDelegate?.GetView(this, column, item);
+            return OutlineDelegate != null ? OutlineDelegate.GetView(this, column, item) : CellFor(column, Source?.GetObjectValue(this, column, item));
         }
 
         protected override NSTableRowView RowViewFor(nint row) => OutlineDelegate?.RowViewForItem(this, ItemAtRow(row));
@@ -735,11 +745,32 @@ namespace AppKit
 
         public NSObject[] ArrangedObjects() => content.ToArray();
 
+        // the key a table's content binding reads; each change of the content tells its observers
+        [Export("arrangedObjects")]
+        internal NSArray Arranged => new NSArray(content);
+
+        public NSObject Content
+        {
+            get { return content; }
+            set
+            {
+                WillChangeValue("arrangedObjects");
+                content.RemoveAllObjects();
+                foreach (var obj in value as NSArray ?? new NSArray())
+                {
+                    content.Add(obj);
+                }
+                DidChangeValue("arrangedObjects");
+            }
+        }
+
         public nuint SelectionIndex { get; set; }
 
         public void AddObject(NSObject obj)
         {
+            WillChangeValue("arrangedObjects");
             content.Add(obj);
+            DidChangeValue("arrangedObjects");
         }
 
         public void Remove(NSObject obj)

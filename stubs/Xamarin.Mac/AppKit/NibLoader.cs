@@ -230,6 +230,27 @@ namespace AppKit
             return made;
         }
 
+        // a new view of a table's cell or row prototype: its objects, their connections among themselves and to File's Owner
+        private static NSView Prototype(System.Xml.Linq.XElement element, NSObject owner)
+        {
+            var objects = new Dictionary<string, NSObject> { { "-2", owner }, { "-3", NSApplication.SharedApplication } };
+            var created = new List<NSObject>();
+            var view = (NSView)Make(element, objects, created);
+            foreach (var connections in element.Descendants("connections"))
+            {
+                var source = Source(connections.Parent, objects);
+                foreach (var connection in connections.Elements())
+                {
+                    Connect(source, connection, objects);
+                }
+            }
+            foreach (var o in created)
+            {
+                o.AwakeFromNib();
+            }
+            return view;
+        }
+
         private static CGRect Rect(System.Xml.Linq.XElement element, string key)
         {
             var rect = element.Elements("rect").FirstOrDefault(r => (string)r.Attribute("key") == key);
@@ -325,9 +346,8 @@ namespace AppKit
                     {
                         foreach (var cell in element.Descendants("tableCellView").Concat(element.Descendants("tableRowView")))
                         {
-                            var cellClass = (string)cell.Attribute("customClass");
-                            var cellType = cellClass != null ? NibLoader.FindType(cellClass) : elementTypes[cell.Name.LocalName];
-                            table.RegisterViewClass((string)cell.Attribute("identifier") ?? string.Empty, cellType);
+                            var owner = objects["-2"];
+                            table.RegisterPrototype((string)cell.Attribute("identifier") ?? string.Empty, () => Prototype(cell, owner));
                         }
                     }
                     foreach (var sub in element.Element("subviews")?.Elements() ?? Enumerable.Empty<System.Xml.Linq.XElement>())
@@ -410,7 +430,8 @@ namespace AppKit
                 NSObject destination;
                 if (objects.TryGetValue((string)connection.Attribute("destination") ?? string.Empty, out destination))
                 {
-                    NibBinding.Bind(source, (string)connection.Attribute("name"), destination, (string)connection.Attribute("keyPath"));
+                    var transformer = connection.Descendants("string").FirstOrDefault(o => (string)o.Attribute("key") == "NSValueTransformerName")?.Value;
+                    NibBinding.Bind(source, (string)connection.Attribute("name"), destination, (string)connection.Attribute("keyPath"), transformer);
                 }
             }
             else if (connection.Name.LocalName == "action")
@@ -436,26 +457,31 @@ namespace AppKit
         }
     }
 
-    // a Cocoa binding of a view's value, selected index, enabled, hidden or title to a key of an object: the key's
-    // changes (KVO) show in the view; the user's changes to the view's value go back to the key
+    // a Cocoa binding of a view's value, selected index, enabled, hidden, title, tool tip or image to a key of an object,
+    // through the value transformer the nib names (NSNegateBoolean, NSIsNil, NSIsNotNil): the key's changes (KVO) show in
+    // the view; the user's changes to the view's value go back to the key. A table's or outline's content bound to an array
+    // controller's arrangedObjects shows its objects as rows (a pick sets the controller's selection); an array controller's
+    // contentArray follows the key's array
     internal sealed class NibBinding : NSObject
     {
         private readonly NSObject view;
         private readonly string binding;
         private readonly NSObject model;
         private readonly string key;
+        private readonly string transformer;
 
-        private NibBinding(NSObject view, string binding, NSObject model, string key)
+        private NibBinding(NSObject view, string binding, NSObject model, string key, string transformer)
         {
             this.view = view;
             this.binding = binding;
             this.model = model;
             this.key = key;
+            this.transformer = transformer;
         }
 
-        public static void Bind(NSObject view, string binding, NSObject model, string key)
+        public static void Bind(NSObject view, string binding, NSObject model, string key, string transformer = null)
         {
-            var b = new NibBinding(view, binding, model, key);
+            var b = new NibBinding(view, binding, model, key, transformer);
             model.AddObserver(b, new NSString(key), NSKeyValueObservingOptions.New, IntPtr.Zero);
             if (view is NSWindow window && binding == "title")
             {
@@ -467,10 +493,18 @@ namespace AppKit
                     popup.Activated += (s, e) => model.SetValueForKey(new NSNumber(popup.IndexOfSelectedItem), new NSString(key));
                     break;
                 case NSButton button when binding == "value":
-                    button.Activated += (s, e) => model.SetValueForKey(new NSNumber(button.State == NSCellStateValue.On), new NSString(key));
+                    button.Activated += (s, e) => model.SetValueForKey(b.Transform(new NSNumber(button.State == NSCellStateValue.On)), new NSString(key));
                     break;
                 case NSTextField field when binding == "value":
                     field.Changed += (s, e) => model.SetValueForKey(new NSString(field.StringValue), new NSString(key));
+                    break;
+                case NSOutlineView outline when binding == "content":
+                    outline.DataSource = new ArrangedItems(b);
+                    outline.Activated += (s, e) => (model as NSArrayController).SelectionIndex = (nuint)outline.SelectedRow;
+                    break;
+                case NSTableView table when binding == "content":
+                    table.DataSource = new ArrangedRows(b);
+                    table.Activated += (s, e) => (model as NSArrayController).SelectionIndex = (nuint)table.SelectedRow;
                     break;
             }
             b.Update();
@@ -481,9 +515,28 @@ namespace AppKit
             Update();
         }
 
+        private NSArray Rows => model.ValueForKey(new NSString(key)) as NSArray ?? new NSArray();
+
+        // the value through the nib's transformer (NSNegateBoolean is its own reverse, for the values that go back)
+        private NSObject Transform(NSObject value)
+        {
+            var flag = value is NSNumber number ? number.BoolValue : value?.ToString() == "True";
+            switch (transformer)
+            {
+                case "NSNegateBoolean":
+                    return new NSNumber(!flag);
+                case "NSIsNil":
+                    return new NSNumber(value == null);
+                case "NSIsNotNil":
+                    return new NSNumber(value != null);
+                default:
+                    return value;
+            }
+        }
+
         private void Update()
         {
-            var value = model.ValueForKey(new NSString(key));
+            var value = Transform(model.ValueForKey(new NSString(key)));
             var text = value?.ToString() ?? string.Empty;
             var flag = value is NSNumber number ? number.BoolValue : text == "True";
             switch (binding)
@@ -496,6 +549,12 @@ namespace AppKit
                     break;
                 case "value" when view is NSImageView imageView:
                     imageView.Image = value as NSImage;
+                    break;
+                case "image" when view is NSImageView imageView:
+                    imageView.Image = value as NSImage;
+                    break;
+                case "image" when view is NSButton button:
+                    button.Image = value as NSImage;
                     break;
                 case "selectedIndex" when view is NSPopUpButton popup:
                     popup.SelectItem(value is NSNumber index ? index.NIntValue : -1);
@@ -515,7 +574,43 @@ namespace AppKit
                 case "toolTip" when view is NSView tipped:
                     tipped.ToolTip = text;
                     break;
+                case "contentArray" when view is NSArrayController arrayController:
+                    arrayController.Content = value;
+                    break;
+                case "content" when view is NSTableView table:
+                    table.ReloadData();
+                    break;
             }
+        }
+
+        private sealed class ArrangedRows : NSTableViewDataSource
+        {
+            private readonly NibBinding binding;
+
+            public ArrangedRows(NibBinding binding)
+            {
+                this.binding = binding;
+            }
+
+            public override nint GetRowCount(NSTableView tableView) => (nint)binding.Rows.Count;
+
+            public override NSObject GetObjectValue(NSTableView tableView, NSTableColumn tableColumn, nint row) => binding.Rows.ValueAt((nuint)row);
+        }
+
+        private sealed class ArrangedItems : NSOutlineViewDataSource
+        {
+            private readonly NibBinding binding;
+
+            public ArrangedItems(NibBinding binding)
+            {
+                this.binding = binding;
+            }
+
+            public override nint GetChildrenCount(NSOutlineView outlineView, NSObject item) => item == null ? (nint)binding.Rows.Count : 0;
+
+            public override NSObject GetChild(NSOutlineView outlineView, nint childIndex, NSObject item) => binding.Rows.ValueAt((nuint)childIndex);
+
+            public override NSObject GetObjectValue(NSOutlineView outlineView, NSTableColumn tableColumn, NSObject item) => item;
         }
     }
 }
