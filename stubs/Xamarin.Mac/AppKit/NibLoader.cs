@@ -544,14 +544,12 @@ namespace AppKit
                 case "value" when view is NSButton button:
                     button.State = flag ? NSCellStateValue.On : NSCellStateValue.Off;
                     break;
+                case "value" when view is NSImageView:
+                case "image" when view is NSImageView:
+                    ((NSImageView)view).Image = value as NSImage;
+                    break;
                 case "value" when view is NSControl control:
                     control.StringValue = text;
-                    break;
-                case "value" when view is NSImageView imageView:
-                    imageView.Image = value as NSImage;
-                    break;
-                case "image" when view is NSImageView imageView:
-                    imageView.Image = value as NSImage;
                     break;
                 case "image" when view is NSButton button:
                     button.Image = value as NSImage;
