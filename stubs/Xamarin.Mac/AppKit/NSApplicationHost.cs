@@ -607,7 +607,7 @@ namespace AppKit
                 Console.Out.WriteLine("[unknown key] " + rest);
                 return;
             }
-            var characters = name.Length == 1 ? name.ToLowerInvariant() : name == "Return" ? "\r" : name == "Escape" ? "\u001b" : name == "Delete" ? "\u007f" : name == "Tab" ? "\t" : name == "Space" ? " " : string.Empty;
+            var characters = name.Length == 1 ? ((modifiers & NSEventModifierMask.ShiftKeyMask) != 0 ? name.ToUpperInvariant() : name.ToLowerInvariant()) : name == "Return" ? "\r" : name == "Escape" ? "\u001b" : name == "Delete" ? "\u007f" : name == "Tab" ? "\t" : name == "Space" ? " " : string.Empty;
             var window = FrontWindow;
             foreach (var type in new[] { NSEventType.KeyDown, NSEventType.KeyUp })
             {
@@ -621,7 +621,7 @@ namespace AppKit
                 }
                 if (type == NSEventType.KeyDown && (modifiers & NSEventModifierMask.CommandKeyMask) != 0)
                 {
-                    var item = AllItems(NSApplication.SharedApplication.MainMenu).FirstOrDefault(i => string.Equals(i.KeyEquivalent, characters, StringComparison.OrdinalIgnoreCase) && i.KeyEquivalent.Length > 0);
+                    var item = AllItems(NSApplication.SharedApplication.MainMenu).FirstOrDefault(i => i.KeyEquivalent == characters && i.KeyEquivalent.Length > 0);
                     if (item != null)
                     {
                         if (IsEnabled(item))
