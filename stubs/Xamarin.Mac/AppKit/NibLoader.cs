@@ -550,14 +550,12 @@ namespace AppKit
                 case "value" when view is NSColorWell well:
                     well.Color = value as NSColor;
                     break;
+                case "value" when view is NSImageView:
+                case "image" when view is NSImageView:
+                    ((NSImageView)view).Image = value as NSImage;
+                    break;
                 case "value" when view is NSControl control:
                     control.StringValue = text;
-                    break;
-                case "value" when view is NSImageView imageView:
-                    imageView.Image = value as NSImage;
-                    break;
-                case "image" when view is NSImageView imageView:
-                    imageView.Image = value as NSImage;
                     break;
                 case "image" when view is NSButton button:
                     button.Image = value as NSImage;
