@@ -83,7 +83,7 @@ namespace RenveLor.Mac.Tests
                     "pick objectModeCollection 3", "click buttonScan", "click buttonOK", "file " + project, "menu File_SaveAs");
 
                 Assert.DoesNotContain("[error]", output);
-                var saved = File.ReadAllText(project);
+                var saved = MacProgram.ReadProject(project);
                 Assert.Contains("<PieceCount>2</PieceCount>", saved);
                 Assert.Contains("<CutDraw>Cut</CutDraw>", saved);
             }

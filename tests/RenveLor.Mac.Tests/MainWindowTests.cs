@@ -19,7 +19,7 @@ namespace RenveLor.Mac.Tests
                 // the Rhinestone tab keeps its place, hidden behind its gate; the canvas-area tab shows the mat sizes
                 Assert.Contains("[hidden] controlModeCollection 2", output);
                 Assert.Contains("popupButtonArtboardSize: NSPopUpButton [305 x 305 mm", output);
-                Assert.Contains("<MatVisible>true</MatVisible>", File.ReadAllText(project));
+                Assert.Contains("<MatVisible>true</MatVisible>", MacProgram.ReadProject(project));
             }
         }
 
@@ -35,7 +35,7 @@ namespace RenveLor.Mac.Tests
 
                 Assert.DoesNotContain("[error]", output);
                 Assert.Contains("[window close] \"Account\"", output);
-                Assert.Contains("<PieceCount>1</PieceCount>", File.ReadAllText(project));
+                Assert.Contains("<PieceCount>1</PieceCount>", MacProgram.ReadProject(project));
             }
         }
 

@@ -21,7 +21,7 @@ namespace RenveLor.Mac.Tests
 
                 Assert.Contains("  Display_HideMat \"Hide mat\"\n", output);
                 Assert.Contains("  Display_HideMat \"Show mat\"\n", output);
-                var texts = File.ReadAllText(project).Split("<TextHeader>").Skip(1).Select(piece => Regex.Match(piece, "<StartPointCoordinatesX>([^<]*)<").Groups[1].Value).ToList();
+                var texts = MacProgram.ReadProject(project).Split("<TextHeader>").Skip(1).Select(piece => Regex.Match(piece, "<StartPointCoordinatesX>([^<]*)<").Groups[1].Value).ToList();
                 Assert.Equal(2, texts.Count);
                 Assert.NotEqual(texts[0], texts[1]);
             }

@@ -39,7 +39,7 @@ namespace RenveLor.Mac.Tests
 
                 program.Run(SignIn.Concat(new[] { "link #download#heart", "file " + project, "menu File_SaveAs", "file " + recipe, "link #pdf#heart" }).ToArray());
 
-                Assert.Contains("<PieceCount>1</PieceCount>", File.ReadAllText(project));
+                Assert.Contains("<PieceCount>1</PieceCount>", MacProgram.ReadProject(project));
                 Assert.Equal(File.ReadAllBytes(Path.Combine(program.DataFolder, "recipe", "heart.pdf")), File.ReadAllBytes(recipe));
             }
         }

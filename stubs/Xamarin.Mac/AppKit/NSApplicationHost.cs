@@ -467,6 +467,15 @@ namespace AppKit
         private static void SetText(string name, string text)
         {
             var view = FindView(name);
+            if (view is NSColorWell well)
+            {
+                // a colour well takes #RRGGBB or #RRGGBBAA, as picked in the colour panel
+                var hex = text.TrimStart('#');
+                var rgba = uint.Parse(hex.Length == 6 ? hex + "FF" : hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                well.Color = NSColor.FromRgba((int)(rgba >> 24), (int)(rgba >> 16 & 255), (int)(rgba >> 8 & 255), (int)(rgba & 255));
+                well.PerformClick(null);
+                return;
+            }
             var field = view as NSTextField ?? AllViews(view).OfType<NSTextField>().FirstOrDefault(f => f.Editable);
             if (field == null)
             {
@@ -636,7 +645,7 @@ namespace AppKit
                 Console.Out.WriteLine("[unknown key] " + rest);
                 return;
             }
-            var characters = name.Length == 1 ? name.ToLowerInvariant() : name == "Return" ? "\r" : name == "Escape" ? "\u001b" : name == "Delete" ? "\u007f" : name == "Tab" ? "\t" : name == "Space" ? " " : string.Empty;
+            var characters = name.Length == 1 ? ((modifiers & NSEventModifierMask.ShiftKeyMask) != 0 ? name.ToUpperInvariant() : name.ToLowerInvariant()) : name == "Return" ? "\r" : name == "Escape" ? "\u001b" : name == "Delete" ? "\u007f" : name == "Tab" ? "\t" : name == "Space" ? " " : string.Empty;
             var window = FrontWindow;
             foreach (var type in new[] { NSEventType.KeyDown, NSEventType.KeyUp })
             {
@@ -650,7 +659,7 @@ namespace AppKit
                 }
                 if (type == NSEventType.KeyDown && (modifiers & NSEventModifierMask.CommandKeyMask) != 0)
                 {
-                    var item = AllItems(NSApplication.SharedApplication.MainMenu).FirstOrDefault(i => string.Equals(i.KeyEquivalent, characters, StringComparison.OrdinalIgnoreCase) && i.KeyEquivalent.Length > 0);
+                    var item = AllItems(NSApplication.SharedApplication.MainMenu).FirstOrDefault(i => i.KeyEquivalent == characters && i.KeyEquivalent.Length > 0);
                     if (item != null)
                     {
                         if (IsEnabled(item))
@@ -766,6 +775,9 @@ namespace AppKit
                         return "\"" + button.Title + "\"" + (button.ButtonType == NSButtonType.Switch || button.ButtonType == NSButtonType.Radio ? (button.State == NSCellStateValue.On ? " (on)" : " (off)") : string.Empty);
                     case NSTextField field:
                         return "\"" + field.StringValue + "\"";
+                    case NSColorWell well:
+                        var c = well.Color?.ToSKColor();
+                        return c == null ? string.Empty : "#" + c.Value.Red.ToString("X2") + c.Value.Green.ToString("X2") + c.Value.Blue.ToString("X2") + (c.Value.Alpha < 255 ? c.Value.Alpha.ToString("X2") : string.Empty);
                     case NSOutlineView outline:
                     case NSTableView _:
                         var table = (NSTableView)view;
