@@ -55,8 +55,8 @@ namespace RenveLor.Mac.Tests
                     "file " + filled, "menu File_SaveAs", "menu Edit_SelectAll", "key Delete", "file " + deleted, "menu File_SaveAs");
 
                 Assert.DoesNotContain("\"Warning\" MessageDialog", output);
-                Assert.Contains("<PieceCount>25</PieceCount>", File.ReadAllText(filled));
-                Assert.Contains("<PieceCount>0</PieceCount>", File.ReadAllText(deleted));
+                Assert.Contains("<PieceCount>25</PieceCount>", MacProgram.ReadProject(filled));
+                Assert.Contains("<PieceCount>0</PieceCount>", MacProgram.ReadProject(deleted));
             }
         }
 
