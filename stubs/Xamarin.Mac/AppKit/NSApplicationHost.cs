@@ -706,7 +706,8 @@ namespace AppKit
                 {
                     var text = Describe(view);
                     Console.Out.WriteLine("  " + (view.Identifier ?? "(button)") + ": " + view.GetType().Name + (text.Length > 0 ? " " + text : string.Empty)
-                        + (view is NSControl c && !c.Enabled ? " (disabled)" : string.Empty) + (view.IsHiddenOrHasHiddenAncestor ? " (hidden)" : string.Empty));
+                        + (view is NSControl c && !c.Enabled ? " (disabled)" : string.Empty) + (view.IsHiddenOrHasHiddenAncestor ? " (hidden)" : string.Empty)
+                        + (string.IsNullOrEmpty(view.ToolTip) ? string.Empty : " (tooltip \"" + view.ToolTip + "\")"));
                 }
             }
 
