@@ -457,7 +457,7 @@ namespace AppKit
         }
     }
 
-    // a Cocoa binding of a view's value, selected index, enabled, hidden, title, tool tip or image to a key of an object,
+    // a Cocoa binding of a view's value, selected index, enabled, hidden, title, tool tip, image or text colour to a key of an object,
     // through the value transformer the nib names (NSNegateBoolean, NSIsNil, NSIsNotNil): the key's changes (KVO) show in
     // the view; the user's changes to the view's value go back to the key. A table's or outline's content bound to an array
     // controller's arrangedObjects shows its objects as rows (a pick sets the controller's selection); an array controller's
@@ -568,6 +568,9 @@ namespace AppKit
                     break;
                 case "title" when view is NSWindow window:
                     window.Title = text;
+                    break;
+                case "textColor" when view is NSTextField colored:
+                    colored.TextColor = value as NSColor;
                     break;
                 case "toolTip" when view is NSView tipped:
                     tipped.ToolTip = text;
