@@ -15,10 +15,64 @@ namespace RenveLor.Mac.Tests
 
                 var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
                     "file " + program.WriteSquareSvg(), "menu File_Import", "menu Edit_SelectAll", "menu Edit_Offset",
-                    "set numericUpDownSpacing 5", "click buttonOK", "file " + project, "menu File_SaveAs");
+                    "pick popupButtonCorner Bevel", "set numericUpDownSpacing 5", "click buttonOK", "file " + project, "menu File_SaveAs");
 
                 Assert.Contains("popupButtonDirection: NSPopUpButton [*Outward, Inward]", output);
-                Assert.Contains("<PieceCount>2</PieceCount>", File.ReadAllText(project));
+                var saved = File.ReadAllText(project);
+                Assert.Contains("<PieceCount>2</PieceCount>", saved);
+                // the Bevel choice reaches the offset: straight corners (4 lines a square), not a rounded outline
+                Assert.Equal(8, Regex.Matches(saved, "<Line>").Count);
+            }
+        }
+
+        [Fact]
+        public void KeyEquivalentsCopyPasteUndoAndSaveAs()
+        {
+            using (var program = new MacProgram())
+            {
+                var pasted = Path.Combine(program.Folder, "pasted.cwprj");
+                var undone = Path.Combine(program.Folder, "undone.cwprj");
+
+                program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + program.WriteSquareSvg(), "menu File_Import", "key cmd-A", "key cmd-C", "key cmd-V",
+                    "file " + pasted, "key shift-cmd-S", "key cmd-Z", "file " + undone, "key shift-cmd-S");
+
+                Assert.Contains("<PieceCount>2</PieceCount>", File.ReadAllText(pasted));
+                Assert.Contains("<PieceCount>1</PieceCount>", File.ReadAllText(undone));
+            }
+        }
+
+        [Fact]
+        public void LayerRowsShowTheShapeAndItsShowAndLockButtonsWork()
+        {
+            using (var program = new MacProgram())
+            {
+                var project = Path.Combine(program.Folder, "layer.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + program.WriteSquareSvg(), "menu File_Import", "click floatButton", "close",
+                    "pick controlModeCollection 3", "click floatButton", "show", "click buttonLock", "click buttonVisibility",
+                    "file " + project, "menu File_SaveAs");
+
+                Assert.Contains("outlineViewLayer: WithContextMenuOutlineView rows: Shape", output);
+                var saved = File.ReadAllText(project);
+                Assert.Contains("<Locked>true</Locked>", saved);
+                Assert.Contains("<Visible>false</Visible>", saved);
+            }
+        }
+
+        [Fact]
+        public void ImageTraceWithoutEitShowsNoEitTool()
+        {
+            using (var program = new MacProgram())
+            {
+                var png = Path.Combine(program.Folder, "square.png");
+                File.WriteAllBytes(png, System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAACgAAAAoCAAAAACpleexAAAAIUlEQVR42mP4TyRgGFU4BBQyYIJRhaMKR6LC0ZJiMCkEAJqA0mY/bXWOAAAAAElFTkSuQmCC"));
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "pick objectModeCollection 3", "file " + png, "click buttonSelect", "click buttonCrop");
+
+                Assert.Contains("[hidden] buttonCrop", output);
             }
         }
 

@@ -18,6 +18,7 @@ namespace RenveLor.Mac.Tests
                     "menu File_ExportFCM", "file " + fcm, "click buttonExport", "show");
 
                 Assert.Contains("[window] \"square - ScanNCut Canvas\" MainWindow", output);
+                Assert.Contains("buttonTransferUsb: ImageAndTitleButtonView \"Transfer via USB\" (hidden)", output);
                 Assert.Contains("<PieceCount>1</PieceCount>", File.ReadAllText(project));
                 Assert.True(new FileInfo(fcm).Length > 0);
             }
