@@ -22,6 +22,7 @@ namespace RenveLor.Mac.Tests
                     "menu File_ExportFCM", "file " + fcm, "click buttonExport", "menu File_New", "file " + project, "menu File_Open", "show");
 
                 Assert.Contains("[window] \"square - ScanNCut Canvas\" MainWindow", output);
+                Assert.Contains("buttonTransferUsb: ImageAndTitleButtonView \"Transfer via USB\" (hidden)", output);
                 // what 007's ThumbnailProvider reads without WPF: the decrypted project's header holds the thumbnail;
                 // the .fcm starts with #FCM, then what FcmFile.Create reads
                 var xml = XElement.Parse(MacProgram.ReadProject(project));
