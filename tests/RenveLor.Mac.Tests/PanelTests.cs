@@ -11,7 +11,7 @@ namespace RenveLor.Mac.Tests
             using (var program = new MacProgram())
             {
                 var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
-                    "click btnFloatClick", "show", "close", "pick controlModeCollection 1", "show");
+                    "show", "pick controlModeCollection 1", "show");
 
                 Assert.Contains("TitleOperation: NSTextField \"Operation\"", output);
                 Assert.Contains("LabelPierceSpacing: NSTextField \"Pierce spacing\" (hidden)", output);
@@ -27,7 +27,7 @@ namespace RenveLor.Mac.Tests
             {
                 var project = Path.Combine(program.Folder, "line.cwprj");
 
-                program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin", "click btnFloatClick", "close",
+                program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
                     "file " + program.WriteSquareSvg(), "menu File_Import", "menu Edit_SelectAll", "pick controlModeCollection 1",
                     "pick popupButtonLineAttribute Draw", "pick controlModeCollection 0", "set FillNSColor #FF0000", "set LineNSColor #00FF00",
                     "file " + project, "menu File_SaveAs");
