@@ -561,7 +561,8 @@ namespace AppKit
             var notification = new NSNotification("NSControlTextDidChangeNotification", this);
             EditingBegan?.Invoke(this, EventArgs.Empty);
             StringValue = text;
-            Changed?.Invoke(this, EventArgs.Empty);
+            // as Xamarin.Mac's delegate events do, the handler's sender is the notification (its Object the field)
+            Changed?.Invoke(notification, EventArgs.Empty);
             (Delegate as NSTextFieldDelegate)?.Changed(notification);
             EndEditing();
         }
