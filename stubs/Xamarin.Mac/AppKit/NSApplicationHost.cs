@@ -788,7 +788,7 @@ namespace AppKit
                     case NSText text:
                         return "\"" + (text.Value.Length > 60 ? text.Value.Substring(0, 60) + "..." : text.Value).Replace("\n", " ") + "\"";
                     case WKWebView web:
-                        return web.Url?.AbsoluteString ?? string.Empty;
+                        return (web.Url?.AbsoluteString ?? string.Empty) + (string.IsNullOrEmpty(web.Text) ? string.Empty : " \"" + web.Text + "\"");
                     case NSImageView image:
                         return image.Image == null ? "(no image)" : "(image " + (int)image.Image.Size.Width + "x" + (int)image.Image.Size.Height + ")";
                     default:

@@ -74,6 +74,12 @@ namespace Foundation
         public NSDictionary Headers { get; set; } = new NSMutableDictionary();
 
         public string HttpMethod { get; set; } = "GET";
+
+        // as Foundation's: a mutable copy is an NSMutableUrlRequest with the same URL, headers and method
+        public override NSObject MutableCopy()
+        {
+            return new NSMutableUrlRequest(Url) { MainDocumentURL = MainDocumentURL, Headers = new NSMutableDictionary(Headers, true), HttpMethod = HttpMethod };
+        }
     }
 
     public class NSMutableUrlRequest : NSUrlRequest

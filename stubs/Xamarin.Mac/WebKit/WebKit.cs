@@ -1,9 +1,11 @@
 // Plain stand-in for Xamarin.Mac's WebKit (macOS only): a web view keeps the request it was asked to load, asks
-// its navigation delegate as WebKit does, fetches the page over HTTP for the response's type, and renders nothing;
+// its navigation delegate as WebKit does, fetches the page over HTTP with the request's headers for the response's
+// type and keeps its text (the host prints it), and renders nothing;
 // the host's "link" follows a link of the page as a click does.
 using System;
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using AppKit;
 using CoreGraphics;
 using Foundation;
@@ -143,6 +145,7 @@ namespace WebKit
     {
         private static readonly HttpClient client = new HttpClient();
         private NSUrl url;
+        private int loads;
 
         public WKWebView()
         {
@@ -175,6 +178,9 @@ namespace WebKit
 
         public string Title { get; private set; }
 
+        // the text of the page as it would show (the host prints it)
+        internal string Text { get; private set; }
+
         [Export("URL")]
         public NSUrl Url
         {
@@ -192,8 +198,12 @@ namespace WebKit
             var navigation = new WKNavigation();
             var navigationDelegate = NavigationDelegate as WKNavigationDelegate;
             var allowed = true;
-            navigationDelegate?.DecidePolicy(this, new WKNavigationAction { Request = request, TargetFrame = new WKFrameInfo() }, policy => allowed = policy == WKNavigationActionPolicy.Allow);
-            if (!allowed)
+            var load = ++loads;
+            // the delegate sees the request as WebKit hands it over, with the main document's URL; a load it starts meanwhile replaces this one
+            var action = (NSUrlRequest)request.MutableCopy();
+            action.MainDocumentURL = action.MainDocumentURL ?? request.Url;
+            navigationDelegate?.DecidePolicy(this, new WKNavigationAction { Request = action, TargetFrame = new WKFrameInfo() }, policy => allowed = policy == WKNavigationActionPolicy.Allow);
+            if (!allowed || load != loads)
             {
                 return navigation;
             }
@@ -246,6 +256,7 @@ namespace WebKit
                     var start = body.IndexOf("<title>", StringComparison.OrdinalIgnoreCase);
                     var end = body.IndexOf("</title>", StringComparison.OrdinalIgnoreCase);
                     Title = start >= 0 && end > start ? body.Substring(start + 7, end - start - 7) : null;
+                    Text = answer.Content.Headers.ContentType?.MediaType == "text/html" ? Regex.Replace(Regex.Replace(body.Substring(Math.Max(0, body.IndexOf("<body", StringComparison.OrdinalIgnoreCase))), "<[^>]*>", " "), "\\s+", " ").Trim() : null;
                     return new NSHttpUrlResponse
                     {
                         Url = new NSUrl(answer.RequestMessage.RequestUri.AbsoluteUri),
