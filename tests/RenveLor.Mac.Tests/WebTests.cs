@@ -9,7 +9,7 @@ namespace RenveLor.Mac.Tests
         private static readonly string[] SignIn = { "set textLoginID alice", "set secureTextPassword secret", "click buttonLogin" };
 
         [Fact]
-        public void TheNewsCatalogAndAccountPagesLoadAndHelpLinksGoToTheBrowser()
+        public void TheNewsCatalogAndSignedInAccountPagesLoadAndHelpLinksGoToTheBrowser()
         {
             using (var program = new MacProgram())
             {
@@ -17,14 +17,16 @@ namespace RenveLor.Mac.Tests
                 File.WriteAllText(Path.Combine(program.DataFolder, "news", "news.json"), "{ \"News\": [ { \"Id\": \"hello\" } ] }");
                 File.WriteAllText(Path.Combine(program.DataFolder, "news", "hello", "en.html"), "<p>Hello</p>");
 
-                var output = program.Run(SignIn.Concat(new[] { "close", "click buttonCatalog", "click buttonCatalog", "menu Help_QRG", "menu Help_AccountSetting" }).ToArray());
+                var output = program.Run(SignIn.Concat(new[] { "close", "click buttonCatalog", "click buttonCatalog", "menu Help_QRG", "menu Help_AccountSetting", "close" }).ToArray());
                 var plugin = program.RunPlugin("-checkactivation", SignIn.Append("click Account").ToArray());
 
                 Assert.Contains("[page] " + program.ServerUrl + "/news/hello/en.html\n[window open] \"News\" GeneralDialog", output);
                 Assert.Contains("[window close] \"Contents\" FloatDialog", output);
                 Assert.Equal(3, output.Split("[page] " + program.ServerUrl + "/en/Catalog/Index\n").Length);
                 Assert.Contains("[url] " + program.ServerUrl + "/support/qrg/mac/", output);
-                Assert.Contains("[page] " + program.ServerUrl + "/en/Account/Preferences\n[window open] \"Account\" GeneralDialog", output);
+                // the page is loaded once, with the sign-in header; once it loaded, closing it reads the activation again
+                Assert.Contains("[page] " + program.ServerUrl + "/en/Account/Preferences\n[window open] \"Account\" GeneralDialog\n  webView: WKWebView " + program.ServerUrl + "/en/Account/Preferences \"Account: Preferences Signed in.", output);
+                Assert.Contains("[window close] \"Account\" GeneralDialog\n[window open] \"\" NSPanel\n  textMessage: NSTextField \"Please wait...\"", output);
                 Assert.Contains("[url] " + program.ServerUrl + "/en/Account/Preferences", plugin);
             }
         }

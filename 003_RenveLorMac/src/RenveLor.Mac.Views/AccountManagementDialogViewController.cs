@@ -33,8 +33,11 @@ namespace RenveLor.Mac.Views
 		{
 			base.ViewDidLoad();
 
+			UrlChanged += ViewModel.LoadedCommand.Execute;
+
 			NSUrlRequest req = new NSUrlRequest(new NSUrl(ViewModel.AccountManagementUrl));
 
+			this.WebView.NavigationDelegate = new WebViewNavigationDelegate(ViewModel.AuthHeaderKeyAndValue);
 			this.WebView.UIDelegate = new WebViewUIDelegate();
 			this.WebView.CustomUserAgent = ViewModel.UserAgentValue;
 

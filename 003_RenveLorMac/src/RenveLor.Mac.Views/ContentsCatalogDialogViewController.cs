@@ -39,6 +39,7 @@ namespace RenveLor.Mac.Views
 
 			NSUrlRequest req = new NSUrlRequest(new NSUrl(ViewModel.ContentsListUrl));
 
+			this.WebView.NavigationDelegate = new WebViewNavigationDelegate(ViewModel.AuthHeaderKeyAndValue);
 			this.WebView.UIDelegate = new WebViewUIDelegate();
 			this.WebView.CustomUserAgent = ViewModel.UserAgentValue;
 
