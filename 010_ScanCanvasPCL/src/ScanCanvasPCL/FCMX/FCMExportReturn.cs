@@ -76,7 +76,7 @@ namespace ScanCanvas.Fcmx
         public enum ErrorCode
         {
             None = 0, ErrS01, ErrS02, ErrS03, ErrS04, ErrS05, ErrS99,
-            E10001, E10002, E10003, E10004, E10005, E02_INVALID_CANVAS_SIZE, Unknown,
+            E02_INVALID_CANVAS_SIZE, Unknown, E10001 = ErrS01, E10002 = ErrS02, E10003 = ErrS03, E10004 = ErrS04, E10005 = ErrS05,
             FileCannotCreate = ErrS01,
 
             /*
