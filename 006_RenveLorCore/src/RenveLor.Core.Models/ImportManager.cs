@@ -34,9 +34,9 @@ namespace RenveLor.Core.Models
         public void SelectAndLoadImage(IManager manager)
         {
             var path = selectFile(new List<FileType> { FileType.Jpeg, FileType.Png, FileType.Gif, FileType.Bmp }, Resources.LABEL_SELECT_EXT_IMAGE);
-            if (path != null)
+            if (path != null && manager.AddImageElement(path, UnitManager.Instance.BaseUnit) == null)
             {
-                manager.AddImageElement(path, UnitManager.Instance.BaseUnit);
+                CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E12002);
             }
         }
 
