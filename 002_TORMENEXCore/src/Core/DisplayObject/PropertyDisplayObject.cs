@@ -24,6 +24,17 @@ namespace TORMENEX.Core.DisplayObject
 
         public string DisplayDescription { get; set; }
 
+        // the same model value is the same item, whichever collection holds it (the view models build their collections anew)
+        public override bool Equals(object obj)
+        {
+            return obj is PropertyDisplayObject<T> other && EqualityComparer<T>.Default.Equals(this.ModelValue, other.ModelValue);
+        }
+
+        public override int GetHashCode()
+        {
+            return EqualityComparer<T>.Default.GetHashCode(this.ModelValue);
+        }
+
         public static PropertyDisplayObject<T> SearchObjectFromCollection(ObservableCollection<PropertyDisplayObject<T>> collection, T modelValue)
         {
             return collection.FirstOrDefault(item => EqualityComparer<T>.Default.Equals(item.ModelValue, modelValue));
