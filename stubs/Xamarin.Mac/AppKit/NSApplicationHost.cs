@@ -729,7 +729,9 @@ namespace AppKit
                         continue;
                     }
                     var name = NameOf(item);
-                    Console.Out.WriteLine(indent + (name != null ? name + " " : string.Empty) + "\"" + item.Title + "\"" + (IsEnabled(item) ? string.Empty : " (disabled)") + (item.State == NSCellStateValue.On ? " (checked)" : string.Empty));
+                    // validated before it is shown, as AppKit does: validateMenuItem: may set its title
+                    var enabled = IsEnabled(item);
+                    Console.Out.WriteLine(indent + (name != null ? name + " " : string.Empty) + "\"" + item.Title + "\"" + (enabled ? string.Empty : " (disabled)") + (item.State == NSCellStateValue.On ? " (checked)" : string.Empty));
                     if (item.Submenu != null && indent.Length < 2)
                     {
                         PrintMenu(item.Submenu, indent + "  ");
