@@ -581,9 +581,6 @@ namespace AppKit
                 case "toolTip" when view is NSView tipped:
                     tipped.ToolTip = text;
                     break;
-                case "textColor" when view is NSTextField field:
-                    field.TextColor = value as NSColor;
-                    break;
                 case "contentArray" when view is NSArrayController arrayController:
                     arrayController.Content = value;
                     break;
