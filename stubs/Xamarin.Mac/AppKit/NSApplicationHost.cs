@@ -792,7 +792,9 @@ namespace AppKit
                     case NSImageView image:
                         return image.Image == null ? "(no image)" : "(image " + (int)image.Image.Size.Width + "x" + (int)image.Image.Size.Height + ")";
                     default:
-                        return string.Empty;
+                        // a custom view (a numeric field): the texts of its own unnamed text fields, its value and unit
+                        var fields = view.Subviews.OfType<NSTextField>().Where(f => string.IsNullOrEmpty(f.Identifier)).ToList();
+                        return fields.Count == 0 ? string.Empty : "\"" + string.Join(" ", fields.Select(f => f.StringValue).Where(s => s.Length > 0)) + "\"";
                 }
             }
         }
