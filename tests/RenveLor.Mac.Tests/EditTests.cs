@@ -84,7 +84,7 @@ namespace RenveLor.Mac.Tests
                 var project = Path.Combine(program.Folder, "text.cwprj");
 
                 var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
-                    "pick objectModeCollection 1", "mouse down 100 200", "mouse up 100 200", "type Hi", "file " + project, "menu File_SaveAs");
+                    "pick objectModeCollection 1", "mouse down 400 800", "mouse up 400 800", "type Hi", "file " + project, "menu File_SaveAs");
 
                 Assert.DoesNotContain("\"Error\" MessageDialog", output);
                 var saved = MacProgram.ReadProject(project);
