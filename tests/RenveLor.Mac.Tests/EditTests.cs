@@ -20,8 +20,8 @@ namespace RenveLor.Mac.Tests
                 Assert.Contains("popupButtonDirection: NSPopUpButton [*Outward, Inward]", output);
                 var saved = MacProgram.ReadProject(project);
                 Assert.Contains("<PieceCount>2</PieceCount>", saved);
-                // the Bevel choice reaches the offset: straight corners (4 lines a square), not a rounded outline
-                Assert.Equal(8, Regex.Matches(saved, "<Line>").Count);
+                // the Bevel choice reaches the offset: bevelled corners (4 sides and 4 corner lines), not a rounded outline
+                Assert.Equal(12, Regex.Matches(saved, "<Line>").Count);
             }
         }
 

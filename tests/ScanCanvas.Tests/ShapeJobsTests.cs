@@ -142,7 +142,7 @@ namespace ScanCanvas.Tests
             var inward = Assert.Single(OffsetSquare(100, OffsetDirection.Inward, OffsetCornerType.Round).Target);
 
             AssertRect(-100, -100, 1200, 1200, outward.Figure.ActualFigures.GetBounds());
-            Assert.Equal(new[] { 1440000.0 }, Areas(outward));
+            Assert.Equal(new[] { 1420000.0 }, Areas(outward)); // bevelled corners: 4 triangles of 100 x 100 / 2 cut off
             AssertRect(100, 100, 800, 800, inward.Figure.ActualFigures.GetBounds());
             Assert.Equal(new[] { 640000.0 }, Areas(inward));
         }

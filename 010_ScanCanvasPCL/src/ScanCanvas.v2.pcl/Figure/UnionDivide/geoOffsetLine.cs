@@ -141,16 +141,10 @@ namespace ScanCanvas.Figure.UnionDivide
                     for (int j = 0; j <= m; j++)
                         o.Add(new DoublePoint(v.X + d * Math.Cos(a1 + sweep * j / m), v.Y + d * Math.Sin(a1 + sweep * j / m)));
                 }
-                else if (n1.X * n2.X + n1.Y * n2.Y >= -0.5)
-                {
-                    double k = delta / (1 + n1.X * n2.X + n1.Y * n2.Y);
-                    o.Add(new DoublePoint(v.X + k * (n1.X + n2.X), v.Y + k * (n1.Y + n2.Y)));
-                }
                 else
                 {
-                    // 鋭い角はマイターを d だけ延ばしたところで切る
-                    o.Add(new DoublePoint(p1.X + d * t1.X, p1.Y + d * t1.Y));
-                    o.Add(new DoublePoint(p2.X - d * t2.X, p2.Y - d * t2.Y));
+                    // MiterJunction（画面の「ベベル」）: 角を二つのずらした点を結ぶ直線で切り落とす
+                    o.Add(p1); o.Add(p2);
                 }
             }
             return o;
