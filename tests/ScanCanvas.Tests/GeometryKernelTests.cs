@@ -122,7 +122,7 @@ namespace ScanCanvas.Tests
             var line = Assert.Single(Offset(Polygon(false, 0, 0, 1000, 0), 100, 1, true, true));
 
             Assert.Equal(1, line.bClosed);
-            Assert.Equal((-100.0, -100.0, 1100.0, 100.0), Bounds(line));
+            Assert.Equal((0.0, -100.0, 1000.0, 100.0), Bounds(line)); // the miter (bevel) junction cuts the ends flat
         }
     }
 }
