@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using RenveLor.Core.Models;
 using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;
@@ -13,8 +14,11 @@ using static ScanCanvas.Figure.LineProperty;
 
 namespace RenveLor.Core.Tests
 {
-    public class MainViewModelTests
+    public class MainViewModelTests : System.IDisposable
     {
+        // FcmxManager saves the recent files in the background: let those saves land before the next test registers its own settings folder
+        public void Dispose() => Thread.Sleep(500);
+
         private MainViewModel StartWithFile(out string path)
         {
             var folder = CoreHost.NewFolder();
