@@ -26,6 +26,24 @@ namespace RenveLor.Mac.Tests
         }
 
         [Fact]
+        public void WeldWithAnOpenLineAndAnOffsetTooFarInwardSayWhatWentWrong()
+        {
+            using (var program = new MacProgram())
+            {
+                var shapes = Path.Combine(program.Folder, "open.svg");
+                File.WriteAllText(shapes, "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\"><rect x=\"10\" y=\"10\" width=\"10\" height=\"10\"/><path d=\"M 5 5 L 40 40\" stroke=\"black\" fill=\"none\"/></svg>");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + shapes, "menu File_Import", "menu Edit_SelectAll", "menu Edit_Overlap_Weld", "close",
+                    "file " + program.WriteSquareSvg(), "menu File_Import", "menu Edit_Offset", "pick popupButtonDirection Inward", "set numericUpDownSpacing 30", "click buttonOK");
+
+                // the engine's ErrS07 (an open line) and the offset engine's failure (ErrS13) each show their own text
+                Assert.Contains("textMessage: NSTextField \"This cannot be done on an open line, or no closed shape results. (E92001)\"", output);
+                Assert.Contains("textMessage: NSTextField \"The offset distance is not valid. (E91001)\"", output);
+            }
+        }
+
+        [Fact]
         public void KeyEquivalentsCopyPasteUndoAndSaveAs()
         {
             using (var program = new MacProgram())

@@ -7,6 +7,6 @@ namespace ScanCanvas.Figure
 		ErrS12,
 		ErrS22,
 		ErrC01,
-		E92001, E92002, E92003, E92004, Unknown,
+		E92001 = ErrS07, E92002 = ErrS12, E92003 = ErrS22, E92004 = ErrC01, Unknown,
 	}
 }

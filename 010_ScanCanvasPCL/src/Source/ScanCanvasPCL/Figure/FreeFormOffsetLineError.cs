@@ -6,6 +6,6 @@ namespace ScanCanvas.Figure
 		ErrS06,
 		ErrS13,
 		ErrS22,
-		SpacingNG = ErrS06, NoFreeFormLineSelected = ErrS13, NoFigureSelected = ErrS22,
+		SpacingNG = ErrS13, NoFreeFormLineSelected = ErrS06, NoFigureSelected = ErrS22,
 	}
 }

@@ -7,6 +7,6 @@ namespace ScanCanvas.Figure
 		ErrS07,
 		ErrS23,
 		ErrS99,
-		E94001, E94002, E94003, E94004, Unknown,
+		E94001 = ErrS05, E94002 = ErrS07, E94003 = ErrS23, E94004 = ErrS99, Unknown,
 	}
 }
