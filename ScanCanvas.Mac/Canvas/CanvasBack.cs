@@ -33,7 +33,7 @@ namespace ScanCanvas.Canvas
         private bool mGridVisible;
         private long mGridColor = 0xffcccccc;
         private double mGridSize = UnitConverter.MMToSC(10);
-        private bool mMatVisible;
+        private bool mMatVisible = true;
         private bool mAlignMarkVisible;
         private PanelWrapper mCanvasAlignMark;
         private readonly Dictionary<CanvasMatType, DoubleSize> mMatMargins = new Dictionary<CanvasMatType, DoubleSize>();

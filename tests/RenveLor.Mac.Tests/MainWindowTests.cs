@@ -14,18 +14,18 @@ namespace RenveLor.Mac.Tests
                 var project = Path.Combine(program.Folder, "mat.cwprj");
 
                 var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
-                    "pick controlModeCollection 2", "pick controlModeCollection 4", "show menu", "click checkBoxShowMat", "pick popupButtonArtboardSize 1", "show",
+                    "pick controlModeCollection 2", "pick controlModeCollection 4", "show menu", "menu Display_HideMat", "pick popupButtonArtboardSize 1", "show",
                     "file " + project, "menu File_SaveAs");
 
                 // the Rhinestone tab keeps its place, hidden behind its gate; the canvas-area tab shows the mat sizes, the mat chosen,
-                // and its show-mat box agrees with View > Show mat
+                // and its show-mat box agrees with View > Hide mat; a new canvas shows its mat
                 Assert.Contains("[hidden] controlModeCollection 2", output);
                 Assert.Contains("popupButtonArtboardSize: NSPopUpButton [*305 x 305 mm, 305 x 610 mm]", output);
                 Assert.Contains("checkBoxShowMat: NSButton \"\" (off)", output);
-                Assert.Contains("  Display_HideMat \"Show mat\"\n", output);
+                Assert.Contains("  Display_HideMat \"Hide mat\"\n", output);
                 Assert.Contains("popupButtonArtboardSize: NSPopUpButton [305 x 305 mm, *305 x 610 mm]", output);
                 var saved = MacProgram.ReadProject(project);
-                Assert.Contains("<MatVisible>true</MatVisible>", saved);
+                Assert.Contains("<MatVisible>false</MatVisible>", saved);
                 Assert.Contains("<CuttingAreaHeight>60360</CuttingAreaHeight>", saved);
             }
         }
