@@ -36,7 +36,7 @@ namespace RenveLor.Mac.Tests
         }
 
         [Fact]
-        public void TheSavedFileIsARecentFileAndImportErrorsSayWhatWentWrong()
+        public void TheSavedFileIsARecentFileImportErrorsSayWhatWentWrongAndAnImageLandsAtTheWorkAreasCorner()
         {
             using (var program = new MacProgram())
             {
@@ -44,14 +44,19 @@ namespace RenveLor.Mac.Tests
                 var badPng = Path.Combine(program.Folder, "bad.png");
                 File.WriteAllText(badSvg, "not svg");
                 File.WriteAllText(badPng, "not png");
+                var png = Path.Combine(program.Folder, "square.png");
+                File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAGAAAAAwCAAAAADLfSATAAAACXBIWXMAAA7EAAAOxAGVKw4bAAAANElEQVR42u3WsQ0AMAgEsd9/aTIDQqRAvgXcXmq5AAAAwABIMwAAAAAAAICrgHUEAAAfgQd44HNEmTj6kAAAAABJRU5ErkJggg=="));
 
                 var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
                     "file " + program.WriteSquareSvg(), "menu File_Import", "file " + Path.Combine(program.Folder, "recent.cwprj"), "menu File_SaveAs", "menu recent.cwprj",
-                    "file " + badSvg, "menu File_Import", "close", "file " + badPng, "menu File_Import", "close");
+                    "file " + badSvg, "menu File_Import", "close", "file " + badPng, "menu File_Import", "close",
+                    "file " + png, "menu File_Import", "pick controlModeCollection 1", "show");
 
                 Assert.DoesNotContain("[no menu item]", output);
                 Assert.Contains("textMessage: NSTextField \"Could not open the file. (E11008)\"", output);
                 Assert.Contains("(E12002)\"", output);
+                // the work area's corner, where an SVG's outline lands too
+                Assert.Contains("numericUpDownX: NumericUpDownView \"3.0 mm\"", output);
             }
         }
 

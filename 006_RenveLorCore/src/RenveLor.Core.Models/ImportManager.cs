@@ -34,7 +34,7 @@ namespace RenveLor.Core.Models
         public void SelectAndLoadImage(IManager manager)
         {
             var path = selectFile(new List<FileType> { FileType.Jpeg, FileType.Png, FileType.Gif, FileType.Bmp }, Resources.LABEL_SELECT_EXT_IMAGE);
-            if (path != null && manager.AddImageElement(path, UnitManager.Instance.BaseUnit) == null)
+            if (path != null && manager.AddImageElement(path, ScanCanvas.Geometry.UnitConverter.Unit.sc) == null)
             {
                 CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E12002);
             }
@@ -57,7 +57,7 @@ namespace RenveLor.Core.Models
             }
             else if (fileService.IsImageFile(path))
             {
-                if (manager.AddImageElement(path, UnitManager.Instance.BaseUnit) == null)
+                if (manager.AddImageElement(path, ScanCanvas.Geometry.UnitConverter.Unit.sc) == null)
                 {
                     CDI.Resolve<IMessageDialogService>().ShowError(ErrorCode.E12002);
                 }
