@@ -17,13 +17,14 @@ namespace RenveLor.Mac.Tests
                 File.WriteAllText(Path.Combine(program.DataFolder, "news", "news.json"), "{ \"News\": [ { \"Id\": \"hello\" } ] }");
                 File.WriteAllText(Path.Combine(program.DataFolder, "news", "hello", "en.html"), "<p>Hello</p>");
 
-                var output = program.Run(SignIn.Concat(new[] { "close", "click buttonCatalog", "click buttonCatalog", "menu Help_QRG", "menu Help_AccountSetting", "close" }).ToArray());
+                var output = program.Run(SignIn.Concat(new[] { "close", "click buttonCatalog", "click buttonCatalog", "menu Help_QRG", "menu Help_PrintToCut", "menu Help_VBK", "menu Help_AccountSetting", "close" }).ToArray());
                 var plugin = program.RunPlugin("-checkactivation", SignIn.Append("click Account").ToArray());
 
                 Assert.Contains("[page] " + program.ServerUrl + "/news/hello/en.html\n[window open] \"News\" GeneralDialog", output);
                 Assert.Contains("[window close] \"Contents\" FloatDialog", output);
                 Assert.Equal(3, output.Split("[page] " + program.ServerUrl + "/en/Catalog/Index\n").Length);
                 Assert.Contains("[url] " + program.ServerUrl + "/support/qrg/mac/", output);
+                Assert.Contains("[url] " + program.ServerUrl + "/help/mac/printtocut/\n> menu Help_VBK\n[url] " + program.ServerUrl + "/help/mac/vbk/", output);
                 // the page is loaded once, with the sign-in header; once it loaded, closing it reads the activation again
                 Assert.Contains("[page] " + program.ServerUrl + "/en/Account/Preferences\n[window open] \"Account\" GeneralDialog\n  webView: WKWebView " + program.ServerUrl + "/en/Account/Preferences \"Account: Preferences Signed in.", output);
                 Assert.Contains("[window close] \"Account\" GeneralDialog\n[window open] \"\" NSPanel\n  textMessage: NSTextField \"Please wait...\"", output);

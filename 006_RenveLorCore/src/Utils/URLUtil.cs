@@ -88,6 +88,22 @@ namespace RenveLor.Core.Utils
             return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpPerforating();
         }
 
+        /// <summary>
+        /// ヘルプ プリントトゥカット URL取得
+        /// </summary>
+        public static string GetHelpPrintToCutURL()
+        {
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpPrintToCut();
+        }
+
+        /// <summary>
+        /// ヘルプ VBK URL取得
+        /// </summary>
+        public static string GetHelpVBKURL()
+        {
+            return CDI.Resolve<IURLService>().GetURLForWebView() + CDI.Resolve<IURLService>().GetURLForHelpVBK();
+        }
+
 
         /// <summary>
         /// 動画チュートリアルURL取得

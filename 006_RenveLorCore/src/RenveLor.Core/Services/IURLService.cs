@@ -27,6 +27,10 @@ namespace RenveLor.Core.Services
 
         string GetURLForHelpPerforating();
 
+        string GetURLForHelpPrintToCut();
+
+        string GetURLForHelpVBK();
+
         string GetURLForInstructionManual();
 
         int GetServerNo();

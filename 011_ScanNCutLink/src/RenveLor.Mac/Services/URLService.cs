@@ -116,6 +116,14 @@ namespace RenveLor.Mac.Services
 		{
 			return Resources.URL_ONLINE_HELP_PERFORATING_MAC;
 		}
+		public string GetURLForHelpPrintToCut()
+		{
+			return Resources.URL_ONLINE_HELP_PRINTTOCUT_MAC;
+		}
+		public string GetURLForHelpVBK()
+		{
+			return Resources.URL_ONLINE_HELP_VBK_MAC;
+		}
 
 		public string GetURLForInstructionManual()
 		{

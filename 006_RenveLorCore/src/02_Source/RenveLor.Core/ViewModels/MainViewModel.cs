@@ -750,6 +750,26 @@ namespace RenveLor.Core.ViewModels
 			}
 		}
 
+		private PropertyBindableCommand helpPrintToCutCommand;
+		public PropertyBindableCommand HelpPrintToCutCommand
+		{
+			get
+			{
+				return helpPrintToCutCommand ??
+					(helpPrintToCutCommand = new PropertyBindableCommand(() => CDI.Resolve<IApplicationEnvironmentService>().ShowURL(URLUtil.GetHelpPrintToCutURL())));
+			}
+		}
+
+		private PropertyBindableCommand helpVBKCommand;
+		public PropertyBindableCommand HelpVBKCommand
+		{
+			get
+			{
+				return helpVBKCommand ??
+					(helpVBKCommand = new PropertyBindableCommand(() => CDI.Resolve<IApplicationEnvironmentService>().ShowURL(URLUtil.GetHelpVBKURL())));
+			}
+		}
+
 		private PropertyBindableCommand videoTutorialCommand;
 		public PropertyBindableCommand VideoTutorialCommand
 		{
@@ -803,7 +823,9 @@ namespace RenveLor.Core.ViewModels
 				case HelpURLType.EIT: return HelpEITCommand;
 				case HelpURLType.RollFeeder: return HelpRollFeederCommand;
 				case HelpURLType.Perforating: return HelpPerforatingCommand;
-				default: return null; // PrintToCut, VBK: IURLService にそのURLがない
+				case HelpURLType.PrintToCut: return HelpPrintToCutCommand;
+				case HelpURLType.VBK: return HelpVBKCommand;
+				default: return null;
 			}
 		}
 

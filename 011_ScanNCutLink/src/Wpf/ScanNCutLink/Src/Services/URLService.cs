@@ -108,6 +108,16 @@ namespace RenveLor.Wpf.Services
             return Resources.Strings.Resources.URL_ONLINE_HELP_PERFORATING;
         }
 
+        public string GetURLForHelpPrintToCut()
+        {
+            return Resources.Strings.Resources.URL_ONLINE_HELP_PRINTTOCUT;
+        }
+
+        public string GetURLForHelpVBK()
+        {
+            return Resources.Strings.Resources.URL_ONLINE_HELP_VBK;
+        }
+
 
         /// <summary>
         /// URL for Instruction manual download
