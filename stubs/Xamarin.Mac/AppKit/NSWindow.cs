@@ -487,7 +487,7 @@ namespace AppKit
                 (Delegate as NSWindowDelegate)?.WillClose(new NSNotification("NSWindowWillCloseNotification", this));
                 foreach (var child in childWindows.ToArray())
                 {
-                    child.Close();
+                    RemoveChildWindow(child);
                 }
                 ParentWindow?.RemoveChildWindow(this);
                 NSApplication.SharedApplication.WindowClosed(this);

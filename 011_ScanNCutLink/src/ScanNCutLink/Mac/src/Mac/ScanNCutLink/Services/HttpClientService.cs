@@ -42,6 +42,11 @@ namespace RenveLor.Mac.Services
                     {
                         return HttpErrorKind.IncorrectStatus;
                     }
+                    else if (httpEx.HttpRequestError == HttpRequestError.ConnectionError || httpEx.HttpRequestError == HttpRequestError.NameResolutionError)
+                    {
+                        //.NET では接続できないとき SocketException (Network 疎通 エラー)
+                        return HttpErrorKind.ConnectionError;
+                    }
                 }
             }
             else if (e.GetType() == typeof(TaskCanceledException))
