@@ -145,7 +145,9 @@ namespace RenveLor.Core.Models
                     await folder.CreateFolderAsync();
                 }
 
-                await CDI.Resolve<IXmlSerializeService>().SerializeAsync(this.settingFilePath, Setting);
+                // 横に書いてから置き換える (書き込み中に終了しても前の設定ファイルが残る)
+                await CDI.Resolve<IXmlSerializeService>().SerializeAsync(this.settingFilePath + ".tmp", Setting);
+                File.Move(this.settingFilePath + ".tmp", this.settingFilePath, true);
                 return true;
             }
             catch
