@@ -78,6 +78,9 @@ namespace ScanCanvas.Tests
             var shape2 = Assert.Single(loaded.GetAllObjects<IFreeForm>());
             Assert.Equal(Bounds(shape).Width, Bounds(shape2).Width, 6);
             Assert.Equal(Bounds(shape).Height, Bounds(shape2).Height, 6);
+            // written in the machine's coordinates, read back where it was
+            Assert.Equal(Bounds(shape).Left, Bounds(shape2).Left, 6);
+            Assert.Equal(Bounds(shape).Top, Bounds(shape2).Top, 6);
         }
 
         [Fact]

@@ -127,7 +127,7 @@ namespace ScanCanvas.Figure
         }
 
         /// <summary>
-        /// 回転を点列に焼き込んだ使い捨ての複製（角度0）
+        /// 回転を点列に焼き込んだ使い捨ての複製（角度0）、マシンの座標（FcmxPieceHeaderSection のオフセット）に置く
         /// </summary>
         public BaseFreeForm GetFlattenWithCanvasDirection()
         {
@@ -136,6 +136,8 @@ namespace ScanCanvas.Figure
             clone.Angle = 0;
             clone.Figure.Figures.Assign(flatten.Figures);
             clone.ForceClearCache();
+            var isRollFeeder = Manager.CanvasManager.Type == CanvasMatType.RollFeederP || Manager.CanvasManager.Type == CanvasMatType.RollFeederL;
+            clone.MoveBy(isRollFeeder ? Fcmx.FcmxPieceHeaderSection.RollFeederOffsetX : Fcmx.FcmxPieceHeaderSection.OffsetX, isRollFeeder ? Fcmx.FcmxPieceHeaderSection.RollFeederOffsetY : Fcmx.FcmxPieceHeaderSection.OffsetY, UnitConverter.Unit.sc);
             return clone;
         }
 
