@@ -35,6 +35,7 @@ namespace FCM.Core.Tests
             using (var stream = new MemoryStream())
             {
                 stream.Write(new byte[] { (byte)'#', (byte)'F', (byte)'C', (byte)'M' }, 0, 4);
+                stream.Write(new byte[29], 0, 29); // the rest of an empty header: no comments, no thumbnail
                 Serializer.Serialize(stream, save);
                 data = stream.ToArray();
             }

@@ -31,6 +31,10 @@ namespace RenveLor.Mac.Tests
                 Assert.Equal("PNG", Encoding.ASCII.GetString(thumbnail, 1, 3));
                 var bytes = File.ReadAllBytes(fcm);
                 Assert.Equal("#FCM", Encoding.ASCII.GetString(bytes, 0, 4));
+                // ThumbnailProvider's walk: 24 bytes, three comments (empty), 2 bytes, the thumbnail's length, the thumbnail (a BMP of that length)
+                Assert.Equal(new byte[3], bytes[24..27]);
+                Assert.Equal("BM", Encoding.ASCII.GetString(bytes, 33, 2));
+                Assert.Equal(BitConverter.ToInt32(bytes, 29), BitConverter.ToInt32(bytes, 35));
                 Assert.Single(FcmFile.Create(bytes).CutData.PieceTable.Piece);
             }
         }

@@ -37,7 +37,7 @@ namespace RenveLor.Core.Models
             using (var writer = new BinaryWriter(stream))
             {
                 var version = CDI.Resolve<IApplicationEnvironmentService>().GetAppVersionForFCM();
-                var ret = new FcmxFile(manager).ToFcm(writer, version, null);
+                var ret = new FcmxFile(manager).ToFcm(writer, version, manager.ThumbnailCreator.CreateFCMThumbnail());
                 writer.Flush();
                 var result = new FcmExportReturnValue(stream.ToArray(), ret.PieceCount, ret.RemovePathCount);
                 result.Errors.UnionWith(ret.Errors);

@@ -155,11 +155,22 @@ namespace ScanCanvas.Fcmx
                     },
                     PieceTableHeader = FcmxPieceTable.ToFcm(pieces, canvasManager.NeedAdjustPosition, totalNumberOfAllPieces),
                 };
+                using (var body = new MemoryStream())
                 using (var stream = new MemoryStream())
+                using (var header = new BinaryWriter(stream))
                 {
-                    // 識別子 #FCM の後に本体
-                    stream.Write(System.Text.Encoding.ASCII.GetBytes("#FCM"), 0, 4);
-                    Serializer.Serialize(stream, fcm);
+                    Serializer.Serialize(body, fcm);
+                    var image = thumbnail ?? new byte[0];
+                    var headerLength = 33 + image.Length;
+                    // 識別子 #FCM、バージョン、ファイル長、ヘッダー長、不明 8 バイト、コメント 3 つ（空）、カットデータ Id、サムネイルの長さとサムネイル（ThumbnailProvider が読む）の後に本体
+                    header.Write(System.Text.Encoding.ASCII.GetBytes("#FCM"));
+                    header.Write(version);
+                    header.Write((uint)(headerLength + body.Length));
+                    header.Write((uint)headerLength);
+                    header.Write(new byte[8 + 3 + 2]);
+                    header.Write(image.Length);
+                    header.Write(image);
+                    header.Write(body.ToArray());
                     data = stream.ToArray();
                 }
                 writer.Write(data);
