@@ -50,11 +50,11 @@ namespace ScanCanvas.Text
             }
             var typeface = FindTypeface(textPath, sysFontName);
             GeometryFontName = typeface.FamilyName;
-            // 文字の大きさはエンジンの単位（SC）
+            // 文字の大きさはエンジンの単位（SC）、字形はベースラインが y 0（パスに沿わせる Baseline がそのまま線に乗る）
             using (var font = new SKFont(typeface, (float)textPath.FontSize))
             {
                 var baseLine = -font.Metrics.Ascent;
-                return new GlyphCollection(Glyphs(font, textPath.Text, baseLine), baseLine, textPath);
+                return new GlyphCollection(Glyphs(font, textPath.Text), baseLine, textPath);
             }
         }
 
@@ -66,11 +66,11 @@ namespace ScanCanvas.Text
             var typeface = SKFontManager.Default.MatchFamily(font.FamilyName) ?? SKTypeface.Default;
             using (var skFont = new SKFont(typeface, (float)font.PointSize))
             {
-                return Glyphs(skFont, str.Value, 0);
+                return Glyphs(skFont, str.Value);
             }
         }
 
-        private static List<GlyphInfo> Glyphs(SKFont font, string text, float baseLine)
+        private static List<GlyphInfo> Glyphs(SKFont font, string text)
         {
             var glyphs = new List<GlyphInfo>();
             foreach (var ch in Elements(text))
@@ -84,7 +84,6 @@ namespace ScanCanvas.Text
                     {
                         if (path != null)
                         {
-                            path.Offset(0, baseLine);
                             AppendSvg(svg, path);
                         }
                     }

@@ -7,6 +7,7 @@ using ScanCanvas.Figure;
 using ScanCanvas.Figure.UnionDivide;
 using ScanCanvas.Rhinestone;
 using ScanCanvas.Structures;
+using ScanCanvas.Text;
 using ScanCanvas.Tiling;
 using ScanCanvas.UIOperationImplementer;
 using Xunit;
@@ -58,6 +59,22 @@ namespace ScanCanvas.Tests
             AssertRect(1000, 1000, 2000, 1000, Bounds(result.FreeForms[0]));
             AssertRect(5000, 4000, 2000, 1000, Bounds(result.FreeForms[1]));
             AssertRect(7000, 1000, 1000, 3000, Bounds(result.FreeForms[2]));
+        }
+
+        [Fact]
+        public void TextFittedToALineStandsOnIt()
+        {
+            // 10 mm letters fitted to a line at 50 mm at the default alignment (Baseline): they stand on the line
+            var manager = EngineHost.Create();
+            var line = new FreeForm(manager, true, new PathSegmentCollections(new[] { new PathSegmentCollection(new IFreeFormSegment[] { new Line(new DoublePoint(0, 5000), new DoublePoint(10000, 5000)) }, false) }));
+            var text = EngineHost.AddRect(manager, 0, 0, 100, 100); // a text object: fitting gives it its letters' outlines
+            text.TextPath = new TextPath("AB", "DejaVu Sans", WinFontStyles.Normal, WinFontWeights.Normal, 1000, 0, ScanCanvas.Geometry.UnitConverter.Unit.sc);
+            manager.CanvasManager.AddFreeForm(line, null, false, true, true);
+            manager.SelectionManager.Select(text, line);
+
+            manager.TextObjectImpl.CreatePathFitting(text, line);
+
+            Assert.Equal(5000, Bounds(text).Bottom, 0);
         }
 
         [Fact]

@@ -37,7 +37,8 @@ namespace ScanCanvas.Text
             var glyphs = text.Select(c =>
             {
                 var formatted = CreateFormattedText(c.ToString(), typeface, emSize);
-                return new GlyphInfo(ToPathData(formatted.BuildGeometry(new Point())), formatted.WidthIncludingTrailingWhitespace);
+                // ベースラインが y 0
+                return new GlyphInfo(ToPathData(formatted.BuildGeometry(new Point(0, -formatted.Baseline))), formatted.WidthIncludingTrailingWhitespace);
             });
             return new GlyphCollection(glyphs.ToList(), CreateFormattedText(text, typeface, emSize).Baseline, textPath);
         }
