@@ -230,5 +230,19 @@ namespace ScanCanvas.Tests
 
             Assert.Equal(0, Bounds(shape).Left, 6);
         }
+
+        [Fact]
+        public void APointAddedInPointEditingCanBeClickedAndMadeACurve()
+        {
+            var manager = EngineHost.Create();
+            var shape = EngineHost.AddRect(manager, 0, 0, 200, 100);
+            manager.ElementManager.Select(shape);
+
+            manager.ElementManager.InsertFreeFormPoint();
+            manager.ElementManager.Select(manager.ElementManager.Frame.GetElementPointList().Single(p => p.Coordinate == new DoublePoint(100, 0)));
+            manager.SCObjectImpl.SetSegmentType(FreeFormSegmentType.Bezier);
+
+            Assert.Single(shape.Figure.Figures.Figures.Single().Items.OfType<Bezier>());
+        }
     }
 }

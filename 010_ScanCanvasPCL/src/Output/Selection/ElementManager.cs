@@ -146,7 +146,16 @@ namespace ScanCanvas.Selection
 
         public void InsertFreeFormPoint()
         {
-            Frame?.InsertSegment();
+            if (Frame == null)
+            {
+                return;
+            }
+            Frame.InsertSegment();
+            // 追加した点も選べるように、点編集の開始時と同じく分けたセグメントから枠を作り直す
+            var freeForm = FreeForm;
+            EndMode();
+            Select(freeForm);
+            Update();
         }
 
         public void DeleteSegment()
