@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace RenveLor.Mac.Tests
@@ -61,6 +64,27 @@ namespace RenveLor.Mac.Tests
                 Assert.Contains("labelWidthValue: NSTextField \"25.4 mm\"", output);
                 Assert.Contains("labelHeightValue: NSTextField \"12.7 mm\"", output);
                 Assert.Contains("popupOption: NSPopUpButton [*Outline", output);
+            }
+        }
+
+        [Fact]
+        public void AnImageAbove150DpiIsReducedTo150DpiAtItsSizeAndItsTraceLiesOnIt()
+        {
+            using (var program = new MacProgram())
+            {
+                // 400 x 300 pixels at 300 dpi (33.9 x 25.4 mm), black from 6.35 to 19.05 mm below its top
+                var image = Path.Combine(program.Folder, "square300.png");
+                File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAZAAAAEsAQAAAADFzNhvAAAACXBIWXMAAC4jAAAuIwF4pT92AAAAVUlEQVR42u3ZMREAIAwEwXcQ/y5xAAoo6BJmr18Fl/1cEARBEARBEARBEGQWWblUCIIgCIIgCIIgCIIgCIIgCIIgCIIgSC/iiSMIgiAIgiAIgiC/kAPEHMiUUoNIzwAAAABJRU5ErkJggg=="));
+                var project = Path.Combine(program.Folder, "trace.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "pick objectModeCollection 3", "file " + image, "click buttonSelect", "click buttonOK", "file " + project, "menu File_SaveAs");
+
+                // the image is pasted at 3 mm; the outline's Y (1/100 mm) are those of the black part on it
+                Assert.Contains("labelWidthValue: NSTextField \"33.9 mm\"", output);
+                var ys = Regex.Matches(MacProgram.ReadProject(project), "<Y>([^<]*)</Y>").Select(m => double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) / 100).ToList();
+                Assert.Equal(9.35, ys.Min(), 0.2);
+                Assert.Equal(22.05, ys.Max(), 0.2);
             }
         }
     }

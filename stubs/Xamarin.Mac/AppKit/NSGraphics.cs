@@ -407,12 +407,12 @@ namespace AppKit
 
         public NSCompositingOperation CompositingOperation { get; set; } = NSCompositingOperation.SourceOver;
 
-        // drawing into a bitmap: AppKit's origin is its bottom left
+        // drawing into a bitmap: AppKit's origin is its bottom left, and the rep's Size (points) spans its pixels
         public static NSGraphicsContext FromBitmap(NSBitmapImageRep bitmapRep)
         {
             var canvas = new SKCanvas(bitmapRep.Bitmap);
             canvas.Translate(0, bitmapRep.Bitmap.Height);
-            canvas.Scale(1, -1);
+            canvas.Scale((float)(bitmapRep.PixelsWide / bitmapRep.Size.Width), (float)(-bitmapRep.PixelsHigh / bitmapRep.Size.Height));
             return new NSGraphicsContext(canvas, false) { Bitmap = bitmapRep };
         }
 
@@ -762,7 +762,7 @@ namespace AppKit
 
         public NSData RepresentationUsingTypeProperties(NSBitmapImageFileType storageType, NSDictionary properties = null)
         {
-            return NSData.FromArray(NSImage.Encode(Bitmap, storageType));
+            return NSData.FromArray(NSImage.WithResolution(NSImage.Encode(Bitmap, storageType), 72.0 * PixelsWide / Size.Width, 72.0 * PixelsHigh / Size.Height));
         }
 
         public NSColor ColorAt(nint x, nint y)
@@ -962,6 +962,33 @@ namespace AppKit
                 y = BitConverter.ToInt32(b, 42) * 0.0254;
             }
             return new CGSize(bitmap.Width * 72 / (x > 0 ? x : 72), bitmap.Height * 72 / (y > 0 ? y : 72));
+        }
+
+        // the resolution (dots per inch) written into a PNG (a pHYs chunk after IHDR) or a JPEG (its JFIF density), as AppKit writes it
+        internal static byte[] WithResolution(byte[] b, double xDpi, double yDpi)
+        {
+            Func<double, int, IEnumerable<byte>> bigEndian = (v, n) => Enumerable.Range(0, n).Select(k => (byte)((long)Math.Round(v) >> 8 * (n - 1 - k)));
+            if (b[0] == 0x89)
+            {
+                var chunk = bigEndian(9, 4).Concat(new[] { (byte)'p', (byte)'H', (byte)'Y', (byte)'s' })
+                    .Concat(bigEndian(xDpi / 0.0254, 4)).Concat(bigEndian(yDpi / 0.0254, 4)).Concat(new byte[] { 1 }).ToList();
+                var crc = 0xFFFFFFFFu;
+                foreach (var c in chunk.Skip(4))
+                {
+                    crc ^= c;
+                    for (var k = 0; k < 8; k++)
+                    {
+                        crc = (crc & 1) != 0 ? 0xEDB88320u ^ crc >> 1 : crc >> 1;
+                    }
+                }
+                return b.Take(33).Concat(chunk).Concat(bigEndian(~crc, 4)).Concat(b.Skip(33)).ToArray();
+            }
+            if (b[0] == 0xFF && b[3] == 0xE0)
+            {
+                b[13] = 1;
+                bigEndian(xDpi, 2).Concat(bigEndian(yDpi, 2)).ToArray().CopyTo(b, 14);
+            }
+            return b;
         }
 
         private static int BigEndian(byte[] b, int i, int count)
