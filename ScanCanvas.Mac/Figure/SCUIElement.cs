@@ -404,15 +404,36 @@ namespace ScanCanvas.SCUIElements
         }
 
         /// <summary>
-        /// 外形の四隅（左上・右上・右下・左下）
+        /// 外形の四隅（左上・右上・右下・左下。外形は左上・左下・右下・右上と回る）
         /// </summary>
-        private DoublePoint[] Corners()
+        private DoublePoint[] Corners(PathSegmentCollections source = null)
         {
-            var source = mFreeForm == null ? Figures : ActualFigures;
+            source = source ?? (mFreeForm == null ? Figures : ActualFigures);
             var outline = source.Figures.FirstOrDefault();
             if (outline == null || outline.Items.Count < 3)
                 return new[] { new DoublePoint(0, 0), new DoublePoint(bitmap.Width, 0), new DoublePoint(bitmap.Width, bitmap.Height), new DoublePoint(0, bitmap.Height) };
-            return outline.Items.Take(4).Select(s => s.StartPoint).ToArray();
+            return new[] { 0, 3, 2, 1 }.Select(i => outline.Items.ElementAt(i).StartPoint).ToArray();
+        }
+
+        /// <summary>
+        /// 画素の矩形 (0, 0, 幅, 高さ) を回転前の外形に移す変換（ファイルに保存する）
+        /// </summary>
+        public override Tuple<double, double, double, double, double, double> GetMatrixValue()
+        {
+            var c = Corners(Figures);
+            return Tuple.Create((c[1].X - c[0].X) / bitmap.Width, (c[1].Y - c[0].Y) / bitmap.Width,
+                (c[3].X - c[0].X) / bitmap.Height, (c[3].Y - c[0].Y) / bitmap.Height, c[0].X, c[0].Y);
+        }
+
+        /// <summary>
+        /// 回転前の外形を、画素の矩形（dpiAware でなければ 96 dpi の大きさに縮めたもの）を変換して作る
+        /// </summary>
+        public override void SetMatrixTransform(double m11, double m12, double m21, double m22, double offsetX, double offsetY, bool dpiAware = true)
+        {
+            var size = dpiAware ? new CGSize(bitmap.Width, bitmap.Height) : ((ImageShapeView)mShape).Image.Size;
+            var scale = dpiAware ? 1 : 96 / 72.0;
+            figures.Assign(new[] { PathSegmentCollection.FromRect(new Rect(0, 0, size.Width * scale, size.Height * scale), false) });
+            ApplyMatrixTransform(m11, m12, m21, m22, offsetX, offsetY);
         }
 
         public override void UpdateToActualFigure(double angle, DoublePoint centerPoint, IScanCanvasObject scanCanvasObject)

@@ -88,8 +88,14 @@ namespace RenveLor.Core.Tests
 
             Manager.ClearSelection();
             SelectInLayerPanel(group);
+            // Layer > Ungroup is enabled for a group (not for an attached one)
+            Assert.True(layers.UngroupCommand.CanExecute());
             layers.UngroupCommand.Execute();
             Assert.Equal(2, Manager.LayerManager.Selected.Items.Items.Count);
+
+            SelectInLayerPanel(a, b);
+            layers.AttachCommand.Execute();
+            Assert.True(Assert.Single(Manager.LayerManager.Selected.Items.Items).AsGroup().IsAsset);
         }
 
         [Fact]

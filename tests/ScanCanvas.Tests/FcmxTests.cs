@@ -48,6 +48,37 @@ namespace ScanCanvas.Tests
         }
 
         [Fact]
+        public void AnImageKeepsItsPlaceSizeAndAngleThroughFcmx()
+        {
+            var manager = CreateOnMat();
+            string png;
+            using (var bitmap = new SkiaSharp.SKBitmap(4, 3))
+            using (var data = SkiaSharp.SKImage.FromBitmap(bitmap).Encode(SkiaSharp.SKEncodedImageFormat.Png, 100))
+            {
+                png = System.Convert.ToBase64String(data.ToArray());
+            }
+            // as the program's AddImageElement places an image, then turned
+            var image = new FreeFormBuilder(FigureType.Image, png).Build(manager);
+            image.StretchBySize(8000, 6000, PointPosition.LeftTop, UnitConverter.Unit.sc);
+            image.Move(4000, 6000, UnitConverter.Unit.sc);
+            manager.CanvasManager.AddFreeForm(image, null, true, true, true);
+            image.Angle = 30;
+
+            var implementer = new FcmxImplementer();
+            Assert.True(implementer.SaveToText(manager, "", "", "", "", out var text));
+            var loaded = CreateOnMat();
+            Assert.True(implementer.LoadFromText(loaded, text, out _, out _, out _, out _));
+
+            var image2 = Assert.Single(loaded.GetAllObjects<IFreeForm>());
+            Assert.Equal(30, image2.Angle);
+            Assert.Equal(new[] { 4000d, 6000, 8000, 6000 }, new[] { image2.Figure.GetBounds().Left, image2.Figure.GetBounds().Top, image2.Figure.GetBounds().Width, image2.Figure.GetBounds().Height }.Select(v => System.Math.Round(v, 3)));
+            // the pixels' x axis runs along the image's width (the image stands upright)
+            var matrix = System.Xml.Linq.XElement.Parse(text).Descendants("Matrix").Single();
+            Assert.Equal(0, (double)matrix.Element("M12"), 6);
+            Assert.Equal(2000, (double)matrix.Element("M11"), 3);
+        }
+
+        [Fact]
         public void ExportShapeToFcmAndReadItBack()
         {
             var manager = CreateOnMat();

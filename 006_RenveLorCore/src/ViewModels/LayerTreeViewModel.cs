@@ -498,7 +498,7 @@ namespace RenveLor.Core.ViewModels
 						using (new ExpandedKeeper(TreeViewRouteList))
 						{
 							using (new HistoryProhibitManager(Manager.HistoryManager))
-								Manager.GroupImpl.Grouping("", true, ScanCanvas.Group.GroupType.Attach);
+								Manager.GroupImpl.Grouping("", false, ScanCanvas.Group.GroupType.Attach);
 						}
 					},
 					() =>
@@ -525,7 +525,7 @@ namespace RenveLor.Core.ViewModels
 						using (new ExpandedKeeper(TreeViewRouteList))
 						{
 							using (new HistoryProhibitManager(Manager.HistoryManager))
-								Manager.GroupImpl.Grouping("", false, ScanCanvas.Group.GroupType.Attach);
+								Manager.GroupImpl.Grouping("", true, ScanCanvas.Group.GroupType.Attach);
 						}
 					},
 					() =>

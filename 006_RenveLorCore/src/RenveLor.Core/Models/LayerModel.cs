@@ -28,8 +28,8 @@ namespace RenveLor.Core.Models
                 return RenveLor.Resources.Strings.Resources.LAYER_TREE_DEFAULT_LABEL_SHAPE;
             }
 
-            if (ScanCanvasObject is ScanCanvas.Group.Group) return RenveLor.Resources.Strings.Resources.LAYER_TREE_DEFAULT_LABEL_ATTACH;
-            if (ScanCanvasObject is ScanCanvas.Group.Asset) return RenveLor.Resources.Strings.Resources.LAYER_TREE_DEFAULT_LABEL_GROUP;
+            if (ScanCanvasObject is ScanCanvas.Group.Group) return RenveLor.Resources.Strings.Resources.LAYER_TREE_DEFAULT_LABEL_GROUP;
+            if (ScanCanvasObject is ScanCanvas.Group.Asset) return RenveLor.Resources.Strings.Resources.LAYER_TREE_DEFAULT_LABEL_ATTACH;
             if (ScanCanvasObject is ScanCanvas.Group.PathFittingGroup) return RenveLor.Resources.Strings.Resources.LAYER_TREE_DEFAULT_LABEL_FIT_TO_PATH;
 
             return RenveLor.Resources.Strings.Resources.LAYER_TREE_DEFAULT_RHINESTONE_GROUP;

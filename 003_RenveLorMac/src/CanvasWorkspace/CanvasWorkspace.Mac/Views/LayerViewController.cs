@@ -254,6 +254,7 @@ namespace RenveLor.Mac.Views
 
 		[Export("AttachCommand")]
 		public void AttachCommand() {
+			LayerTreeViewModel.AttachCommand.Execute();
 		}
 
 		[Export("DuplicateCommand")]
