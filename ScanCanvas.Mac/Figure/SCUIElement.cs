@@ -491,7 +491,8 @@ namespace ScanCanvas.SCUIElements
                 Clip?.ToNSBezierPath().AddClip();
                 var t = new NSAffineTransform { TransformStruct = new CGAffineTransform(Transform.ScaleX, Transform.SkewY, Transform.SkewX, Transform.ScaleY, Transform.TransX, Transform.TransY) };
                 t.Concat();
-                Image.DrawInRect(new CGRect(CGPoint.Empty, Image.Size), CGRect.Empty, NSCompositingOperation.SourceOver, 1);
+                var pixels = Image.Representations()[0];
+                Image.DrawInRect(new CGRect(0, 0, pixels.PixelsWide, pixels.PixelsHigh), CGRect.Empty, NSCompositingOperation.SourceOver, 1);
                 NSGraphicsContext.GlobalRestoreGraphicsState();
             }
         }

@@ -72,10 +72,28 @@ namespace RenveLor.Mac.Tests
                     "pick controlModeCollection 3", "click floatButton", "show", "click buttonLock", "click buttonVisibility",
                     "file " + project, "menu File_SaveAs");
 
-                Assert.Contains("outlineViewLayer: WithContextMenuOutlineView rows: Shape", output);
+                Assert.Contains("outlineViewLayer: WithContextMenuOutlineView rows: *Shape", output);
                 var saved = MacProgram.ReadProject(project);
                 Assert.Contains("<Locked>true</Locked>", saved);
                 Assert.Contains("<Visible>false</Visible>", saved);
+            }
+        }
+
+        [Fact]
+        public void TheLayerPanelsAttachButtonRunsOnlyOnTwoRowsOrMore()
+        {
+            using (var program = new MacProgram())
+            {
+                var project = Path.Combine(program.Folder, "attach.cwprj");
+
+                var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + program.WriteSquareSvg(), "menu File_Import", "menu Edit_Duplicate", "menu Edit_SelectAll",
+                    "pick controlModeCollection 3", "click floatButton", "menu Edit_DelsectAll", "click AttachCommand",
+                    "menu Edit_SelectAll", "click AttachCommand", "file " + project, "menu File_SaveAs");
+
+                Assert.Contains("[disabled] AttachCommand", output);
+                Assert.DoesNotContain("[error]", output);
+                Assert.Contains("<Asset>true</Asset>", MacProgram.ReadProject(project));
             }
         }
 

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using ScanCanvas.Fcm;
+using SkiaSharp;
 using Xunit;
 
 namespace RenveLor.Mac.Tests
@@ -61,6 +63,34 @@ namespace RenveLor.Mac.Tests
                 Assert.Contains("(E12002)\"", output);
                 // the work area's corner, where an SVG's outline lands too
                 Assert.Contains("numericUpDownX: NumericUpDownView \"3.0 mm\"", output);
+            }
+        }
+
+        [Fact]
+        public void AnImageIsDrawnOverItsOutlineWhateverItsDpi()
+        {
+            using (var program = new MacProgram())
+            {
+                // 8 x 6 pixels at 96 dpi with a dark bottom-right quarter, and the same pixels with no resolution (72 dpi)
+                var at96 = Path.Combine(program.Folder, "at96.png");
+                var at72 = Path.Combine(program.Folder, "at72.png");
+                File.WriteAllBytes(at96, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAGCAIAAABxZ0isAAAACXBIWXMAAA7EAAAOxAGVKw4bAAAAFElEQVR4nGP4jwMwUCbBgAxIlgAAnv9rlcj45cIAAAAASUVORK5CYII="));
+                File.WriteAllBytes(at72, SKImage.FromBitmap(SKBitmap.Decode(at96)).Encode(SKEncodedImageFormat.Png, 100).ToArray());
+                var project = Path.Combine(program.Folder, "images.cwprj");
+
+                program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + at96, "menu File_Import", "pick controlModeCollection 1", "set numericUpDownX 0", "set numericUpDownW 90",
+                    "file " + at72, "menu File_Import", "set numericUpDownX 110", "set numericUpDownW 90", "file " + project, "menu File_SaveAs");
+
+                // the thumbnail (the canvas drawn by its views): both dark quarters are as wide as each other
+                var xml = XElement.Parse(MacProgram.ReadProject(project));
+                using (var thumbnail = SKBitmap.Decode(Convert.FromBase64String(xml.Element("FileHeaderSection").Element("ThumbnailImage").Value)))
+                {
+                    var dark = Enumerable.Range(0, thumbnail.Width).Where(x => Enumerable.Range(0, thumbnail.Height).Any(y => thumbnail.GetPixel(x, y) is var c && c.Alpha > 128 && c.Blue < 80)).ToList();
+                    var gap = dark.FindIndex(x => x > dark[0] + 1 && !dark.Contains(x - 1));
+                    Assert.InRange(gap, 1, dark.Count - 1);
+                    Assert.InRange(gap - (dark.Count - gap), -1, 1);
+                }
             }
         }
 

@@ -231,10 +231,19 @@ namespace AppKit
                 if (value != null)
                 {
                     value.RemoveFromSuperview();
+                    // a view that comes onto a window on screen tells its controllers, as AddSubview does
+                    if (visible)
+                    {
+                        NSViewController.Tell(value, c => c.ViewWillAppear());
+                    }
                     value.HostWindow = this;
                     value.NextResponder = this;
                     value.Frame = new CGRect(CGPoint.Empty, frame.Size);
                     value.MovedToWindow();
+                    if (visible)
+                    {
+                        NSViewController.Tell(value, c => c.ViewDidAppear());
+                    }
                 }
             }
         }

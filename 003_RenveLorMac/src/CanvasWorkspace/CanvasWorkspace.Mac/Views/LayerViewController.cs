@@ -158,6 +158,8 @@ namespace RenveLor.Mac.Views
 		private void treeChangedHandler() {
 			this.WillChangeValue("IsGroupCommandEnabled");
 			this.DidChangeValue("IsGroupCommandEnabled");
+			this.WillChangeValue("IsAttachCommandEnabled");
+			this.DidChangeValue("IsAttachCommandEnabled");
 			this.WillChangeValue("IsDuplicateCommandEnabled");
 			this.DidChangeValue("IsDuplicateCommandEnabled");
 			this.WillChangeValue("IsDeleteCommandEnabled");
@@ -271,6 +273,13 @@ namespace RenveLor.Mac.Views
 		public bool IsGroupCommandEnabled {
 			get {
 				return LayerTreeViewModel.GroupCommand.CanExecute();
+			}
+		}
+
+		[Export("IsAttachCommandEnabled")]
+		public bool IsAttachCommandEnabled {
+			get {
+				return LayerTreeViewModel.AttachCommand.CanExecute();
 			}
 		}
 
