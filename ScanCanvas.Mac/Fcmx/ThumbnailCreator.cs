@@ -26,10 +26,13 @@ namespace ScanCanvas.Fcmx
             var root = ((PanelWrapper)canvas.CanvasRoot).View;
             var select = canvas.CanvasSelect;
             var original = canvas.Scale;
+            var pos = canvas.CanvasView.Pos;
             // 縮小後の大きさで描く（設定の倍率 1 のままではキャンバスの SC と同じ画素数の絵になる）
             canvas.Scale = Math.Min(setting.MaxWidth / rect.Width, setting.MaxHeight / rect.Height);
             var scale = canvas.Scale;
-            var area = new CGRect(rect.Left * scale, rect.Top * scale, rect.Width * scale, rect.Height * scale);
+            // rect は設定の倍率でのキャンバスの位置から：この倍率で中央に置き直されたキャンバスの位置から取る
+            var at = canvas.CanvasView.Pos;
+            var area = new CGRect((rect.Left - pos.X + at.X) * scale, (rect.Top - pos.Y + at.Y) * scale, rect.Width * scale, rect.Height * scale);
             select.Hide();
             try
             {

@@ -31,6 +31,12 @@ namespace RenveLor.Mac.Tests
                 Assert.Contains("<PieceCount>1</PieceCount>", xml.ToString());
                 var thumbnail = Convert.FromBase64String(xml.Element("FileHeaderSection").Element("ThumbnailImage").Value);
                 Assert.Equal("PNG", Encoding.ASCII.GetString(thumbnail, 1, 3));
+                // the artboard (304.8 mm) over its 256 px: the square (3..53 mm) lies at px 3..43
+                using (var bitmap = SKBitmap.Decode(thumbnail))
+                {
+                    var dark = Enumerable.Range(0, bitmap.Width).Where(x => bitmap.GetPixel(x, 20) is var c && c.Alpha > 128 && c.Blue < 80).ToList();
+                    Assert.Equal((3, 43), (dark.First(), dark.Last()));
+                }
                 var bytes = File.ReadAllBytes(fcm);
                 Assert.Equal("#FCM", Encoding.ASCII.GetString(bytes, 0, 4));
                 // ThumbnailProvider's walk: 24 bytes, three comments (empty), 2 bytes, the thumbnail's length, the thumbnail (a BMP of that length)
