@@ -33,6 +33,10 @@ namespace TORMENEX.CustomControls
 
         private void MultiSelectableTreeViewItem_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (DataContext == null)
+            {
+                return;
+            }
             HeaderWidth = (DataContext.Hierarchy - 1) * 16;
         }
 
@@ -315,7 +319,7 @@ namespace TORMENEX.CustomControls
 
         private static void FrameworkElement_PreviewMouseMove(object sender, MouseEventArgs e)
         {
-            if (!(e.OriginalSource is MultiSelectableTreeViewItem) || !(sender is MultiSelectableTreeViewItem))
+            if (!(e.OriginalSource is MultiSelectableTreeViewItem) || !(sender is MultiSelectableTreeViewItem) || startPoint == null)
             {
                 return;
             }
@@ -379,8 +383,8 @@ namespace TORMENEX.CustomControls
             {
                 dstItem.DataContext.InsertionPosition = InsertionPosition.NoCondition;
                 InsertionGuide.Clear();
+                TemplateFind(dstItem, "ItemGrid").IsHitTestVisible = true;
             }
-            TemplateFind(dstItem, "ItemGrid").IsHitTestVisible = true;
 
             e.Handled = true;
         }
