@@ -278,7 +278,8 @@ namespace TORMENEX.CustomControls
             if (e.AllowedEffects.HasFlag(DragDropEffects.Move) && e.Data.GetDataPresent(typeof(MultiSelectableTreeViewItem)))
             {
                 var orgItem = GetOrgItem(e);
-                if (((IInsertableItemContext)GetDstItem(e).DataContext).CanDrop((IInsertableItemContext)orgItem.DataContext))
+                var dstContainer = GetDstItem(e);
+                if (dstContainer != null && ((IInsertableItemContext)dstContainer.DataContext).CanDrop((IInsertableItemContext)orgItem.DataContext))
                 {
                     e.Effects = DragDropEffects.Move;
                 }
@@ -302,8 +303,8 @@ namespace TORMENEX.CustomControls
                 return;
             }
 
-            var dstItem = GetDstItem(e).DataContext;
-            if (((IInsertableItemContext)dstItem).CanDrop((IInsertableItemContext)orgItem.DataContext))
+            var dstItem = GetDstItem(e)?.DataContext;
+            if (dstItem != null && ((IInsertableItemContext)dstItem).CanDrop((IInsertableItemContext)orgItem.DataContext))
             {
                 dstItem.DropAction(orgItem.DataContext, dstItem);
             }
