@@ -23,6 +23,7 @@ namespace TORMENEX.CustomControls
                             {
                                 VectorImage vectorimage = o as VectorImage;
                                 vectorimage.Content = XamlReader.Load(contentStream);
+                                vectorimage.UpdateSizeAndStretch();
                             }
                         }
                         else
@@ -36,7 +37,8 @@ namespace TORMENEX.CustomControls
 
                     }
                 })));
-            StretchProperty = DependencyProperty.Register("Stretch", typeof(Stretch), typeof(VectorImage), new PropertyMetadata(Stretch.None));
+            StretchProperty = DependencyProperty.Register("Stretch", typeof(Stretch), typeof(VectorImage), new PropertyMetadata(Stretch.None, new PropertyChangedCallback(
+                (o, e) => ((VectorImage)o).UpdateSizeAndStretch())));
             DefaultStyleKeyProperty.OverrideMetadata(typeof(VectorImage), new FrameworkPropertyMetadata(typeof(VectorImage)));
         }
 
