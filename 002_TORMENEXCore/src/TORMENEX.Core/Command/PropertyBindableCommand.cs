@@ -103,12 +103,12 @@ namespace TORMENEX.Core.Command
 
         protected override bool CanExecuteWith(object parameter)
         {
-            return this.CanExecute((T)parameter);
+            return this.CanExecute(parameter == null ? default(T) : (T)parameter);
         }
 
         protected override void ExecuteWith(object parameter)
         {
-            this.Execute((T)parameter);
+            this.Execute(parameter == null ? default(T) : (T)parameter);
         }
     }
 }
