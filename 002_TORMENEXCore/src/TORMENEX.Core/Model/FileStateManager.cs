@@ -58,7 +58,7 @@ namespace TORMENEX.Core.Model
             {
                 this.newFileName = value;
 
-                this.SetFileState(this.IsNewCreate, this.CurrentFileName);
+                this.SetFileState(this.IsNewCreate, this.CurrentFilePath);
             }
         }
 
