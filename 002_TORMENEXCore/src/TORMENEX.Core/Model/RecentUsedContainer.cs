@@ -110,6 +110,7 @@ namespace TORMENEX.Core.Model
 
         public bool RemoveLast()
         {
+            this.Refresh();
             if (this.data.Count == 0)
                 return false;
 
