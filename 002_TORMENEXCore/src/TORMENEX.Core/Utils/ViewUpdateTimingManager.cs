@@ -39,7 +39,10 @@ namespace TORMENEX.Core.Utils
         {
             if (!this.IsForbidden)
             {
-                this.UpdateViewProcessDic[key]?.Invoke();
+                if (this.UpdateViewProcessDic.TryGetValue(key, out var process))
+                {
+                    process?.Invoke();
+                }
             }
         }
 
