@@ -50,7 +50,7 @@ namespace RenveLor.Mac.Views.CustomControl
             nint rowIndex = GetRow(theLocation);
 
             // NOTE: Fixed Multiselections were reset when open a context menu.
-            if (!SelectedRows.Contains((nuint)rowIndex))
+            if (rowIndex >= 0 && !SelectedRows.Contains((nuint)rowIndex))
             {
                 if (_event == null) SelectRow(rowIndex, false);
                 else _event.selectRow (rowIndex);
