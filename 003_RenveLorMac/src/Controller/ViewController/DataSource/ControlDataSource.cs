@@ -30,11 +30,12 @@ namespace RenveLor.Mac.DataSource
         public override NSCollectionViewItem GetItem(NSCollectionView collectionView, NSIndexPath indexPath)
         {
             var display = viewModel.ControlModeCollection[(int)indexPath.Item];
+            var item = collectionView.MakeItem("ControlItem", indexPath) as ControlItemController;
+            item.View.Hidden = !display.IsActivated;
             if (!display.IsActivated)
             {
-                return null;
+                return item;
             }
-            var item = collectionView.MakeItem("ControlItem", indexPath) as ControlItemController;
             item.IsEnabled = display.IsItemEnabled;
             item.Tooltip = display.ToolTip;
             var replaceString = display.Icon;
