@@ -32,12 +32,13 @@ namespace RenveLor.Mac.DataSource
         public override NSCollectionViewItem GetItem(NSCollectionView collectionView, NSIndexPath indexPath)
         {
             var dispObj = viewModel.ObjectModeCollection[(int)indexPath.Item];
+            var item = collectionView.MakeItem("ControlItem", indexPath) as ControlItemController;
+            item.View.Hidden = !dispObj.IsActivated;
             if (!dispObj.IsActivated)
             {
-                return null;
+                return item;
             }
 
-            var item = collectionView.MakeItem("ControlItem", indexPath) as ControlItemController;
             var replaceString = dispObj.Icon;
             item.Image = NSImage.ImageNamed(dispObj == viewModel.SelectedObjectMode ? replaceString + "_clicked" : replaceString);
             if (dispObj.IsStandardToolTip)
