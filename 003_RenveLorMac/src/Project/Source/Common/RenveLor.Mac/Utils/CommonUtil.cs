@@ -38,7 +38,7 @@ namespace RenveLor.Mac.Utils
                     if (item.Children.Count > 0)
                     {
                         menu.Submenu = new NSMenu();
-                        MakeMenuListFromList(item.Children, menu.Submenu, null);
+                        MakeMenuListFromList(item.Children, menu.Submenu, target);
                     }
                     else
                     {
@@ -64,7 +64,7 @@ namespace RenveLor.Mac.Utils
                     index = str.LastIndexOf(" ", index - 1, StringComparison.CurrentCulture);
                     line = str.Substring(0, index);
                 }
-                while (!check(line))
+                while (line.Length > 1 && !check(line))
                 {
                     line = line.Substring(0, line.Length - 1);
                 }
