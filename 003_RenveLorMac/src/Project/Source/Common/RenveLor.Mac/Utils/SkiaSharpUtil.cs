@@ -31,11 +31,12 @@ namespace RenveLor.Mac.Utils
                 resultWidth = (int)(path.Bounds.Width * scaleH);
             }
 
-            using (var bitmap = SKSurface.Create(new SKImageInfo((int)Math.Ceiling(path.Bounds.Width), (int)Math.Ceiling(path.Bounds.Height),
+            using (var bitmap = SKSurface.Create(new SKImageInfo((int)Math.Ceiling(path.Bounds.Width + strokewidth), (int)Math.Ceiling(path.Bounds.Height + strokewidth),
                 SKImageInfo.PlatformColorType, SKAlphaType.Premul)))
             {
                 var canvas = bitmap.Canvas;
                 canvas.Clear();
+                canvas.Translate((float)(strokewidth / 2) - path.Bounds.Left, (float)(strokewidth / 2) - path.Bounds.Top);
 
                 var strokePaint = new SKPaint
                 {
