@@ -47,7 +47,7 @@ namespace RenveLor.Mac.DataSource
             // クリック時にも SelectionDidChange は通るのでそのときの処理 
             if (tabl.GetRow(point) == tabl.SelectedRow)
             {
-                if (viewModel.ControlModeCollection[(int)tabl.SelectedRow].IsItemEnabled)
+                if (tabl.SelectedRow >= 0 && viewModel.ControlModeCollection[(int)tabl.SelectedRow].IsItemEnabled)
                 {
                     SelectedRowIndex = (int)tabl.SelectedRow;
                     tabl.ReloadData();
