@@ -51,7 +51,7 @@ namespace RenveLor.Mac.DataSource
             var monitorToWindowBaseFrame = NSApplication.SharedApplication.MainWindow.ConvertRectToScreen(tabl.ConvertRectToView(tabl.Bounds, null));
             var point = new CoreGraphics.CGPoint((NSEvent.CurrentMouseLocation.X - monitorToWindowBaseFrame.Left), tabl.Bounds.Height - NSEvent.CurrentMouseLocation.Y + monitorToWindowBaseFrame.Top);
             // クリック時にも SelectionDidChange は通るのでそのときの処理 
-            if (tabl.GetRow(point) == tabl.SelectedRow) 
+            if (tabl.SelectedRow >= 0 && tabl.GetRow(point) == tabl.SelectedRow) 
             {
                 if (viewModel.ObjectModeCollection[(int)tabl.SelectedRow].IsItemEnabled)
                 {
