@@ -24,6 +24,10 @@ namespace RenveLor.Mac.Services
 
             //画像属性の取得　ImageIO使用
             CGImageSource imgSource = CGImageSource.FromData(ImageData);
+            if (imgSource == null)
+            {
+                return false;
+            }
 
             NSDictionary Option = new NSDictionary();
 
