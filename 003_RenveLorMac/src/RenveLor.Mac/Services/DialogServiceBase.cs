@@ -19,7 +19,6 @@ namespace RenveLor.Mac.Services
     {
 
         NSWindow window;
-        private WeakReference<NSWindow> windowWeakReference;
 
         protected void BeginInvokeOnMainThread(Action action)
         {
@@ -96,7 +95,6 @@ namespace RenveLor.Mac.Services
             AdjustWindowFrame(window, parent);
 
             window.WillClose += Window_WillClose;
-            windowWeakReference = new WeakReference<NSWindow>(window);
 
 
             if (parent != null)
@@ -175,19 +173,19 @@ namespace RenveLor.Mac.Services
         private void Window_WillClose(object sender, EventArgs e)
         {
             // terminate modal runloop
-            StopModal();
+            StopModal(new WeakReference<NSWindow>(sender as NSWindow ?? (sender as NSNotification)?.Object as NSWindow));
         }
 
-        private void StopModal()
+        private void StopModal(WeakReference<NSWindow> reference)
         {
-            if (windowWeakReference.TryGetTarget(out NSWindow window))
+            if (reference.TryGetTarget(out NSWindow window))
             {
                 if (NSApplication.SharedApplication.ModalWindow != window)
                 {
                     Task.Run(() =>
                     {
                         Thread.Sleep(100);
-                        InvokeOnMainThread(StopModal);
+                        InvokeOnMainThread(() => StopModal(reference));
                     });
                     return;
                 }

@@ -55,7 +55,6 @@ namespace RenveLor.Mac.Services
 
             window.WillClose += Window_WillClose;
 
-            windowWeakReference = new WeakReference<NSWindow>(window);
             if (parent != null) parent.AddChildWindow(window, NSWindowOrderingMode.Above);
 
             if (trackView)
@@ -124,7 +123,6 @@ namespace RenveLor.Mac.Services
         }
 
         NSWindow window;
-        WeakReference<NSWindow> windowWeakReference;
 
         public void Dismiss()
         {
@@ -137,19 +135,19 @@ namespace RenveLor.Mac.Services
 
         void Window_WillClose(object sender, EventArgs e)
         {
-            StopModal();
+            StopModal(new WeakReference<NSWindow>(sender as NSWindow ?? (sender as Foundation.NSNotification)?.Object as NSWindow));
         }
 
-        void StopModal()
+        void StopModal(WeakReference<NSWindow> reference)
         {
-            if(windowWeakReference.TryGetTarget(out NSWindow currentModalWindow))
+            if(reference.TryGetTarget(out NSWindow currentModalWindow))
             {
                 if(NSApplication.SharedApplication.ModalWindow != currentModalWindow)
                 {
                     //子Windowにモードがあれば、モーダルループを終えられないため、モードを終えるまで待つ必要があります
                     Task.Run(() => {
                         Thread.Sleep(100);
-                        InvokeOnMainThread(StopModal);
+                        InvokeOnMainThread(() => StopModal(reference));
                     });
 
                     return;
