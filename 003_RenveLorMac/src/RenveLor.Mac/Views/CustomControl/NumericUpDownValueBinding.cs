@@ -1,4 +1,5 @@
 using System;
+using MvvmCross.Binding;
 using MvvmCross.Binding.Bindings.Target;
 
 namespace RenveLor.Mac.Views.CustomControl
@@ -16,6 +17,8 @@ namespace RenveLor.Mac.Views.CustomControl
         private NumericUpDownController Controller => (NumericUpDownController)Target;
 
         public override Type TargetType => typeof(double?);
+
+        public override MvxBindingMode DefaultMode => MvxBindingMode.TwoWay;
 
         public override void SetValue(object value)
         {

@@ -17,6 +17,8 @@ namespace MvvmCross.Binding.Bindings.Target
 
         public abstract Type TargetType { get; }
 
+        public virtual MvxBindingMode DefaultMode => MvxBindingMode.OneWay;
+
         public abstract void SetValue(object value);
 
         public virtual void SubscribeToEvents()
