@@ -18,11 +18,12 @@ namespace RenveLor.Mac.DataSource
         public override NSCollectionViewItem GetItem(NSCollectionView collectionView, NSIndexPath indexPath)
         {
             var objectCategory = viewModel.ObjectCategoryCollection[(int)indexPath.Item];
+            var subCategoryItem = collectionView.MakeItem("SubCategoryItem", indexPath) as SubCategoryItemController;
+            subCategoryItem.View.Hidden = !objectCategory.IsActivated;
             if (!objectCategory.IsActivated)
             {
-                return null;
+                return subCategoryItem;
             }
-            var subCategoryItem = collectionView.MakeItem("SubCategoryItem", indexPath) as SubCategoryItemController;
 
             var icon = objectCategory.Icon;
             subCategoryItem.Image = NSImage.ImageNamed(objectCategory.Type == viewModel.SelectedCategory.Type ? icon + "_clicked" : icon);
