@@ -137,8 +137,8 @@ namespace RenveLor.Core.ViewModels
 			keyBehaviorManager.AddBehavior(SCKey.D3, true, false, () => ControlViewModelInstance.EditViewModelInstance.PathfinderCommand.Execute(PathfinderKind.OverlapRemove));
 			keyBehaviorManager.AddBehavior(SCKey.D4, true, false, () => ControlViewModelInstance.EditViewModelInstance.PathfinderCommand.Execute(PathfinderKind.Subtract));
 			keyBehaviorManager.AddBehavior(SCKey.D5, true, false, ControlViewModelInstance.EditViewModelInstance.CropCommand);
-			keyBehaviorManager.AddBehavior(SCKey.Back, false, false, DeleteCommand);
-			keyBehaviorManager.AddBehavior(SCKey.Delete, false, false, DeleteCommand);
+			keyBehaviorManager.AddBehavior(SCKey.Back, false, false, () => DeleteCommand.Execute());
+			keyBehaviorManager.AddBehavior(SCKey.Delete, false, false, () => DeleteCommand.Execute());
 
 			keyBehaviorManager.AddBehavior(SCKey.OemComma, true, false, CanvasViewModelInstance.LayerTreeViewModel.ShowSelectedLayerCommand);
 			keyBehaviorManager.AddBehavior(SCKey.OemComma, true, true, CanvasViewModelInstance.LayerTreeViewModel.HideSelectedLayerCommand);
