@@ -183,7 +183,7 @@ namespace RenveLor.Core.ViewModels
 
         ~EditViewModel()
         {
-            this.canvasDrawMessageReceiver.Dispose();
+            this.canvasDrawMessageReceiver?.Dispose();
             CanvasViewModel.ElementModeChanged -= CanvasViewModel_ElementModeChanged;
         }
 

@@ -90,7 +90,7 @@ namespace RenveLor.Core.ViewModels
 
         ~PropertyViewModelBase()
         {
-            canvasDrawMessageReceiver.Dispose();
+            canvasDrawMessageReceiver?.Dispose();
             this.CanvasViewModel.SelectionElementChanged -= CanvasViewModelSelectionElementChanged;
             this.CanvasViewModel.TextEditModeChanged -= CanvasViewModelTextEditModeChanged;
             this.CanvasViewModel.ElementModeChanged -= CanvasViewModel_ElementModeChanged;
