@@ -40,8 +40,11 @@ namespace RenveLor.Core.ViewModels.Sticker
         ~StickerCanvasViewModel()
         {
             this.OnManagerInitialized -= StickerCanvasViewModel_OnManagerInitialized;
-            canvasDrawMessageReceiver.Dispose();
-            Manager.HistoryManager.Changed -= HistoryManager_Changed;
+            canvasDrawMessageReceiver?.Dispose();
+            if (Manager?.HistoryManager != null)
+            {
+                Manager.HistoryManager.Changed -= HistoryManager_Changed;
+            }
         }
 
         void AddMatToManager(CanvasMatType matType)
