@@ -874,7 +874,7 @@ namespace RenveLor.Core.ViewModels
 						this.ImageTraceCanvasViewModel.verticalDpi);
 				}
 
-				if(this.sourceDataType == ImageTraceSourceDataType.IMAGE_DATA)
+				if(this.sourceDataType == ImageTraceSourceDataType.IMAGE_DATA && imageTrace_resultList != null)
 				{
 					manager.ObjectZIndexImpl.MoveTo(imageTrace_resultList.ToList<IScanCanvasObject>(), this.imageFreeForm.Parent, this.imageFreeForm, false);
 				}
