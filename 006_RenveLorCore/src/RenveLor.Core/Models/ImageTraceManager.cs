@@ -246,6 +246,9 @@ namespace RenveLor.Core.Models
 		public Tuple<ImageTraceResult, List<SVGPathAttr>> CreateEnhanceImageTraceData(byte[] ImageData, byte[] MaskData, int MaskPosPoint_X, int MaskPosPoint_Y, int MaskSize_W, int MaskSize_H, 
 			SmoothingLevel SmoothParam, bool isOutline)
 		{
+			ConfigPosX = new float[COMPOSITION_POINT_NUM];
+			ConfigPosY = new float[COMPOSITION_POINT_NUM];
+			calcCompositionPoint(MaskPosPoint_X, MaskPosPoint_Y, MaskSize_W, MaskSize_H);
 			ImageTraceResult ITResult;
 			List<SVGPathAttr> elems = new List<SVGPathAttr>();
 
