@@ -354,7 +354,7 @@ namespace RenveLor.Core.ViewModels
             }
             set
             {
-                if (inputedStoneSizeForRhinestoneGroup == value) return;
+                if (!value.HasValue || inputedStoneSizeForRhinestoneGroup == value) return;
 
                 if (RhinestoneManager.CanRearrangeRhinestone(Manager))
                     inputedStoneSizeForRhinestoneGroup = value;
@@ -391,7 +391,7 @@ namespace RenveLor.Core.ViewModels
             }
             set
             {
-                if (Manager?.ToolManager == null || StoneSizeForRhinestoneFreeForm == value) return;
+                if (Manager?.ToolManager == null || !value.HasValue || StoneSizeForRhinestoneFreeForm == value) return;
 
                 int v = value.Value;
 
