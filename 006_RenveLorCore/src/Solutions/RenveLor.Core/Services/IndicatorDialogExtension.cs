@@ -31,7 +31,14 @@ namespace RenveLor.Core.Services
 
             service.Show(message, () =>
             {
-                completed = (func(), true);
+                try
+                {
+                    completed = (func(), true);
+                }
+                finally
+                {
+                    completed.isCompleted = true;
+                }
             });
 
             while (!completed.isCompleted)
@@ -48,8 +55,14 @@ namespace RenveLor.Core.Services
             var completed = false;
             service.Show(message, () =>
             {
-                action().Wait();
-                completed = true;
+                try
+                {
+                    action().Wait();
+                }
+                finally
+                {
+                    completed = true;
+                }
             });
             while (!completed)
             {
