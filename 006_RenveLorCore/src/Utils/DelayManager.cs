@@ -64,11 +64,18 @@ namespace RenveLor.Core.Utils
 				{
 					while (this.HasDelay)
 					{
-						var span = TimeSpan.FromMilliseconds(this.Delay) - (DateTime.Now - this.InputTime);
+						var inputTime = this.InputTime;
+						var span = TimeSpan.FromMilliseconds(this.Delay) - (DateTime.Now - inputTime);
 						if (span < TimeSpan.Zero)
 						{
 							this.Invoker();
-							this.UpdateTime(DateTime.MaxValue);
+							lock (this)
+							{
+								if (this.InputTime == inputTime)
+								{
+									this.InputTime = DateTime.MaxValue;
+								}
+							}
 						}
 						else
 						{
