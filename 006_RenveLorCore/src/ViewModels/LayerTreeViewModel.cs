@@ -241,7 +241,7 @@ namespace RenveLor.Core.ViewModels
 				msgs.Op == ChangePropOperation.Select || msgs.Op == ChangePropOperation.Deselect)
 			{
 				var hintList =
-					TreeViewRouteList.GetLayerObject(msgs.Param[0].Param.SCObject).Parent?.Children ??
+					TreeViewRouteList.GetLayerObject(msgs.Param[0].Param.SCObject)?.Parent?.Children ??
 					TreeViewRouteList.GetAllItemList();
 				foreach (var layerDisplayObject in
 					msgs.Param.Select(msg => TreeViewRouteList.GetLayerObject(hintList, msg.Param.SCObject)))
