@@ -499,8 +499,7 @@ namespace ScanCanvas.Canvas {
         }
 
         public void SetRulerUnit( Unit unit ) {
-            this.mRulerH.Unit = unit;
-            this.mRulerV.Unit = unit;
+            this.RulerUnit = unit;
         }
 
         public DoubleSize GetRulerSize( bool needSC = true, bool force = false ) {
