@@ -131,7 +131,7 @@ namespace ScanCanvas.SCUIElements
             TransformGroupBeforeRotate = new MatrixTransform();
             if (!dpiAware)
             {
-                var bitmapImage = image.Source as System.Windows.Media.Imaging.BitmapImage;
+                var bitmapImage = image.Source as System.Windows.Media.Imaging.BitmapSource;
                 StretchImage((96.0 / bitmapImage.DpiX), (96.0 / bitmapImage.DpiY), 0, 0);
             }
             ApplyMatrixTransform(m11, m12, m21, m22, offsetX, offsetY);
