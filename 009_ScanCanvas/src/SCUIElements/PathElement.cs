@@ -73,7 +73,7 @@ namespace ScanCanvas.SCUIElements
                 }
                 else
                 {
-                    return doubleCollection.ToArray();
+                    return doubleCollection.Select(v => v * mFreeForm.StrokeThickness / 100.0).ToArray();
                 }
             }
             set
