@@ -124,6 +124,11 @@ namespace ScanCanvas.SCUIElements
                 }
             });
             DeleteSnaped();
+
+            mCurrentC1 = null;
+            mCurrentC1Line = null;
+            mCurrentC2 = null;
+            mCurrentC2Line = null;
         }
 
         public void ClearControlPoints()
