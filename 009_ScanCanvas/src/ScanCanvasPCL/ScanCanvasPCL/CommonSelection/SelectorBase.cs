@@ -63,6 +63,8 @@ namespace ScanCanvas.Selection
             IsStart = false;
             StartX = pos.X;
             StartY = pos.Y;
+            SelectingRect.Width = 0;
+            SelectingRect.Height = 0;
             Container.AddShape(SelectingRect, StartX, StartY);
         }
         /// <summary>
