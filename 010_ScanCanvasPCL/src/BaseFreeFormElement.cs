@@ -276,7 +276,7 @@ namespace ScanCanvas.Figure
                 return;
             }
 
-            if (tempPathGeometry == null)
+            if (tempPathGeometry == null || perforatingGeometry == null)
                 perforatingGeometry = new PathGeometry(geo.Figures);
             else
                 UpdateSegmentsCoordinate(geo, perforatingGeometry);
