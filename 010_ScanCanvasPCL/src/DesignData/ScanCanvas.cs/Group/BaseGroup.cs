@@ -460,7 +460,7 @@ namespace ScanCanvas.Group
         {
             foreach (IScanCanvasObject obj in Items.Items)
             {
-                if (obj.IsReadyMadeRhinestoneGroup())
+                if (obj.IsRhinestoneGroup())
                 {
                     return true;
                 }
