@@ -43,6 +43,10 @@ namespace ScanCanvas.DragDrop
             {
                 double pos = this.CalcSnapPosShort(p, s1, s2, dir);
                 double delta = pos - p;
+                if (delta == 0)
+                {
+                    break;
+                }
                 dir -= delta;
                 s1 += delta;
                 s2 += delta;
