@@ -153,10 +153,10 @@ namespace ScanCanvas.Figure
         /// <returns>このインスタンスの新しい参照。</returns>
         public FreeFormBuilder AddRectangle(double x2, double y2)
         {
-            double minx = Math.Min(this.startPoint.X, x2);
-            double miny = Math.Min(this.startPoint.Y, y2);
-            double maxx = Math.Max(this.startPoint.X, x2);
-            double maxy = Math.Max(this.startPoint.Y, y2);
+            double minx = Math.Min(this.endPoint.X, x2);
+            double miny = Math.Min(this.endPoint.Y, y2);
+            double maxx = Math.Max(this.endPoint.X, x2);
+            double maxy = Math.Max(this.endPoint.Y, y2);
             this.figures.Figures[0].Add(
                 new[] {
                     new Line(maxx, maxy, minx, maxy),
