@@ -86,12 +86,14 @@ namespace ScanCanvas.Figure
                 engine => engine.SubtractRegions);
             if (!differenceResult.Success)
             {
+                differenceCropLarge.Remove();
                 return differenceResult;
             }
 
             underlay = differenceResult.Target.FirstOrDefault();
             if (underlay == null)
             {
+                differenceCropLarge.Remove();
                 return new FreeFormCombinerResult(FreeFormCombinerError.ErrC01);
             }
             var modifiedCropped = toCrop.Clone(manager, true).AsFreeForm();
