@@ -217,7 +217,7 @@ namespace ScanCanvas.Messages
 
         public static new int[] All
         {
-            get { return GetAllMessage(BASE, END_EDIT_MODE); }
+            get { return GetAllMessage(BASE, END_TEXT_EDIT); }
         }
     }
 
