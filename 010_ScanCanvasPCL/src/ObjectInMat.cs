@@ -19,7 +19,31 @@ namespace ScanCanvas.Arrange
 
         public bool Remove(FreeFormInfoOnMat info)
         {
-            return (FreeForms.IndexOf(info) > -1) && FreeForms.Remove(info);
+            if (!((FreeForms.IndexOf(info) > -1) && FreeForms.Remove(info)))
+            {
+                return false;
+            }
+            if (FreeForms.Count == 0)
+            {
+                Bounds = new Rect();
+                return true;
+            }
+
+            double left = Double.MaxValue;
+            double top = left;
+            double right = Double.MinValue;
+            double bottom = right;
+            foreach (FreeFormInfoOnMat i in FreeForms)
+            {
+                Rect r = i.BoundsRect;
+                left = Math.Min(left, r.Left);
+                top = Math.Min(top, r.Top);
+                right = Math.Max(right, r.Right);
+                bottom = Math.Max(bottom, r.Bottom);
+            }
+
+            Bounds.Set(left, top, right - left, bottom - top);
+            return true;
         }
         public bool AddFreeForm(IFreeForm src, int assetNo, String assetName, double assetAngle, Arranger arranger)
         {
