@@ -131,6 +131,7 @@ namespace ScanCanvas.Figure.Svg
 			if (seg.RadiusX == 0 || seg.RadiusY == 0)
 			{
 				info.Coll.Add(new Line(seg.Start.X, seg.Start.Y, seg.End.X, seg.End.Y));
+				info.CurPoint = seg.End;
 				return;
 			}
 
