@@ -883,11 +883,13 @@ namespace ScanCanvas.UIOperationImplementer
 
         public void MoveX(double x, Unit unit)
         {
+            Manager.HistoryManager.PushDo();
             InnerMove(f => f.Move(x, f.ObjFrame.Bounds.Top, unit));
         }
 
         public void MoveY(double y, Unit unit)
         {
+            Manager.HistoryManager.PushDo();
             InnerMove(f => f.Move(f.ObjFrame.Bounds.Left, y, unit));
         }
 
