@@ -387,7 +387,7 @@ namespace ScanCanvas.Group
             {
                 return;
             }
-            for (int i = 0; i < obj.Items.Count - 1; i++)
+            for (int i = 0; i < obj.Items.Count; i++)
             {
                 IScanCanvasObject c = obj.Items[i];
                 if (c == obj)
