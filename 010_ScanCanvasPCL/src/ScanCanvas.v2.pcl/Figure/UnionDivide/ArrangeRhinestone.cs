@@ -105,14 +105,14 @@ namespace ScanCanvas.Figure.UnionDivide
             {
                 if (Points.nFPoint < 3)
                 {
-                    return 0;
+                    return 1;
                 }
             }
             else
             {
                 if (Points.nFPoint < 2)
                 {
-                    return 0;
+                    return 1;
                 }
             }
             return 1;
