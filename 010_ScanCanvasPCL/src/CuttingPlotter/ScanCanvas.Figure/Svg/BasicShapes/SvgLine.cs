@@ -63,10 +63,10 @@ namespace ScanCanvas.Figure.Svg.BasicShapes
         #region Static methods
         public static SvgLine ParseElement(XElement element, SvgElementProperty elementProperty, Transforms.SvgTransformCollection transforms, SvgDefinitionList defs)
         {
-            var x1 = element.Attribute("x1")?.Value;
-            var y1 = element.Attribute("y1")?.Value;
-            var x2 = element.Attribute("x2")?.Value;
-            var y2 = element.Attribute("y2")?.Value;
+            var x1 = element.Attribute("x1")?.Value ?? "0";
+            var y1 = element.Attribute("y1")?.Value ?? "0";
+            var x2 = element.Attribute("x2")?.Value ?? "0";
+            var y2 = element.Attribute("y2")?.Value ?? "0";
             if (x1 == null || y1 == null || x2 == null || y2 == null)
             {
                 return null;

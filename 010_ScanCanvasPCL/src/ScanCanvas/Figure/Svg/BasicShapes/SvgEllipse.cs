@@ -57,8 +57,8 @@ namespace ScanCanvas.Figure.Svg.BasicShapes {
 
         public static SvgEllipse ParseElement(XElement element, SvgElementProperty elementProperty, 
             SvgTransformCollection transforms, SvgDefinitionList defs) {
-            var cx = element.Attribute("cx")?.Value;
-            var cy = element.Attribute("cy")?.Value;
+            var cx = element.Attribute("cx")?.Value ?? "0";
+            var cy = element.Attribute("cy")?.Value ?? "0";
             var rx = element.Attribute("rx")?.Value;
             var ry = element.Attribute("ry")?.Value;
 
