@@ -5,7 +5,7 @@ using System.Globalization;
 namespace ScanCanvas.Figure.Svg.DataTypes {
     public struct SvgUnit {
         public static readonly SvgUnit Empty = new SvgUnit();
-        public bool IsEmpty => _isEmpty;
+        public bool IsEmpty => _isEmpty || _value == 0;
         public static readonly SvgUnit None = new SvgUnit(SvgUnitType.None, 0);
         public bool IsNone => _type == SvgUnitType.None;
 
