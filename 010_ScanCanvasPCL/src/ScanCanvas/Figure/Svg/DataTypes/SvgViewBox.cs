@@ -60,7 +60,7 @@ namespace ScanCanvas.Figure.Svg.DataTypes {
             if(x<=0 || y <= 0) {
                 return 0;
             }
-            return Math.Max(x / Width, y / Height);
+            return Math.Min(x / Width, y / Height);
         }
     }
 }
