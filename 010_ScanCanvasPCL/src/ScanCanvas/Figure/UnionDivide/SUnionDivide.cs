@@ -1008,6 +1008,8 @@ namespace ScanCanvas.Figure.UnionDivide
                     {
                         pPath.BezPath.pFPoint[pre + 1] = p12;
                         pPath.BezPath.pFPoint[idx + 2] = p31;
+                        p12 = new geoFPoint();
+                        p31 = new geoFPoint();
                         flag = 1;
                         break;
                     }
@@ -1021,6 +1023,9 @@ namespace ScanCanvas.Figure.UnionDivide
                         UDPath_RemoveAt(ref pPath, pre + 2);
                         UDPath_RemoveAt(ref pPath, idx + 1);
                         UDPath_RemoveAt(ref pPath, idx);
+                        geoFPoint ctl = pPath.BezPath.pFPoint[0];
+                        UDPath_RemoveAt(ref pPath, 0);
+                        geoPointArray.geoFPointArray_Add(ref pPath.BezPath, ctl);
                     }
                     else
                     {
@@ -2758,7 +2763,7 @@ namespace ScanCanvas.Figure.UnionDivide
                                     {
                                         cnt++;
                                         r = 1;
-                                        pa[cnt] = pl;
+                                        pa[cnt] = pl.Clone();
                                         UDLine_Reverse(ref pa[cnt]);
                                         if (IsConnected(ConnectType.CTYPE_S_S, pl, pa[0]) != 0)
                                         {
@@ -2810,7 +2815,7 @@ namespace ScanCanvas.Figure.UnionDivide
                                         }
                                         cnt++;
                                         r = 1;
-                                        pa[cnt] = pl;
+                                        pa[cnt] = pl.Clone();
                                         UDLine_Reverse(ref pa[cnt]);
                                         if (IsConnected(ConnectType.CTYPE_S_S, pl, pa[0]) != 0)
                                         {
@@ -3080,7 +3085,7 @@ namespace ScanCanvas.Figure.UnionDivide
                                     {
                                         cnt++;
                                         r = 1;
-                                        pa[cnt] = pl;
+                                        pa[cnt] = pl.Clone();
                                         UDLine_Reverse(ref pa[cnt]);
                                         if (IsConnected(ConnectType.CTYPE_S_S, pl, pa[0]) != 0)
                                         {
@@ -3132,7 +3137,7 @@ namespace ScanCanvas.Figure.UnionDivide
                                         }
                                         cnt++;
                                         r = 1;
-                                        pa[cnt] = pl;
+                                        pa[cnt] = pl.Clone();
                                         UDLine_Reverse(ref pa[cnt]);
                                         if (IsConnected(ConnectType.CTYPE_S_S, pl, pa[0]) != 0)
                                         {
@@ -3726,6 +3731,7 @@ namespace ScanCanvas.Figure.UnionDivide
                                             UDPolygon_AddLine(ref path, p2.pLine[k]);
                                         }
                                         cnt++;
+                                        r = 1;
                                         pa[cnt] = pl.Clone();
                                         if (IsConnected(ConnectType.CTYPE_E_S, pl, pa[0]) != 0)
                                         {
@@ -3741,6 +3747,7 @@ namespace ScanCanvas.Figure.UnionDivide
                                             UDPolygon_AddLine(ref path, p2.pLine[k]);
                                         }
                                         cnt++;
+                                        r = 1;
                                         pa[cnt] = pl.Clone();
                                         UDLine_Reverse(ref pa[cnt]);
                                         if (IsConnected(ConnectType.CTYPE_S_S, pl, pa[0]) != 0)
