@@ -414,7 +414,7 @@ namespace ScanCanvas.FigureCreator
 			{
 				var dx = pt.X - sx;
 				var dy = pt.Y - sy;
-				var one = Math.Abs(Math.Max(dx, dy));
+				var one = Math.Max(Math.Abs(dx), Math.Abs(dy));
 				var theta = Math.Atan2(dy, dx) * 180 / Math.PI;
 				theta = Utils.SnapAngle(theta, 45);
 				if (this.InAngle(theta, 0.0, 180.0, 360.0))
