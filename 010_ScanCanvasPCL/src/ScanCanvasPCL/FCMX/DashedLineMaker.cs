@@ -377,7 +377,7 @@ namespace ScanCanvas.Fcmx
                     }
 
                     AccAcc += dStrokeLength;
-                    CurStroke = (CurStroke + 1) % nStroke;
+                    CurStroke = (CurStroke + 1) % (2 * nStroke);
                 } //end while Divide
 
                 Acc += dLineLength;
