@@ -63,6 +63,7 @@ namespace ScanCanvas.Fcmx
         public static FcmxLineSegmentSection FromXml(Fcmxcore.LineSegmentSection lineSegment, bool closed)
         {
             var start = new DoublePoint(lineSegment.StartPointCoordinatesX, lineSegment.StartPointCoordinatesY);
+            var first = start;
             var list = new List<FcmxOutline>();
             foreach (var outline in lineSegment.Outlines)
             {
@@ -73,7 +74,7 @@ namespace ScanCanvas.Fcmx
                 }
                 start = o.End;
             }
-            return new FcmxLineSegmentSection(new FcmxOutlineList(list, start, closed));
+            return new FcmxLineSegmentSection(new FcmxOutlineList(list, first, closed));
         }
 
         public static FcmxLineSegmentSection FromFcm

@@ -42,6 +42,7 @@ namespace ScanCanvas.Fcmx {
 
 		public static FcmxRhinestoneSegmentSection FromXml(Fcmxcore.RhinestoneSegmentSection rhinestoneSegment, bool closed) {
 			DoublePoint pt = new DoublePoint(rhinestoneSegment.StartPointCoordinatesX, rhinestoneSegment.StartPointCoordinatesY);
+			DoublePoint start = pt;
 			List<FcmxOutline> outlines = new List<FcmxOutline>();
 			foreach (var outline in rhinestoneSegment.Outlines) {
 				var fcmxOutline = FcmxOutline.FromXml(outline, pt);
@@ -51,7 +52,7 @@ namespace ScanCanvas.Fcmx {
 				}
 			}
 			int stoneSize = rhinestoneSegment.StoneSize;
-			return new FcmxRhinestoneSegmentSection(new FcmxOutlineList(outlines, pt, closed), stoneSize, new List<DoublePoint>() { pt });
+			return new FcmxRhinestoneSegmentSection(new FcmxOutlineList(outlines, start, closed), stoneSize, new List<DoublePoint>() { start });
 		}
 
 		public static FcmxRhinestoneSegmentSection FromFcm(FcmPathSection path, AffineTransform affineTransform) {
