@@ -31,7 +31,7 @@ namespace ScanCanvas.Fcm {
 			Copyright = FcmUtils.BytesToString(fileHeader.Copyright);
 
 			thumbnailBlockCount[0] = (ushort)fileHeader.ThumbnailBlockSizeWidth;
-			thumbnailBlockCount[1] = (ushort)fileHeader.ThumbnailBlockSizeWidth;
+			thumbnailBlockCount[1] = (ushort)fileHeader.ThumbnailBlockSizeHeight;
 			if (fileHeader.ThumbnailBytes == null || fileHeader.ThumbnailBytes.Length == 0) {
 				ThumbnailImage = new ReadOnlyCollection<byte>(new byte[0]);
 			} else {
