@@ -64,6 +64,7 @@ namespace ScanCanvas.Figure
          {
             cachedPathGeometry = GetPathGeometry(this.Bounds, angle);
             cachedAngle = angle;
+            cachedRotatedBounds = null;
          }
 
          return cachedPathGeometry;
