@@ -93,6 +93,11 @@ namespace ScanCanvas.Figure
             var objTree2 = GetObjectTree(manager, obj2).ToList();
             for (;;)
             {
+                if (objTree1.Count == 0 || objTree2.Count == 0)
+                {
+                    return objTree1.Count - objTree2.Count;
+                }
+
                 var item1 = objTree1.First();
                 var item2 = objTree2.First();
 
