@@ -101,6 +101,8 @@ namespace ScanCanvas.Selection
         public void Clear()
 		{
             RemoveIf(shape => shape.Tag != null);
+            ClearControlPoints();
+            mCurrent = null;
 
 			DeleteSnapped();
 		}
