@@ -477,6 +477,8 @@ namespace ScanCanvas.Selection
 			ClearSelectionPoint();
 
 			Canvas.Remove(this);
+			Points.Clear();
+			ControlLines.Clear();
 
 			FreeForm.UpdateFigurePoint();
 
