@@ -97,6 +97,10 @@ namespace ScanCanvas.Figure
                 }
                 offset -= length;
             }
+            if (Items.Count == 0)
+            {
+                return Tuple.Create(default(DoublePoint), default(Angle));
+            }
             var last = Items.Last();
             return last.GetPointAndAngle(last.Length);
         }
