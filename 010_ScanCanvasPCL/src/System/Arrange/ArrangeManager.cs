@@ -100,12 +100,15 @@ namespace ScanCanvas.Arrange
                                             }
                                             return true;
                                         });
-                                        if (!exists)
+                                        if (exists)
                                         {
-                                            assets.Add(g);
-                                            sub.Invoke(g, true);
                                             break;
                                         }
+                                    }
+                                    if (!exists)
+                                    {
+                                        assets.Add(g);
+                                        sub.Invoke(g, true);
                                     }
                                 }
                             }
