@@ -57,9 +57,17 @@ namespace ScanCanvas.Arrange
                 var bounds = infoList.BoundsRect;
                 xend = sx + extraX + (int)(bounds.Width / CellSize);
                 yend = sy + extraY + (int)(bounds.Height / CellSize);
-                if (xend > mCellXCount || yend > mCellYCount)
+                if (xend - extraX > mCellXCount || yend - extraY > mCellYCount)
                 {
                     return false;
+                }
+                if (xend > mCellXCount)
+                {
+                    xend = mCellXCount;
+                }
+                if (yend > mCellYCount)
+                {
+                    yend = mCellYCount;
                 }
             }
             var result = true;
@@ -101,7 +109,7 @@ namespace ScanCanvas.Arrange
                         infoList.SetXY(x * CellSize, y * CellSize);
                         CheckBoundsArea(x, y, infoList, 2, 2, (p, q) =>
                         {
-                            mCells[p, q] = infoList.HitTest(p - x, q - y);
+                            mCells[p, q] = mCells[p, q] || infoList.HitTest(p - x, q - y);
                             return true;
                         });
                         CallHandler(infoList.Infos.Count);
