@@ -31,9 +31,9 @@ namespace ScanCanvas.Canvas
 				double cl = manager.ScrollView.PhysicalWorkAreaWidth / 2.0,
 					ct = manager.ScrollView.PhysicalWorkAreaHeight / 2.0;
 				DoublePoint fromOrigin = manager.CanvasBack.DistanceFromOrigin;
-				center.X += fromOrigin.X;
-				center.Y += fromOrigin.Y;
-				DoublePoint screenPos = NativeOperator.CanvasToScreen(manager.Owner, center.X, center.Y);
+				double px = center.X + fromOrigin.X,
+					py = center.Y + fromOrigin.Y;
+				DoublePoint screenPos = NativeOperator.CanvasToScreen(manager.Owner, px, py);
 				return new DoubleSize(screenPos.X - cl, screenPos.Y - ct);
 			}
 		}
@@ -76,6 +76,7 @@ namespace ScanCanvas.Canvas
 		public CanvasSettingOnZoom(ICanvasManager canvasManager, double x, double y)
 		{
 			manager = canvasManager;
+			scale = canvasManager.Scale;
 			center = NativeOperator.ScreenToCanvas(manager.Owner, x, y);
 			DoublePoint distPos = manager.CanvasBack.DistanceFromOrigin;
 			center.X -= distPos.X;
