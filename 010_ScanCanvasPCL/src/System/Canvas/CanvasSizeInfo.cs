@@ -324,7 +324,7 @@ namespace ScanCanvas.Canvas
                 case CanvasMatType.Inch24L:
                     return GetInfo(matType, new DoubleSize()).AllSizeSC;
                 case CanvasMatType.ImageTraceMat:
-                    return back.CurrentSizeInfo.Size;
+                    return back.CurrentSizeInfo.SizeSC;
                 case CanvasMatType.Free:
                 case CanvasMatType.RollFeederP:
                 case CanvasMatType.RollFeederL:

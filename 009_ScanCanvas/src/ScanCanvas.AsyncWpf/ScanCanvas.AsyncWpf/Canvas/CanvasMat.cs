@@ -68,7 +68,7 @@ namespace ScanCanvas.Canvas
                     return CanvasSizeInfo.GetInfo(CanvasMatType.FCM_A4H).AllSizeSC;
 
                 case CanvasMatType.OnBack:
-                    return back.CurrentSizeInfo.Size;
+                    return back.CurrentSizeInfo.SizeSC;
 
                 case CanvasMatType.MatForAutoOn:
                 case CanvasMatType.MatForAutoOnMirror:
