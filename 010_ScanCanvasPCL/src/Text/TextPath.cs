@@ -93,8 +93,8 @@ namespace ScanCanvas.Text
             other.LetterSpacingUnit = this.LetterSpacingUnit;
             other.ScaleX = this.ScaleX;
             other.ScaleY = this.ScaleY;
-            other.OsType = this.OsType;
             other.FontFaceName = this.FontFaceName;
+            other.OsType = this.OsType;
             if (this.FittingInfo != null)
             {
                 other.FittingInfo = this.FittingInfo.Clone(Owner as BaseFreeForm);
