@@ -44,6 +44,12 @@ namespace ScanCanvas.Messages
             return Id == msg.Id;
         }
 
+        public override bool Equals(object obj)
+        {
+            var msg = obj as SCMessageBase;
+            return msg != null && Equals(msg);
+        }
+
         public override int GetHashCode()
         {
             return Id.GetHashCode();
