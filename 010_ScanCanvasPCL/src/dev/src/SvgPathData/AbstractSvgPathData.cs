@@ -61,6 +61,7 @@ namespace ScanCanvas.Figure.Svg.PathData
         /// <param name="visible"></param>
         public AbstractSvgPathData(int strokeThickness, long strokeColor, long fillColor, bool strokeDasharray = false, string ss = "", string piercing = "", LineProperty.CutDrawType cutDrawType = LineProperty.CutDrawType.Cut, bool needAdjustPosition = false, LineProperty.LineType? lineType = null, bool visible = true)
         {
+            this.StrokeThickness = strokeThickness;
             this.StrokeColor = strokeColor;
             this.FillColor = fillColor;
             this.StrokeDasharray = strokeDasharray;
