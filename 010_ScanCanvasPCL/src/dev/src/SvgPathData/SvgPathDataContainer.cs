@@ -59,6 +59,10 @@ namespace ScanCanvas.Figure.Svg.PathData
                         list.AddRange(subItem.Ungroup());
                     }
                 }
+                else
+                {
+                    list.Add(item);
+                }
             }
             return list.ToArray();
         }
