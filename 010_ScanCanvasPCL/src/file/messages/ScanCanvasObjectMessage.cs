@@ -119,6 +119,7 @@ namespace ScanCanvas.Messages
             {
                 return;
             }
+            GroupManager.CheckNestedObject(obj.AsGroup(), scobj => { RemoveObj(scobj); return true; });
             manager.MessageCenter.Send(new SCObjectMessage_Remove(obj, container, null, false));
         }
 
@@ -395,7 +396,7 @@ namespace ScanCanvas.Messages
 
         public override int GetHashCode()
         {
-            return base.GetHashCode() ^ Param.GetHashCode() ^ Op.GetHashCode();
+            return base.GetHashCode() ^ Param.Aggregate(17, (h, m) => unchecked(h * 31 + m.GetHashCode())) ^ Op.GetHashCode();
         }
 
         public override bool IsValid(IManager manager)
