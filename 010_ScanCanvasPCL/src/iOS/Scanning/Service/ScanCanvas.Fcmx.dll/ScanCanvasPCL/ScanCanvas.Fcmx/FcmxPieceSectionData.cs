@@ -150,6 +150,8 @@ namespace ScanCanvas.Fcmx
                         continue;
                     }
                     list.AddRange((IEnumerable<PathSegmentCollection>)ConvertDashLineAll(new PathSegmentCollections(new PathSegmentCollection[] { segment }), coll.Line).Select(fig => new FcmPathSegmentCollection(fig, coll.CutDraw, coll.Line, coll.PaintTheFaceWhenDrawing, false, false, 0, false)));
+                } else {
+                    list.Add(segment);
                 }
             }
             return list;
