@@ -113,7 +113,7 @@ namespace ScanCanvas.UIOperationImplementer
                     }
                 }
 
-                group = Manager.GroupManager.FastGrouping("", true, targets, groupType);
+                group = Manager.GroupManager.FastGrouping(name, isAsset, targets, groupType);
 
                 SCObjectContainerUtils.FastSendRemoveMessage(Manager, container, group.Items.Items);
 
