@@ -42,7 +42,7 @@ namespace ScanCanvas.Text
         public PathSegmentCollections AdjustGeometryPosition(double x, double y, bool excludeOverlap = false, GeometryPosition position = GeometryPosition.Top)
         {
             var figures = Figures;
-            var bounds = figures.Select(g => g.GetBounds()).Aggregate(Rect.Union);
+            var bounds = figures.Select(g => g.GetBounds()).Aggregate(Rect.Empty(), Rect.Union);
             var left = bounds.Left - x;
             double top = bounds.Top - y;
             switch (position)
