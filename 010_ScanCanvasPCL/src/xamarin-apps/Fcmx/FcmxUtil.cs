@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using ScanCanvas.Figure;
 using ScanCanvas.Geometry;
@@ -37,7 +38,7 @@ namespace ScanCanvas.Fcmx
 				return 0;
 			}
 			double result;
-			if (double.TryParse(value, out result))
+			if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
 			{
 				return result;
 			}
