@@ -62,6 +62,11 @@ namespace RenveLor.Mac.Services
 		#endregion
 
 		/// <summary>
+		/// 回転後の画像データ
+		/// </summary>
+		private NSData rotatedImageData;
+
+		/// <summary>
 		/// 指定されたパスから画像を取得する
 		/// </summary>
 		/// <param name="ImageByteData">画像バイト配列</param>
@@ -85,6 +90,10 @@ namespace RenveLor.Mac.Services
 
 			// 画像(byte配列)からイメージソースを取得する
 			CGImageSource origImage = CGImageSource.FromData(nsImgByte);
+			if (origImage == null)
+			{
+				return false;
+			}
 			// オプション無しで画像のプロパティを取得する
 			NSDictionary ImageOop = new NSDictionary();
 			NSDictionary imageProperties = origImage.CopyProperties(ImageOop, 0);
@@ -190,6 +199,10 @@ namespace RenveLor.Mac.Services
 			// 画像回転の判定
 			// 回転情報を持つ場合は変換が必要な画像と判定する
 			bool IsRotateImage = imageRotation(srcImgData);
+			if (IsRotateImage && rotatedImageData != null)
+			{
+				srcImg = new NSImage(rotatedImageData);
+			}
 
 			//画像サイズ変更
 			// 必要な変換の情報(dict): 0～3に幅と解像度の情報 4:変換可否の情報　を持つ
@@ -312,11 +325,11 @@ namespace RenveLor.Mac.Services
 					transform.RotateByDegrees(180);
 					break;
 				case 6: // 90度回転
-					transform.RotateByDegrees(90);
+					transform.RotateByDegrees(270);
 					sizeTrans = new CoreGraphics.CGSize(sourceImage.Size.Height, sourceImage.Size.Width);
 					break;
 				case 8: // -90度回転
-					transform.RotateByDegrees(270);
+					transform.RotateByDegrees(90);
 					sizeTrans = new CoreGraphics.CGSize(sourceImage.Size.Height, sourceImage.Size.Width);
 					break;
 			}
@@ -328,13 +341,15 @@ namespace RenveLor.Mac.Services
 			transform.AppendTransform(transform2);
 			//　回転後のサイズで描画先の画像を生成
 			NSImage destinationImage = new NSImage(sizeTrans);
+			destinationImage.LockFocus();
 
 			//　行列を現在のグラフィックスコンテキストに設定
 			transform.Concat();
 
 			//　中心点を基準に描画
-			destinationImage.Draw(new CoreGraphics.CGPoint(-1 * sourceImage.Size.Width / 2, -1 * sourceImage.Size.Height), new CoreGraphics.CGRect(0, 0, sourceImage.Size.Width, sourceImage.Size.Height), NSCompositingOperation.Copy, 1);
-			InImg = destinationImage.AsTiff();
+			sourceImage.Draw(new CoreGraphics.CGPoint(-1 * sourceImage.Size.Width / 2, -1 * sourceImage.Size.Height / 2), new CoreGraphics.CGRect(0, 0, sourceImage.Size.Width, sourceImage.Size.Height), NSCompositingOperation.Copy, 1);
+			destinationImage.UnlockFocus();
+			rotatedImageData = destinationImage.AsTiff();
 			
 			return rt;
 		}
