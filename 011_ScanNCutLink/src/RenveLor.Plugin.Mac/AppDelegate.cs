@@ -65,7 +65,7 @@ namespace RenveLor.Plugin.Mac
         private void showEmptyWindowIfNeeded()
         {
             var os = NSProcessInfo.ProcessInfo.OperatingSystemVersion;
-            if (os.Major == 10 && os.Minor >= 14)
+            if ((os.Major == 10 && os.Minor >= 14) || os.Major > 10)
             {
                 // macOS 10.14以降では、起動時にNSWindowを一度開いて閉じないと Command + Q が効かない
                 // ウインドウサイズを小さくして、フォーカスを奪わないように表示して閉じる

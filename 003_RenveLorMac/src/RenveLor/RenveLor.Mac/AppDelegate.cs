@@ -43,7 +43,7 @@ namespace RenveLor.Mac
 		void showEmptyWindowIfNeeded()
 		{
             NSOperatingSystemVersion osVersion = NSProcessInfo.ProcessInfo.OperatingSystemVersion;
-            if (osVersion.Major == 10 && osVersion.Minor >= 14)
+            if ((osVersion.Major == 10 && osVersion.Minor >= 14) || osVersion.Major > 10)
             {
                 var window = new NSWindow();
                 var frame = window.Frame;
