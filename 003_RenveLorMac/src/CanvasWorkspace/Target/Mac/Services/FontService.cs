@@ -121,10 +121,11 @@ namespace RenveLor.Mac.Services
 
         public FontDisplayInfo GetFontDisplayInfo(string fontName)
         {
-            return FontManager.GetSystemFontCollection()
+            var nsFont = NSFont.FromFontName(fontName, 12f);
+            return nsFont == null ? null : FontManager.GetSystemFontCollection()
             .Find(font =>
             {
-                return font.DisplayName == NSFont.FromFontName(fontName, 12f).FamilyName;
+                return font.DisplayName == nsFont.FamilyName;
             });
         }
 

@@ -190,7 +190,8 @@ namespace RenveLor.Mac.Services
         {
             var FontFamilyList = FontManager.GetSystemFontCollection();
             //指定されたフォント名を持つフォント情報を探す
-            return FontFamilyList.Find(font => font.DisplayName == NSFont.FromFontName(fontName, 12).FamilyName);
+            var nsFont = NSFont.FromFontName(fontName, 12);
+            return nsFont == null ? null : FontFamilyList.Find(font => font.DisplayName == nsFont.FamilyName);
         }
 
         /// <summary>
