@@ -54,9 +54,9 @@ namespace RenveLor.Mac.Services
             {ImageResourceTypes.HorizontalCenter, "ic_text_align_horizontal_center"},
             {ImageResourceTypes.HorizontalRight, "ic_text_align_horizontal_right"},
             {ImageResourceTypes.HorizontalDistribute, "ic_text_align_horizontal_distribute"},
-            {ImageResourceTypes.VerticalTop, "ic_text_align_vertical_bottom"},
+            {ImageResourceTypes.VerticalTop, "ic_text_align_vertical_top"},
             {ImageResourceTypes.VerticalCenter, "ic_text_align_vertical_middle"},
-            {ImageResourceTypes.VerticalBottom, "ic_text_align_vertical_top"},
+            {ImageResourceTypes.VerticalBottom, "ic_text_align_vertical_bottom"},
             {ImageResourceTypes.PathDirection_DownLeft, "ic_text_pathdirection_starttoend"},
             {ImageResourceTypes.PathDirection_UpRight, "ic_text_pathdirection_endtostart"},
 
