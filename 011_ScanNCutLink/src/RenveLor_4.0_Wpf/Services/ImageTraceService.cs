@@ -231,7 +231,7 @@ namespace RenveLor.Wpf.Services
                     fs = new FileStream(path, FileMode.Open, FileAccess.Read);
 
                     bf = new Byte[fs.Length];
-                    fs.Read(bf, 0, bf.Length);
+                    fs.ReadExactly(bf, 0, bf.Length);
 
                 }
                 finally

@@ -150,7 +150,7 @@ namespace RenveLor.Wpf.Services
 				using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read))
 				{
 					var s = new byte[stream.Length];
-					stream.Read(s, 0, s.Length);
+					stream.ReadExactly(s, 0, s.Length);
 
 					return s;
 				}

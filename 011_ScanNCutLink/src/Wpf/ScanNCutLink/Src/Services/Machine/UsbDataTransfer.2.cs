@@ -99,7 +99,18 @@ namespace RenveLor.Wpf.Services
                 }
 
                 data = new byte[inputFile.Length];
-                inputFile.Read(data, 0, data.Length);
+                int offset = 0;
+                while (offset < data.Length)
+                {
+                    int read = inputFile.Read(data, offset, data.Length - offset);
+                    if (read == 0)
+                    {
+                        // This firmware ended before its expected length.
+                        return TransferStatus.InvalidInputData;
+                    }
+
+                    offset += read;
+                }
             }
 
             if (data.Length == 0)

@@ -89,7 +89,7 @@ namespace RenveLor.Mac.Services
                 using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     byte[] bytes = new byte[fs.Length];
-                    fs.Read(bytes, 0, bytes.Length);
+                    fs.ReadExactly(bytes, 0, bytes.Length);
                     return bytes;
                 }
             }
