@@ -429,10 +429,12 @@ namespace ScanCanvas.Canvas
                         MouseDevice.Capture(this);
                         if (mMode == ImageTraceUtils.InkCanvasMode.Erase) Erase(point);
                         else mStrokes.Add(Tuple.Create(mColor, mPenWidth, mCurrent = new List<SKPoint> { point }));
+                        NeedsDisplay = true;
                         return true;
                     case NSEventType.LeftMouseDragged:
                         if (mMode == ImageTraceUtils.InkCanvasMode.Erase) Erase(point);
                         else mCurrent?.Add(point);
+                        NeedsDisplay = true;
                         return true;
                     case NSEventType.LeftMouseUp:
                         MouseDevice.Release(this);
