@@ -278,7 +278,7 @@ namespace ScanCanvas.SCUIElements
                 {
                     strokeDashArray = value;
                     // 線の太さ 100 あたりの長さ → 線の太さあたり
-                    mShape.StrokeDashArray = value == null || mFreeForm == null ? null : value.Select(v => v * 100.0 / mFreeForm.StrokeThickness / mFreeForm.StrokeThickness).ToArray();
+                    mShape.StrokeDashArray = value == null || mFreeForm == null ? null : value.Select(v => v * 100.0 / mFreeForm.StrokeThickness).ToArray();
                 });
             }
         }
