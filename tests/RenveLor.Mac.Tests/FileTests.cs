@@ -101,6 +101,36 @@ namespace RenveLor.Mac.Tests
         }
 
         [Fact]
+        public void APhotoTakenTurnedIsImportedUpright()
+        {
+            using (var program = new MacProgram())
+            {
+                // 200 x 100 pixels, dark left quarter, with the EXIF orientation 6 (the camera turned: shown turned 90 degrees clockwise)
+                var bitmap = new SKBitmap(200, 100);
+                bitmap.Erase(SKColors.White);
+                bitmap.Erase(SKColors.Black, new SKRectI(0, 0, 50, 100));
+                var jpeg = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Jpeg, 95).ToArray();
+                var exif = new byte[] { 0xFF, 0xE1, 0, 34, (byte)'E', (byte)'x', (byte)'i', (byte)'f', 0, 0, (byte)'M', (byte)'M', 0, 42, 0, 0, 0, 8, 0, 1, 0x01, 0x12, 0, 3, 0, 0, 0, 1, 0, 6, 0, 0, 0, 0, 0, 0 };
+                var photo = Path.Combine(program.Folder, "photo.jpg");
+                File.WriteAllBytes(photo, jpeg[..2].Concat(exif).Concat(jpeg[2..]).ToArray());
+                var project = Path.Combine(program.Folder, "photo.cwprj");
+
+                program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
+                    "file " + photo, "menu File_Import", "file " + project, "menu File_SaveAs");
+
+                // upright: the dark quarter is the top of a portrait image, wider than high, at the work area's top
+                var xml = XElement.Parse(MacProgram.ReadProject(project));
+                using (var thumbnail = SKBitmap.Decode(Convert.FromBase64String(xml.Element("FileHeaderSection").Element("ThumbnailImage").Value)))
+                {
+                    var dark = (from x in Enumerable.Range(0, thumbnail.Width) from y in Enumerable.Range(0, thumbnail.Height)
+                                where thumbnail.GetPixel(x, y) is var c && c.Alpha > 128 && c.Blue < 80 select (x, y)).ToList();
+                    Assert.True(dark.Max(p => p.x) - dark.Min(p => p.x) > dark.Max(p => p.y) - dark.Min(p => p.y));
+                    Assert.InRange(dark.Min(p => p.y), 0, 5);
+                }
+            }
+        }
+
+        [Fact]
         public void TheExportWarningAndTheProxyErrorsSayWhatIsWrong()
         {
             using (var program = new MacProgram())
