@@ -2,7 +2,9 @@ using System.Linq;
 using RenveLor.Core.Services;
 using RenveLor.Core.ViewModels;
 using ScanCanvas;
+using ScanCanvas.Canvas;
 using ScanCanvas.Figure;
+using ScanCanvas.Structures;
 using ScanCanvas.Tests;
 using Xunit;
 
@@ -96,6 +98,19 @@ namespace RenveLor.Core.Tests
             SelectInLayerPanel(a, b);
             layers.AttachCommand.Execute();
             Assert.True(Assert.Single(Manager.LayerManager.Selected.Items.Items).AsGroup().IsAsset);
+        }
+
+        [Fact]
+        public void TheDeleteKeyDeletesTheSelectedPointInPointEditing()
+        {
+            Start();
+            var shape = EngineHost.AddRect(Manager, 0, 0, 200, 100);
+            Manager.ElementManager.Select(shape);
+            Manager.ElementManager.Select(Manager.ElementManager.Frame.GetElementPointList().Single(p => p.Coordinate == new DoublePoint(200, 0)));
+
+            main.ViewPreviewKeyDownHandler(null, new SCKeyEventArgs(SCKey.Delete, true, false, false, false, false));
+
+            Assert.Equal(3, Assert.Single(Manager.GetAllObjects<IFreeForm>()).Figure.Figures.Figures.Single().Items.Count);
         }
 
         [Fact]
