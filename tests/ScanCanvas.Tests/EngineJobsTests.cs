@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using ScanCanvas.Figure;
@@ -243,6 +244,30 @@ namespace ScanCanvas.Tests
             manager.SCObjectImpl.SetSegmentType(FreeFormSegmentType.Bezier);
 
             Assert.Single(shape.Figure.Figures.Figures.Single().Items.OfType<Bezier>());
+        }
+
+        [Fact]
+        public void AutoArrangeKeepsFormsApartAtTheMatEdge()
+        {
+            // squares half the mat wide: the second one ends at the mat's right edge
+            var mat = EngineHost.Create(CanvasMatType.A4P); // the mat view's canvas, made first: Create sets the engine up anew
+            var manager = EngineHost.Create(CanvasMatType.A4P);
+            foreach (var at in new[] { 0, 100, 200 })
+            {
+                EngineHost.AddRect(manager, at, at, 10500, 10500);
+            }
+            IList<IMat> mats = null;
+            Global.ArrangeImpl.ExecuteDone += (sender, e) => mats = e.Mats;
+
+            Global.ArrangeImpl.Arrange(manager, manager.CanvasManager.CanvasArea);
+            Assert.True(SpinWait.SpinUntil(() => mats != null, 10000));
+            Global.ArrangeImpl.Deploy(0, mat);
+
+            var placed = mat.LayerManager.Selected.Items.Items.Select(Bounds).ToArray();
+            Assert.Equal(3, placed.Length);
+            Assert.All(placed, r => Assert.True(manager.CanvasManager.CanvasArea.Contains(r, 1)));
+            Assert.Empty(from i in Enumerable.Range(0, 3) from j in Enumerable.Range(0, i) where placed[i].IntersectsWith(placed[j], -1)
+                         select (placed[i].Left, placed[i].Top, placed[j].Left, placed[j].Top));
         }
     }
 }

@@ -62,6 +62,21 @@ namespace ScanCanvas.Tests
         }
 
         [Fact]
+        public void SvgEllipseAndLineWithoutPositionStartAtTheOrigin()
+        {
+            // cx, cy and x1, y1 left out: 0
+            const string svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"100mm\" height=\"100mm\" viewBox=\"0 0 100 100\">" +
+                "<ellipse rx=\"20\" ry=\"10\"/><line x2=\"30\" y2=\"40\" stroke=\"black\"/></svg>";
+
+            var result = FreeFormBuilder.BuildFromSvg(EngineHost.Create(), svg);
+
+            Assert.Equal(SvgBuildResult.SvgBuildError.None, result.Error);
+            Assert.Equal(2, result.FreeForms.Length);
+            AssertRect(-2000, -1000, 4000, 2000, Bounds(result.FreeForms[0]));
+            AssertRect(0, 0, 3000, 4000, Bounds(result.FreeForms[1]));
+        }
+
+        [Fact]
         public void TextFittedToALineStandsOnIt()
         {
             // 10 mm letters fitted to a line at 50 mm at the default alignment (Baseline): they stand on the line
@@ -114,6 +129,24 @@ namespace ScanCanvas.Tests
             var shape = Assert.Single(result.Target);
             AssertRect(0, 0, 1000, 1000, Bounds(shape));
             Assert.Equal(new[] { 750000.0 }, Areas(shape));
+        }
+
+        [Fact]
+        public void SubtractThatCutsTheBackInTwoKeepsBothPieces()
+        {
+            // the front L lies along the bar's left side and crosses it
+            var manager = EngineHost.Create();
+            var bar = EngineHost.AddRect(manager, 1000, 0, 1000, 2500);
+            var corners = new[] { new DoublePoint(0, 0), new DoublePoint(1000, 0), new DoublePoint(1000, 1000), new DoublePoint(2000, 1000), new DoublePoint(2000, 2000), new DoublePoint(0, 2000) };
+            var front = new FreeForm(manager, true, new PathSegmentCollections(new[] { new PathSegmentCollection(
+                corners.Select((p, i) => (IFreeFormSegment)new Line(p, corners[(i + 1) % corners.Length])).ToList(), true) }));
+            manager.CanvasManager.AddFreeForm(front, null, false, true, true);
+            manager.SelectionManager.Select(bar, front);
+
+            var result = new FreeFormOverlapImplementer(manager).Subtract();
+
+            Assert.True(result.Success);
+            Assert.Equal(new[] { 500000.0, 1000000.0 }, Areas(Assert.Single(result.Target)));
         }
 
         [Fact]
