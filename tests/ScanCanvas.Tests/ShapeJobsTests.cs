@@ -14,7 +14,7 @@ using Xunit;
 
 namespace ScanCanvas.Tests
 {
-    // Step 5 jobs through the implementers the view models call
+    // jobs through the implementers the view models call
     public class ShapeJobsTests
     {
         private static Rect Bounds(IScanCanvasObject obj) => obj.ObjFrame.RotatedBounds.Rect;
