@@ -27,6 +27,9 @@ namespace ScanCanvas.Tests
             Assert.Single(manager.LayerManager.Selected.Items.Items);
             Assert.Equal(300, Bounds(group).Width, 6);
 
+            ((ScanCanvas.Group.MultipleObjects)group).Selected = false;
+            Assert.Empty(manager.SelectionManager.Items);
+
             manager.SelectionManager.SelectAndClear(group);
             manager.GroupImpl.Ungrouping();
 

@@ -215,7 +215,11 @@ namespace ScanCanvas.Group
         public bool Selected
         {
             get { return Owner.Owner.SelectionManager.IsSelected(this); }
-            set { Owner.Owner.SelectionManager.Select(this); }
+            set
+            {
+                if (value) Owner.Owner.SelectionManager.Select(this);
+                else Owner.Owner.SelectionManager.Deselect(this);
+            }
         }
 
         public bool Visible
