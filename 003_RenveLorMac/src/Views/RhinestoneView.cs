@@ -76,7 +76,6 @@ namespace RenveLor.Mac.Views
                     {
                         Foundation.NSHttpCookieStorage.SharedStorage.SetCookie(item);
                     }
-                });
 
 				// Download PDF File
                 var pdfData = Core.CDI.Resolve<Core.Services.IIndicatorDialogService>().Show(Resources.Strings.Resources.LABEL_DOWNLOADING, () =>
@@ -91,6 +90,7 @@ namespace RenveLor.Mac.Views
                 {
 					return (Core.Models.ReturnValue)(pdfData?.Save(filePath, atomically: true) ?? false);
 				});
+                });
             }
             else
             {

@@ -64,7 +64,6 @@ namespace RenveLor.Mac.Views
                     {
                         NSHttpCookieStorage.SharedStorage.SetCookie(cookie);
                     }
-                });
                 var indicator = CDI.Resolve<IIndicatorDialogService>();
                 NSData pdfData = null;
                 Task.Run(() =>
@@ -76,6 +75,7 @@ namespace RenveLor.Mac.Views
                 PDFManager.Instance.SelectAndSaveFile(fileName, (filePath) =>
                 {
                     return pdfData?.Save(filePath, true) ?? false;
+                });
                 });
             }
             else
