@@ -90,8 +90,8 @@ namespace ScanCanvas.Fcmx
                     if (o != null)
                     {
                         list.Add(o.Convert(affineTransform));
+                        start = o.End;
                     }
-                    start = o.End;
                 }
                 return new FcmxLineSegmentSection(new FcmxOutlineList(list, start, !path.PathHeader.OpenOrClosePath));
             }
