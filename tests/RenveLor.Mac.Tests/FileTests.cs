@@ -58,17 +58,22 @@ namespace RenveLor.Mac.Tests
                 File.WriteAllText(badPng, "not png");
                 var png = Path.Combine(program.Folder, "square.png");
                 File.WriteAllBytes(png, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAGAAAAAwCAAAAADLfSATAAAACXBIWXMAAA7EAAAOxAGVKw4bAAAANElEQVR42u3WsQ0AMAgEsd9/aTIDQqRAvgXcXmq5AAAAwABIMwAAAAAAAICrgHUEAAAfgQd44HNEmTj6kAAAAABJRU5ErkJggg=="));
+                // 20 x 10 pixels at 100 x 50 dpi: 5.1 mm square
+                var tall = Path.Combine(program.Folder, "tall.png");
+                File.WriteAllBytes(tall, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAABQAAAAKCAAAAACRPiE6AAAACXBIWXMAAA9hAAAHsQEnFDPOAAAAEUlEQVR42mNggIP/cMAwlAUB6/xjnSE2zw0AAAAASUVORK5CYII="));
 
                 var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
                     "file " + program.WriteSquareSvg(), "menu File_Import", "file " + Path.Combine(program.Folder, "recent.cwprj"), "menu File_SaveAs", "menu recent.cwprj",
                     "file " + badSvg, "menu File_Import", "close", "file " + badPng, "menu File_Import", "close",
-                    "file " + png, "menu File_Import", "pick controlModeCollection 1", "show");
+                    "file " + png, "menu File_Import", "pick controlModeCollection 1", "show", "file " + tall, "menu File_Import", "show");
 
                 Assert.DoesNotContain("[no menu item]", output);
                 Assert.Contains("textMessage: NSTextField \"Could not open the file. (E11008)\"", output);
                 Assert.Contains("(E12002)\"", output);
                 // the work area's corner, where an SVG's outline lands too
                 Assert.Contains("numericUpDownX: NumericUpDownView \"3.0 mm\"", output);
+                Assert.Contains("numericUpDownW: NumericUpDownView \"5.1 mm\"", output);
+                Assert.Contains("numericUpDownH: NumericUpDownView \"5.1 mm\"", output);
             }
         }
 

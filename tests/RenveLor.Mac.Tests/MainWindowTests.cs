@@ -58,11 +58,17 @@ namespace RenveLor.Mac.Tests
                 var image = Path.Combine(program.Folder, "square.png");
                 File.WriteAllBytes(image, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAGAAAAAwCAAAAADLfSATAAAACXBIWXMAAA7EAAAOxAGVKw4bAAAANElEQVR42u3WsQ0AMAgEsd9/aTIDQqRAvgXcXmq5AAAAwABIMwAAAAAAAICrgHUEAAAfgQd44HNEmTj6kAAAAABJRU5ErkJggg=="));
 
+                // 60 x 30 pixels at 300 x 150 dpi (5.1 mm square), reduced to 150 dpi across
+                var wide = Path.Combine(program.Folder, "wide.png");
+                File.WriteAllBytes(wide, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAADwAAAAeCAAAAABV8yKTAAAACXBIWXMAAC4jAAAXEgGVQubbAAAAH0lEQVR42mNgwAv+4wUMo5pHNY9qHtU8qnlU83DWDABzxoCqmMjoRQAAAABJRU5ErkJggg=="));
+
                 var output = program.Run("set textLoginID alice", "set secureTextPassword secret", "click buttonLogin",
-                    "pick objectModeCollection 3", "file " + image, "click buttonSelect");
+                    "pick objectModeCollection 3", "file " + image, "click buttonSelect", "close", "file " + wide, "click buttonSelect");
 
                 Assert.Contains("labelWidthValue: NSTextField \"25.4 mm\"", output);
                 Assert.Contains("labelHeightValue: NSTextField \"12.7 mm\"", output);
+                Assert.Contains("labelWidthValue: NSTextField \"5.1 mm\"", output);
+                Assert.Contains("labelHeightValue: NSTextField \"5.1 mm\"", output);
                 Assert.Contains("popupOption: NSPopUpButton [*Outline", output);
             }
         }

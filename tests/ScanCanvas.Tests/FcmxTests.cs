@@ -29,6 +29,8 @@ namespace ScanCanvas.Tests
             var b = EngineHost.AddRect(manager, 5000, 2000, 1500, 3000);
             b.LineProp.CutDraw = LineProperty.CutDrawType.Draw;
             manager.SelectionManager.SelectAndClear(b);
+            // a second layer after the selected one
+            manager.LayerManager.Create("Layer_1");
 
             var implementer = new FcmxImplementer();
             Assert.True(implementer.SaveToText(manager, "label", "two shapes", "me", "(c)", out var text));
@@ -45,6 +47,7 @@ namespace ScanCanvas.Tests
             Assert.Equal(Bounds(b), Bounds(b2));
             Assert.Equal(LineProperty.CutDrawType.Draw, b2.LineProp.CutDraw);
             Assert.Equal(new[] { b.Id }, loaded.SelectionManager.Items.Select(o => o.Id));
+            Assert.Equal(manager.LayerManager.Selected.Id, loaded.LayerManager.Selected.Id);
         }
 
         [Fact]

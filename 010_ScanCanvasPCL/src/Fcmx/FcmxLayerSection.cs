@@ -20,11 +20,11 @@ namespace ScanCanvas.Fcmx
         public static void FromXml(IManager manager, FcmxFile fcmxFile, Fcmxcore.LayerSection layerSection)
         {
             int selectedLayerId = layerSection.SelectedLayerId;
-            manager.LayerManager.Selected = manager.LayerManager.Find(selectedLayerId);
             foreach (var layerData in layerSection.Layers)
             {
                 FcmxLayerDataSection.FromXml(manager, fcmxFile, layerData);
             }
+            manager.LayerManager.Selected = manager.LayerManager.Find(selectedLayerId);
         }
 
         internal static void FromFcm(IManager manager, FcmxFile fcmxFile, FcmPieceTable pieceTable, bool isRollFeeder)

@@ -46,7 +46,7 @@ namespace RenveLor.Mac.Services
 			double xdpi = (RESOLUTION_MAC_DEFAULT * ImgRpList[0].PixelsWide) / (sizeInUnit.Width);
 			double ydpi = (RESOLUTION_MAC_DEFAULT * ImgRpList[0].PixelsHigh) / (sizeInUnit.Height);
 
-			Dpi ImgDpiInfo = new Dpi(ydpi, xdpi);
+			Dpi ImgDpiInfo = new Dpi(xdpi, ydpi);
 			return ImgDpiInfo;
 		}
 

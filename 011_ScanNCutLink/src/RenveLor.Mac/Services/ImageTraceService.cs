@@ -410,7 +410,7 @@ namespace RenveLor.Mac.Services
 
 			bool fg_RemakeImage = false;
 
-			var ratio = width / defaultYDpi;
+			var ratio = width / defaultXDpi;
 			if (ratio > width_max)
 			{
 				width = Math.Round(width * (width_max / ratio));
@@ -453,7 +453,7 @@ namespace RenveLor.Mac.Services
 				}
 			}
 
-			return Tuple.Create<int, int, float, float, bool>((int)width, (int)height, (float)defaultYDpi, (float)defaultXDpi, fg_RemakeImage);
+			return Tuple.Create<int, int, float, float, bool>((int)width, (int)height, (float)defaultXDpi, (float)defaultYDpi, fg_RemakeImage);
 		}
 	}
 }
