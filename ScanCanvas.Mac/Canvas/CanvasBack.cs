@@ -486,8 +486,11 @@ namespace ScanCanvas.Canvas
                     canvas.Clear(SKColors.Black);
                     canvas.Scale((float)(xdpi / 2540.0), (float)(ydpi / 2540.0));
                     Draw(canvas);
-                    var rep = new NSBitmapImageRep(new CGImage(width, height, bitmap.Bytes));
-                    return rep.RepresentationUsingTypeProperties(NSBitmapImageFileType.Bmp).ToArray();
+                    using (var png = bitmap.Encode(SKEncodedImageFormat.Png, 100))
+                    {
+                        var rep = new NSBitmapImageRep(Foundation.NSData.FromArray(png.ToArray()));
+                        return rep.RepresentationUsingTypeProperties(NSBitmapImageFileType.Bmp).ToArray();
+                    }
                 }
             }
         }

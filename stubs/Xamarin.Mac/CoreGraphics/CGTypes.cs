@@ -185,7 +185,7 @@ namespace CoreGraphics
     public class CGImage : Foundation.NSObject
     {
         // width*height pixels, 4 bytes each (R, G, B, A), rows top to bottom
-        public CGImage(nint width, nint height, byte[] rgba)
+        internal CGImage(nint width, nint height, byte[] rgba)
         {
             Width = width;
             Height = height;
